@@ -1,0 +1,111 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class GameCharacter : MonoBehaviour
+{
+
+	public string MyName;
+	public float health;
+	public float maxHealth;
+	public float shield;
+	public float maxShield;
+	public float damage;
+	public float bulletSpeed;
+	public bool isFiring;
+	public bool isDead;
+	protected Transform MyTrans;
+	protected Rigidbody myRigidbody;
+	public GameObject MyShield;
+	public Animation Animator;
+	public int mID;
+	public int sID;
+	public StageType stageType;
+
+	public GameCharacter()
+	{
+		maxHealth = 100f;
+		maxShield = 100f;
+		bulletSpeed = 500f;
+	}
+
+	/// <summary>
+	/// Values are added, so damage arrives negative and healing positive.
+	/// </summary>
+	public virtual void DamageTarget(float damage)
+	{
+		if (shield > 0)
+		{
+			UpdateShield(damage);
+		}
+		else
+		{
+			UpdateHealth(damage);
+		}
+	}
+
+	public virtual void DamageTarget(float damage, WeaponType weaponType)
+	{
+		if (shield > 0)
+		{
+			UpdateShield(damage);
+		}
+		else
+		{
+			UpdateHealth(damage);
+		}
+	}
+
+	public virtual void UpdateHealth(float val)
+	{
+		float num = health + val;
+		if (num > maxHealth)
+		{
+			num = maxHealth;
+		}
+		// A character at zero health cannot be healed back by this method.
+		if (num <= maxHealth && !(health <= 0f))
+		{
+			health = num;
+		}
+		if (!(health > 0f))
+		{
+			health = 0f;
+		}
+		// isDead guards against starting PlayDeath twice when more hits arrive at zero health.
+		if (health <= 0f && !isDead)
+		{
+			StartCoroutine(PlayDeath());
+		}
+	}
+
+	public virtual void UpdateShield(float val)
+	{
+		float num = shield + val;
+		if (num > maxShield)
+		{
+			num = maxShield;
+		}
+		if (num <= maxShield)
+		{
+			shield = num;
+		}
+		if (!(shield > 0f))
+		{
+			shield = 0f;
+			// Passes the overflow to health: shield 5 hit by -8 gives num -3, which is taken from
+			// health.
+			UpdateHealth(num);
+		}
+	}
+
+	public virtual IEnumerator PlayDeath()
+	{
+		isDead = true;
+		// The base death only marks the flag; subclasses supply the animation and rewards.
+		return UnityRuntimeServices.EmptyEnumerator;
+	}
+}

@@ -1,0 +1,13 @@
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using System;
+
+[Serializable]
+public class ItemPackage
+{
+	public string Name;
+	public float price;
+	public int titaniumCost;
+	public int titaniumAmount;
+}

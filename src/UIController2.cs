@@ -1,0 +1,384 @@
+using System.Collections;
+
+[System.Serializable]
+public class UIController2 : UnityEngine.MonoBehaviour {
+
+	public UnityEngine.GameObject Robot;
+	public float delay;
+	public float duration;
+	public int[] exceptionList;
+	public int exceptionID;
+	public bool[] horBool;
+	public bool[] verBool;
+	public TweenScale BackButton;
+	public TweenScale BackButton2;
+	public TweenPosition[] HorSlider;
+	public TweenPosition[] VerSlider;
+	public UnityEngine.Component[] SlideTween;
+	public UnityEngine.Vector3[] guidePos;
+	public TweenPosition[] MenuList;
+	public TweenPosition[] OptionsList;
+	public TweenPosition[] ArmoryList;
+	private TweenPosition[] TempList;
+	public UnityEngine.GameObject[] DisplayList;
+	public bool verticalSlideDone;
+	public int verSlideCtr;
+	public int revVerSlideCtr;
+	public int disListID;
+	public bool isClosing;
+
+
+	public UIController2()
+	{
+		duration = 0.2f;
+		// Slot 0 holds the main-menu choice and slot 1 the sub-menu choice; zero means nothing is
+		// selected.
+		exceptionList = new int[5];
+		
+	}
+
+	public virtual void LoadMain(int isScene) => Game.Manager.LoadScene(isScene);
+
+	public virtual void Start()
+	{
+		LoadList(MenuList);
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)VerSlider); i++)
+		{
+			// Records each vertical slider's resting position, so guidePos must be at least as
+			// long as VerSlider.
+			ref UnityEngine.Vector3 val = ref guidePos[i];
+			val = VerSlider[i].transform.localPosition;
+		}
+	}
+
+	/// <summary>
+	/// Even indices become vertical sliders and odd indices horizontal ones, so a list of 10 gives
+	/// 5 of each. With an odd length, the last entry has no slot and would overflow VerSlider.
+	/// </summary>
+	public virtual void LoadList(TweenPosition[] List)
+	{
+		VerSlider = new TweenPosition[UnityScript.Lang.Extensions.get_length((System.Array)List) / 2];
+		HorSlider = new TweenPosition[UnityScript.Lang.Extensions.get_length((System.Array)List) / 2];
+		int num = 0;
+		int num2 = 0;
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)List); i++)
+		{
+			if (i % 2 == 0)
+			{
+				VerSlider[num] = List[i];
+				num++;
+			}
+			else
+			{
+
+				HorSlider[num2] = List[i];
+				num2++;
+			}
+
+		}
+	}
+	public virtual void HorizontalSlide(string targetFxn)
+	{
+		int num = 0;
+		// num keeps its final value (the slider count) after the loop, so the selected vertical
+		// slider starts only after every horizontal one has begun.
+		for (; num < UnityScript.Lang.Extensions.get_length((System.Array)HorSlider); num++)
+		{
+			if (num != exceptionID)
+			{
+				HorSlider[num].from = HorSlider[num].transform.localPosition;
+				HorSlider[num].to = new UnityEngine.Vector3(HorSlider[num].from.x + 1000, HorSlider[num].from.y, HorSlider[num].from.z);
+				// Staggers each slider by its index, e.g. delay 0.1 gives 0, 0.1, 0.2 and so on.
+				HorSlider[num].delay = (float)(num * delay);
+				HorSlider[num].duration = duration;
+				HorSlider[num].Play(forward: true);
+				horBool[num] = true;
+			}
+		}
+		VerSlider[exceptionID].from = VerSlider[exceptionID].transform.localPosition;
+		// The chosen entry always moves to the first guide position, the top slot.
+		VerSlider[exceptionID].to = guidePos[0];
+		VerSlider[exceptionID].delay = (float)(num * delay);
+		VerSlider[exceptionID].duration = duration;
+		// This method name is invoked when the tween ends, which continues the menu flow.
+		VerSlider[exceptionID].callWhenFinished = targetFxn;
+		VerSlider[exceptionID].Play(forward: true);
+		verBool[exceptionID] = true;
+
+	}
+
+	public virtual void ContentHide()
+	{
+		VerSlider[exceptionID].delay = delay;
+		// Clears the callback so that replaying this tween does not fire the step again.
+		VerSlider[exceptionID].callWhenFinished = string.Empty;
+		HorSlider[exceptionID].gameObject.SetActiveRecursively(state: false);
+
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)HorSlider); i++)
+		{
+			if (i != exceptionID)
+			{
+				HorSlider[i].delay = (float)(i * delay);
+				HorSlider[i].gameObject.SetActiveRecursively(state: false);
+			}
+		}
+	}
+
+	public virtual void VerticalSlide(string targetFxn)
+	{
+		// Index 0 starts and ends at the top slot, and each later entry slides down from the slot
+		// above it.
+		VerSlider[0].from = guidePos[0];
+		VerSlider[0].to = guidePos[0];
+		VerSlider[0].delay = delay;
+		VerSlider[0].duration = duration;
+		VerSlider[0].callWhenFinished = targetFxn;
+		VerSlider[0].gameObject.SetActiveRecursively(state: true);
+		VerSlider[0].Play(forward: true);
+		verBool[0] = true;
+		for (int i = 1; i < UnityScript.Lang.Extensions.get_length((System.Array)VerSlider); i++)
+		{
+			VerSlider[i].from = guidePos[i - 1];
+			VerSlider[i].to = guidePos[i];
+			VerSlider[i].delay = (float)(i * delay);
+			VerSlider[i].duration = duration;
+			VerSlider[i].callWhenFinished = targetFxn;
+			VerSlider[i].gameObject.SetActiveRecursively(state: true);
+			VerSlider[i].Play(forward: true);
+			verBool[i] = true;
+		}
+	}
+
+	/// <summary>
+	/// Called once per finished vertical tween; after 5 calls the menu is unlocked. This assumes
+	/// exactly 5 vertical sliders.
+	/// </summary>
+	public virtual void SliderUnlock()
+	{
+		verSlideCtr++;
+		if (verSlideCtr >= 5)
+		{
+			verticalSlideDone = true;
+			verSlideCtr = 0;
+		}
+	}
+
+	public virtual void SliderUnlockOptions()
+	{
+		UnityEngine.Debug.Log(">>>>>>>");
+		verticalSlideDone = true;
+	}
+
+	public virtual void ReverseVerticalSlide(string str)
+	{
+		// MenuClose counts this down once per finished tween, so it must start at the slider
+		// count.
+		revVerSlideCtr = UnityScript.Lang.Extensions.get_length((System.Array)VerSlider);
+		for (int num = UnityScript.Lang.Extensions.get_length((System.Array)VerSlider) - 1; num >= 0; num += -1)
+		{
+			VerSlider[num].callWhenFinished = str;
+			// Runs in reverse order, so the last slider starts first with zero delay.
+			VerSlider[num].delay = (float)((UnityScript.Lang.Extensions.get_length((System.Array)VerSlider) - 1 - num) * delay);
+			VerSlider[num].duration = duration;
+			// Plays each tween in the direction opposite to the one it last played.
+			VerSlider[num].Play(!verBool[num]);
+			verBool[num] = false;
+		}
+	}
+
+	public virtual void MenuClose()
+	{
+		// The last finished tween hides its slider; when the count reaches zero the main list is
+		// reloaded and slid back in.
+		revVerSlideCtr--;
+		VerSlider[revVerSlideCtr].callWhenFinished = string.Empty;
+		VerSlider[revVerSlideCtr].gameObject.SetActiveRecursively(state: false);
+		VerSlider[revVerSlideCtr].transform.localPosition = guidePos[0];
+		if (revVerSlideCtr <= 0)
+		{
+			LoadList(MenuList);
+			ReverseHorizontalSlide();
+		}
+	}
+
+	public virtual void ReverseHorizontalSlide()
+	{
+		VerSlider[exceptionID].delay = delay;
+		VerSlider[exceptionID].gameObject.SetActiveRecursively(state: true);
+		VerSlider[exceptionID].Play(forward: false);
+		verBool[exceptionID] = false;
+		for (int num = UnityScript.Lang.Extensions.get_length((System.Array)HorSlider) - 1; num > -1; num += -1)
+		{
+			if (num != exceptionID)
+			{
+				// Delay grows as the index falls, so lower entries return last.
+				HorSlider[num].delay = (float)((UnityScript.Lang.Extensions.get_length((System.Array)HorSlider) - num) * delay);
+				HorSlider[num].callWhenFinished = string.Empty;
+				HorSlider[num].gameObject.SetActiveRecursively(state: true);
+				HorSlider[num].Play(forward: false);
+				horBool[num] = false;
+			}
+		}
+		// Resetting to 0 is what ends the wait loop in BackToPrevious.
+		exceptionID = 0;
+		isClosing = false;
+	}
+
+	//START OF CUSTOM FUNCTIONS ======================================
+
+	public virtual void SelectOption(int param)
+	{
+		// Ignored while sliders are still moving or when the same option is chosen again.
+		if (verticalSlideDone && exceptionList[1] != param)
+		{
+			exceptionList[1] = param;
+			exceptionID = exceptionList[1];
+			verticalSlideDone = false;
+			TempList = OptionsList;
+			switch (param)
+			{
+				case 1:
+					disListID = 1;
+					HorizontalSlide("DisplayOptions");
+					break;
+
+				case 2:
+					disListID = 2;
+					HorizontalSlide("DisplayOptions");
+					break;
+
+				case 3:
+					disListID = 0;
+					HorizontalSlide("DisplayOptions");
+					break;
+
+				case 4:
+					disListID = 0;
+					HorizontalSlide("DisplayOptions");
+					break;
+			}
+		}
+	}
+
+	public virtual void SelectArmory(int param)
+	{
+		if (verticalSlideDone && exceptionList[1] != param)
+		{
+			exceptionList[1] = param;
+			exceptionID = exceptionList[1];
+			verticalSlideDone = false;
+			TempList = ArmoryList;
+			switch (param)
+			{
+				case 1:
+					disListID = 3;
+					HorizontalSlide("DisplayOptions");
+					break;
+
+				case 2:
+					disListID = 3;
+					HorizontalSlide("DisplayOptions");
+					break;
+
+				case 3:
+					disListID = 3;
+					HorizontalSlide("DisplayOptions");
+					break;
+
+				case 4:
+					disListID = 3;
+					HorizontalSlide("DisplayOptions");
+					break;
+			}
+		}
+	}
+
+	public virtual IEnumerator BackToPrevious()
+	{
+		if (verticalSlideDone && isClosing == false)
+		{
+			isClosing = true;
+			BackButton2.Play(forward: false);
+			BackButton.Play(forward: true);
+			VerSlider[exceptionID].callWhenFinished = string.Empty;
+			for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)DisplayList); i++)
+			{
+				DisplayList[i].SetActiveRecursively(state: false);
+			}
+			ReverseHorizontalSlide();
+
+			// Waits for ReverseHorizontalSlide to reset exceptionID before reloading the sub-list.
+			while (exceptionID != 0)
+			{
+				yield return null;
+			}
+			LoadList(TempList);
+			// Restores the sub-menu selection as the active index, then clears the slot so the
+			// same option can be chosen again.
+			exceptionID = exceptionList[1];
+			exceptionList[1] = 0;
+
+			yield return null;
+		}
+	}
+	public virtual IEnumerator DisplayOptions()
+	{
+		BackButton2.Play(forward: true);
+		BackButton.Play(forward: false);
+		VerSlider[exceptionID].callWhenFinished = string.Empty;
+		DisplayList[disListID].SetActiveRecursively(true);
+		// Input stays locked for one second after the panel appears.
+		yield return new UnityEngine.WaitForSeconds(1);
+		verticalSlideDone = true;
+	}
+
+	public virtual void BackToMain()
+	{
+		if (verticalSlideDone && isClosing == false)
+		{
+			isClosing = true;
+			BackButton.Play(forward: false);
+			exceptionID = exceptionList[0];
+			exceptionList[0] = 0;
+			ReverseVerticalSlide("MenuClose");
+		}
+	}
+
+	public virtual void NextMenu(int param)
+	{
+		// Choosing the menu that is already open does nothing.
+		if (exceptionList[0] != param)
+		{
+			exceptionList[0] = param;
+			exceptionID = exceptionList[0];
+			verticalSlideDone = false;
+			switch (param)
+			{
+				case 2:
+					TempList = ArmoryList;
+					HorizontalSlide("ShowOptionsList");
+					break;
+
+				case 3:
+					TempList = OptionsList;
+					HorizontalSlide("ShowOptionsList");
+					break;
+			}
+		}
+	}
+
+	public virtual void ShowOptionsList()
+	{
+		// exceptionID is re-read from slot 0 here because the tween callback runs after NextMenu
+		// has set it.
+		exceptionID = exceptionList[0];
+		ContentHide();
+		LoadList(TempList);
+		VerticalSlide("SliderUnlock");
+		BackButton.Play(forward: true);
+	}
+
+	//END OF CUSTOM FUNCTIONS =======================================
+
+	public virtual void Main() { }
+}

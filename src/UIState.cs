@@ -1,0 +1,16 @@
+using System;
+
+[Serializable]
+public enum UIState
+{
+	title,
+	mission,
+	armory,
+	options,
+	warpedia,
+    upgrades,
+    //sections in options
+    sounds,
+    music,
+    controls
+}
