@@ -178,7 +178,7 @@ public class AssassinController : EnemyCharController {
             MyMode = Mode.Chase;
         }
     }
-    public override IEnumerator FireProjectile() {
+    public new virtual IEnumerator FireProjectile() {
         Vector3 targetPos = default(Vector3);
         // The delay lets the slash line up with the animation before the aim is taken.
         yield return new WaitForSeconds(((float)(0.7f)));

@@ -437,4 +437,29 @@ public class EnemyCharController : GameCharacter
 		return save;
 	}
 
+
+	// Slots that the enemy kinds override; animation events and Invoke reach them by name.
+	public virtual void AttackCallback() { }
+	public virtual void FireProjectile() { }
+	public virtual IEnumerator FireProjectile(Transform aim) { yield break; }
+	public virtual IEnumerator NormalAttack() { yield break; }
+	public virtual void SpecialAttack() { }
+	public virtual void FireSpecial() { }
+	public virtual IEnumerator BallMode() { yield break; }
+	public virtual void ChargeMode() { }
+	public virtual IEnumerator BattleMode() { yield break; }
+	public virtual IEnumerator FallBack() { yield break; }
+	public virtual void CountModeDuration() { }
+	public virtual void ReadyChase() { }
+	public virtual void StartChase() { }
+	public virtual void AttackTarget() { }
+	public virtual void Fire1MachineGun() { }
+	public virtual IEnumerator FireMachineGun() { yield break; }
+	public virtual void OffFire1MachineGun() { }
+	public virtual void Fire2MachineGun() { }
+	public virtual IEnumerator FireMachineGuns() { yield break; }
+	public virtual void OffFire2MachineGun() { }
+	public virtual void FireBarrage(Transform aim) { }
+	public virtual void FireBall() { }
+	public virtual void SpecialEnd() { }
 }

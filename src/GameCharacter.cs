@@ -108,4 +108,22 @@ public class GameCharacter : MonoBehaviour
 		// The base death only marks the flag; subclasses supply the animation and rewards.
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
+
+	// Slots that the subclasses override; the engine reaches them by name.
+	public virtual void Awake() { }
+	public virtual void Start() { }
+	public virtual void Update() { }
+	public virtual void Weapons(WeaponController w1, WeaponController w2) { }
+	public virtual IEnumerator ResetData() { yield break; }
+	public virtual void SetGunAnim() { }
+	public virtual void Fire() { }
+	public virtual IEnumerator StopFire() { yield break; }
+	public virtual IEnumerator CompleteDeath() { yield break; }
+	public virtual void Fires() { }
+	public virtual IEnumerator FireWeapon(string weapon, float delay) { yield break; }
+	public virtual void Heal(float health, float shield) { }
+	public virtual void SetValues() { }
+	public virtual void OnBecameVisible() { }
+	public virtual void OnBecameInvisible() { }
+	public virtual void SetDestination(Vector3 position) { }
 }

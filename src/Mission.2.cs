@@ -6,6 +6,13 @@ using System.Collections.Generic;
 [System.Serializable]
 public class Mission : MonoBehaviour
 {
+	/// <summary>
+	/// The idType codes that UpdateStatus reads besides 0 (an enemy killed) and 1 (an item picked up).
+	/// </summary>
+	public static class MissionType
+	{
+		public const int EquipmentRetrieval = 2;
+	}
 	public GameObject Map;
 	public GameObject MapBG;
 	public GameObject MissionList;

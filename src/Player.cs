@@ -342,4 +342,8 @@ public class Player : GameCharacter
 		}
 		InGame.Manager.BallComp.ShooterControl.ShakeCamera();
 	}
+
+	// BallController's Start is a coroutine, while TutorialAI's (beside Player) is not.
+	public new virtual IEnumerator Start() { yield break; }
+	public virtual IEnumerator Xform() { yield break; }
 }

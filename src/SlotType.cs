@@ -8,5 +8,6 @@ public enum SlotType
 	/// </summary>
 	Normal,
 	Weapon,
-	Upgrade
+	Upgrade,
+	None
 }

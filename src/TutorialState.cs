@@ -40,5 +40,11 @@ public enum TutorialState {
 	endControl,
 	Ready,
 	EnemyImmune,
-	End
+	End,
+	// Named by the tutorial's callers; placed last so that the raw numbers they pass keep their steps.
+	InventoryTutorial,
+	PauseIntro,
+	Start,
+	Quest,
+	Level_End
 }

@@ -72,4 +72,10 @@ public class WeaponController : UnityEngine.MonoBehaviour {
 	}
 
 	public virtual void Main() { }
+
+	// Slots that the weapons override.
+	public virtual void Update() { }
+	public virtual void CreateSparks(UnityEngine.Vector3 position) { }
+	public virtual System.Collections.IEnumerator ChoseNewAnimationTargetCoroutine() { yield break; }
+	public virtual void OffFlare() { }
 }

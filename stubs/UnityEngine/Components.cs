@@ -1,0 +1,450 @@
+// Stand-in for the Unity engine's built-in components: physics bodies and colliders with simple
+// shape queries, legacy Animation, AudioSource, ParticleSystem, renderers, Camera and
+// NavMeshAgent. They hold their state and advance it each frame; nothing is drawn or heard.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+    /// Integrates velocity each fixed step: forces over mass, then drag (no gravity, no solver).
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        public float mass = 1f;
+        public float drag;
+        public float angularDrag = 0.05f;
+        public bool useGravity = true;
+        public bool isKinematic;
+        public bool freezeRotation;
+        public RigidbodyConstraints constraints;
+        Vector3 force;
+        bool sleeping;
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+        {
+            sleeping = false;
+            switch (mode)
+            {
+                case ForceMode.Force: force += f / mass; break;
+                case ForceMode.Acceleration: force += f; break;
+                case ForceMode.Impulse: velocity += f / mass; break;
+                case ForceMode.VelocityChange: velocity += f; break;
+            }
+        }
+        public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public bool IsSleeping() => sleeping;
+        internal void Integrate(float dt)
+        {
+            if (isKinematic) { force = Vector3.zero; return; }
+            velocity += force * dt;
+            force = Vector3.zero;
+            velocity *= Mathf.Clamp01(1f - drag * dt);
+            if (velocity.sqrMagnitude > 0) sleeping = false;
+            if (!sleeping) transform.position += velocity * dt;
+        }
+    }
+
+    public class Collider : Component
+    {
+        bool enabledFlag = true;
+        public bool enabled { get => enabledFlag; set => enabledFlag = value; }
+        public bool isTrigger;
+        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
+        /// The world box around the shape.
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one));
+        internal virtual bool Raycast(Vector3 origin, Vector3 dir, out float distance) => RayBox(bounds, origin, dir, out distance);
+        internal virtual float DistanceTo(Vector3 p)
+        {
+            Bounds b = bounds;
+            Vector3 c = Vector3.Max(b.min, Vector3.Min(b.max, p));
+            return (c - p).magnitude;
+        }
+        internal static bool RayBox(Bounds b, Vector3 o, Vector3 d, out float distance)
+        {
+            float tmin = 0, tmax = float.MaxValue;
+            distance = 0;
+            float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { b.min.x, b.min.y, b.min.z }, maxs = { b.max.x, b.max.y, b.max.z };
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(ds[i]) < 1e-8f) { if (os[i] < mins[i] || os[i] > maxs[i]) return false; continue; }
+                float t1 = (mins[i] - os[i]) / ds[i], t2 = (maxs[i] - os[i]) / ds[i];
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
+                if (tmin > tmax) return false;
+            }
+            distance = tmin;
+            return true;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2 * WorldRadius));
+        internal override float DistanceTo(Vector3 p) => Math.Max(0f, (p - transform.TransformPoint(center)).magnitude - WorldRadius);
+        internal override bool Raycast(Vector3 origin, Vector3 dir, out float distance)
+        {
+            Vector3 c = transform.TransformPoint(center), m = origin - c;
+            float r = WorldRadius, b = Vector3.Dot(m, dir), k = Vector3.Dot(m, m) - r * r;
+            distance = 0;
+            if (k > 0 && b > 0) return false;
+            float disc = b * b - k;
+            if (disc < 0) return false;
+            distance = Math.Max(0f, -b - (float)Math.Sqrt(disc));
+            return true;
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        public float height = 2f;
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius)));
+    }
+
+    public class MeshCollider : Collider { }
+
+    /// Moves its transform by the motion asked; grounded when it did not move up this step.
+    public class CharacterController : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        public float height = 2f;
+        public float slopeLimit = 45f;
+        public float stepOffset = 0.3f;
+        public Vector3 velocity { get; private set; }
+        public bool isGrounded { get; private set; } = true;
+        public CollisionFlags collisionFlags { get; private set; }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius));
+        public CollisionFlags Move(Vector3 motion)
+        {
+            transform.position += motion;
+            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
+            isGrounded = motion.y <= 0;
+            collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
+            return collisionFlags;
+        }
+        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return true; }
+    }
+
+    public class Collision
+    {
+        public Collider collider;
+        public Transform transform => collider?.transform;
+        public GameObject gameObject => collider?.gameObject;
+        public Rigidbody rigidbody => collider?.attachedRigidbody;
+        public Vector3 relativeVelocity;
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform => collider?.transform;
+        public Rigidbody rigidbody => collider?.attachedRigidbody;
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+    }
+
+    /// Shape queries over the active colliders (spheres exactly, other shapes by their bounds).
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static IEnumerable<Collider> Colliders(int layerMask) =>
+            Host.LiveObjects().Where(g => (layerMask & (1 << g.layer)) != 0)
+                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed);
+        public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out _, float.PositiveInfinity, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => Raycast(origin, direction, out _, distance, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) => Raycast(origin, direction, out _, distance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) => Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            hitInfo = default;
+            Vector3 d = direction.normalized;
+            float best = distance;
+            bool hit = false;
+            foreach (Collider c in Colliders(layerMask))
+                if (c.Raycast(origin, d, out float t) && t <= best)
+                {
+                    best = t; hit = true;
+                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = -d };
+                }
+            return hit;
+        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            Vector3 d = direction.normalized;
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Colliders(layerMask))
+                if (c.Raycast(origin, d, out float t) && t <= distance)
+                    hits.Add(new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = -d });
+            return hits.ToArray();
+        }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) =>
+            Colliders(layerMask).Where(c => c.DistanceTo(position) <= radius).ToArray();
+    }
+
+    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public class AnimationClip : Object
+    {
+        public float length;
+        public WrapMode wrapMode;
+    }
+
+    public class AnimationState
+    {
+        public string name;
+        public AnimationClip clip;
+        public bool enabled;
+        public float speed = 1f;
+        public float time;
+        public float weight;
+        public WrapMode wrapMode;
+        public float length => clip != null ? clip.length : 0f;
+        public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
+    }
+
+    /// The legacy animation component: states by name; a played state runs for its clip's length
+    /// (a blank clip's length is 0) unless it loops. An unknown name gets a blank state.
+    public class Animation : Behaviour, IEnumerable
+    {
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+        public WrapMode wrapMode;
+        readonly List<AnimationState> states = new List<AnimationState>();
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                var s = states.FirstOrDefault(x => x.name == name);
+                if (s == null) { s = new AnimationState { name = name, clip = new AnimationClip { name = name } }; states.Add(s); }
+                return s;
+            }
+        }
+        public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
+        public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
+        public bool isPlaying => states.Any(s => s.enabled);
+        public bool IsPlaying(string name) => states.Any(s => s.name == name && s.enabled);
+        public bool Play() => clip != null ? Play(clip.name) : false;
+        public bool Play(string animation)
+        {
+            foreach (AnimationState s in states) s.enabled = false;
+            AnimationState st = this[animation];
+            st.enabled = true; st.time = 0; st.weight = 1;
+            return true;
+        }
+        public void CrossFade(string animation) => Play(animation);
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
+        public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0; }
+        public void Sample() { }
+        internal override void EngineTick(float dt)
+        {
+            if (!enabled || !gameObject.activeInHierarchy) return;
+            foreach (AnimationState s in states.Where(s => s.enabled))
+            {
+                s.time += dt * s.speed;
+                WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip?.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
+                if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
+                if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; }
+            }
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length;
+        public AudioClip() { }
+        public AudioClip(string name, float length) { this.name = name; this.length = length; }
+    }
+
+    /// Plays for the clip's length over its pitch (a blank clip's length is 0); looping plays on.
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public bool playOnAwake = true;
+        public bool mute;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public float minDistance = 1f;
+        public float maxDistance = 500f;
+        public float time;
+        public bool isPlaying { get; private set; }
+        /// Every clip started at a point in the world through PlayClipAtPoint.
+        public static readonly List<AudioClip> playedAtPoint = new List<AudioClip>();
+        void Awake() { if (playOnAwake && clip != null) Play(); }
+        public void Play() { if (clip == null) return; isPlaying = true; time = 0; }
+        public void PlayOneShot(AudioClip c) { }
+        public void Stop() { isPlaying = false; time = 0; }
+        public void Pause() { isPlaying = false; }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { if (clip != null) playedAtPoint.Add(clip); }
+        internal override void EngineTick(float dt)
+        {
+            if (!isPlaying) return;
+            time += dt * Math.Abs(pitch);
+            if (clip == null || (!loop && time >= clip.length)) { isPlaying = false; time = 0; }
+            else if (loop && clip.length > 0) time %= clip.length;
+        }
+    }
+
+    /// Emits for its duration (on while it loops) between Play and Stop.
+    public class ParticleSystem : Component
+    {
+        public bool loop;
+        public float duration = 1f;
+        public bool playOnAwake = true;
+        public float time;
+        public bool isPlaying { get; private set; }
+        public bool isStopped => !isPlaying;
+        public int particleCount { get; private set; }
+        void Awake() { if (playOnAwake) Play(); }
+        public void Play(bool withChildren = true)
+        {
+            isPlaying = true; time = 0;
+            if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Play(false);
+        }
+        public void Stop(bool withChildren = true)
+        {
+            isPlaying = false;
+            if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(false);
+        }
+        public void Clear(bool withChildren = true) { particleCount = 0; }
+        public void Emit(int count) { particleCount += count; }
+        public bool IsAlive() => isPlaying;
+        internal override void EngineTick(float dt)
+        {
+            if (!isPlaying) return;
+            time += dt;
+            if (!loop && time >= duration) isPlaying = false;
+        }
+    }
+
+    public class Texture : Object { public int width, height; }
+    public class Texture2D : Texture { }
+    public class Shader : Object { }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Vector2 mainTextureOffset;
+        public Vector2 mainTextureScale = new Vector2(1, 1);
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public void SetColor(string propertyName, Color c) { colors[propertyName] = c; if (propertyName == "_Color") color = c; }
+        public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out var c) ? c : color;
+    }
+
+    public class Renderer : Component
+    {
+        bool enabledFlag = true;
+        public bool enabled { get => enabledFlag; set => enabledFlag = value; }
+        public Material sharedMaterial = new Material();
+        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material[] materials { get => new[] { sharedMaterial }; set => sharedMaterial = value.FirstOrDefault(); }
+        /// Seen by some camera: the stand-in takes an enabled renderer on an active object as visible.
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
+    }
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+    public class TrailRenderer : Renderer { public float time; }
+
+    public class LineRenderer : Renderer
+    {
+        public readonly List<Vector3> positions = new List<Vector3>();
+        public float startWidth, endWidth;
+        public void SetVertexCount(int count) { while (positions.Count < count) positions.Add(Vector3.zero); while (positions.Count > count) positions.RemoveAt(positions.Count - 1); }
+        public void SetPosition(int index, Vector3 position) { SetVertexCount(Math.Max(positions.Count, index + 1)); positions[index] = position; }
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+    }
+
+    public class Mesh : Object { }
+    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh { get => mesh; set => mesh = value; } }
+
+    public class Camera : Behaviour
+    {
+        public Rect rect = new Rect(0, 0, 1, 1);
+        public float fieldOfView = 60f;
+        public float orthographicSize = 5f;
+        public bool orthographic;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public float depth;
+        public int cullingMask = -1;
+        /// The first enabled camera tagged MainCamera.
+        public static Camera main => Host.LiveObjects().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public Vector3 WorldToScreenPoint(Vector3 p) => p;
+        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
+    }
+
+    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
+
+    /// Moves toward its destination at its speed, each frame.
+    public class NavMeshAgent : Behaviour
+    {
+        Vector3 target;
+        bool hasTarget;
+        public float speed = 3.5f;
+        public float stoppingDistance;
+        public float angularSpeed = 120f;
+        public bool updateRotation = true;
+        public Vector3 destination { get => target; set { target = value; hasTarget = true; } }
+        public bool hasPath => hasTarget;
+        public float remainingDistance => hasTarget ? Vector3.Distance(transform.position, target) : 0f;
+        public bool SetDestination(Vector3 p) { destination = p; return true; }
+        public void Stop() { hasTarget = false; }
+        public void Resume() { hasTarget = true; }
+        internal override void EngineTick(float dt)
+        {
+            if (!enabled || !hasTarget || !gameObject.activeInHierarchy) return;
+            Vector3 to = target - transform.position;
+            float dist = to.magnitude;
+            if (dist <= Math.Max(stoppingDistance, 1e-3f)) return;
+            Vector3 step = to / dist * Math.Min(speed * dt, dist - stoppingDistance);
+            transform.position += step;
+            if (updateRotation && new Vector3(step.x, 0, step.z).sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(new Vector3(step.x, 0, step.z));
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    /// A text asset (for data files the host registers as resources).
+    public class TextAsset : Object
+    {
+        public string text = "";
+        public TextAsset() { }
+        public TextAsset(string text) { this.text = text; }
+    }
+}
