@@ -29,9 +29,9 @@ public class Game : MonoBehaviour
     public bool unlimitedMachineGun;
     public bool unlimitedBeam;
     /// <summary>
-    /// One item index per quick slot; -1 is an empty slot.
+    /// One item index per slot (the three quick slots, then the inventory's); -1 is an empty slot.
     /// </summary>
-    public int[] slots = { -1, -1, -1 };
+    public int[] slots = { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
     public int selectedweapon = -1;
     public int exp;
     public int expGoal;

@@ -39,5 +39,5 @@ public class MunerisController : MonoBehaviour
         /// The store product id of a package: its name in lower case, spaces as dots.
         public string this[string packageName] => "iap." + packageName.ToLowerInvariant().Replace(' ', '.');
     }
-    void Awake() => Debug.Log("[Muneris] controller started");
+    void Awake() { DontDestroyOnLoad(gameObject); Debug.Log("[Muneris] controller started"); }
 }

@@ -158,9 +158,9 @@ namespace UnityEngine
 
         static void OneFrame()
         {
-            if (pendingLevel.HasValue) LoadLevelNow();
             frame++;
             Time.Advance(FixedStep);
+            if (pendingLevel.HasValue) LoadLevelNow();
             inFrame = true;
             try
             {
@@ -424,6 +424,7 @@ namespace UnityEngine
                     if (from is Behaviour b) ((Behaviour)to).enabled = b.enabled;
                 }
                 root.name = original.name + "(Clone)";
+                Host.Refresh(root);
             });
             return root;
         }

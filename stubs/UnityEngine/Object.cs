@@ -67,7 +67,10 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c)) found.Add(c);
             }
-            return found.ToArray();
+            // As the engine does, the array's own type is the type asked for.
+            Array typed = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            return (Object[])typed;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     }

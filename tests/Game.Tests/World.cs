@@ -26,3 +26,21 @@ public static class World
         Host.Reset();
     }
 }
+
+/// The game as the player meets it: the title (scene 0), then a stage.
+public static class Play
+{
+    public static void Title(bool firstStart = true)
+    {
+        if (firstStart) World.FirstStart(); else World.Restart();
+        Scenes.Start();
+    }
+
+    public static void Stage(int level = 1)
+    {
+        Title();
+        Game.Manager.LoadScene(level);
+        Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
+        Host.Step(3);
+    }
+}

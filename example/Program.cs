@@ -1,0 +1,16 @@
+using UnityEngine;
+
+// The start: the engine's part is done by the stand-in host. Scene 0 is built, frames run until
+// the game has loaded its saved progress, and what the game logs is printed as it goes.
+Scenes.Start();
+Host.Run(1f);
+System.Console.WriteLine("Titanium: " + Game.Manager.credits + ", level " + Game.Manager.playerLevel
+    + ", errors: " + Host.Errors.Count);
+if (args.Length > 0 && args[0] == "stage")
+{
+    Game.Manager.LoadScene(1);
+    Host.RunUntil(() => !Game.Manager.isLoading, 600);
+    Host.Run(2f);
+    System.Console.WriteLine("Stage: areas " + Game.Manager.totalAreas + ", enemies " + Mission.Manager.Enemies + ", errors: " + Host.Errors.Count);
+}
+PlayerPrefs.Save();

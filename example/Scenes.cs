@@ -1,0 +1,317 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The host's part: the objects each scene holds (there are no scene files), the placeholder
+/// prefabs and clips the game loads from Resources, and the scene data (item catalogue, missions,
+/// maps, enemy table) in their plainest form.
+/// </summary>
+public static class Scenes
+{
+    /// Registers the prefabs and the scene builders: 0 title, 1 a stage, 2 the tutorial stage.
+    public static void Install()
+    {
+        RegisterAssets();
+        Host.RegisterScene(0, Title);
+        Host.RegisterScene(1, Stage);
+        Host.RegisterScene(2, Stage);
+    }
+
+    /// Starts the game as the engine does: loads scene 0 and runs frames until Game has loaded.
+    public static void Start()
+    {
+        Install();
+        Application.LoadLevel(0);
+        Host.RunUntil(() => Game.Manager && !Game.Manager.isLoading, 600);
+        Host.Step(2);
+    }
+
+    // ---------------------------------------------------------------- scene data
+
+    public static readonly string[] WeaponModels = { "MachineGun", "DoubleBarrelMGun", "Lazer", "MultipleLazer", "Cannon", "MissileLauncher", "MultipleMissile", "MissileLauncher1" };
+
+    public static List<ItemSheet> Catalogue() => new List<ItemSheet>
+    {
+        Sheet("Vulcan", "MachineGun", WeaponType.MachineGun, 1, 0, 5, true),
+        Sheet("Twin Vulcan", "DoubleBarrelMGun", WeaponType.MachineGun, 2, 500, 7, false),
+        Sheet("Beam", "Lazer", WeaponType.Laser, 1, 0, 6, true),
+        Sheet("Multi Beam", "MultipleLazer", WeaponType.Laser, 3, 800, 9, false),
+        Sheet("Cannon", "Cannon", WeaponType.Cannon, 1, 300, 30, false),
+        Sheet("Missile", "MissileLauncher", WeaponType.Missile, 1, 400, 20, false),
+        Sheet("Multi Missile", "MultipleMissile", WeaponType.Missile, 4, 1200, 25, false),
+        Sheet("Armor", "Armor", WeaponType.None, 1, 200, 0, false, maxHealth: 20),
+        Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20),
+    };
+
+    static ItemSheet Sheet(string name, string model, WeaponType type, int level, float price, float damage, bool unlocked, float maxHealth = 0, float maxShield = 0) =>
+        new ItemSheet
+        {
+            Name = name, modelName = model, type = type, level = level, price = price, damage = damage, maxDamage = damage * 2,
+            criticalPercent = 0.1f, damageMultiplyer = 2, unlocked = unlocked, maxHealth = maxHealth, maxShield = maxShield,
+            slotType = type == WeaponType.None ? SlotType.Upgrade : SlotType.Weapon, description = name, rarity = WeaponRarity.Normal,
+        };
+
+    public static List<MissionSheet> Missions()
+    {
+        var list = new List<MissionSheet>();
+        for (int m = 0; m < 3; m++)
+        {
+            var sheet = new MissionSheet { Name = "Mission " + (m + 1), BossName = "Boss", BossSprite = "boss", BossHint = "hint", unlocked = m == 0, state = m == 0 ? MissionState.Unlock : MissionState.Lock };
+            for (int s = 0; s < 5; s++)
+                sheet.stages.Add(new Stage
+                {
+                    description = "Stage " + (s + 1), type = s == 4 ? StageType.BeatBoss : StageType.DestroyEnemies, areas = 3,
+                    Status = m == 0 && s == 0 ? StageStatus.unlocked : StageStatus.locked,
+                    spiderTiny = 2, spiderSmall = 1, drone = 1, spiderBoss = s == 4 ? 1 : 0, baseReward = 100,
+                });
+            list.Add(sheet);
+        }
+        return list;
+    }
+
+    public static List<MissionMaps> Maps()
+    {
+        var list = new List<MissionMaps>();
+        for (int m = 0; m < 3; m++)
+        {
+            var mm = new MissionMaps { mapName = "Sector " + (m + 1) };
+            for (int s = 0; s < 5; s++) mm.mapList.Add(new MapList { stageName = "Stage " + (s + 1), mapOrientation = MapOrientation.Right, mapSequence = new MapSequence() });
+            list.Add(mm);
+        }
+        return list;
+    }
+
+    public static readonly string[] EnemyNames = { "SpiderMineTiny", "SpiderMineSmall", "SpiderMineMedium", "SpiderMineLarge", "Drone", "Minion", "Assassin", "Brute", "SpiderBoss", "MechBoss", "TurretBoss", "Destroyer" };
+
+    public static List<EnemyData> EnemyTable() =>
+        Enumerable.Range(0, EnemyNames.Length).Select(i => new EnemyData
+        {
+            enemyID = (EnemyID)i, baseHealth = 10 + 5 * i, baseShield = 5 * i, baseDamage = 2 + i, baseExp = 10 + i, baseCredits = 5 + i, statMultiplier = 1,
+        }).ToList();
+
+    // ---------------------------------------------------------------- assets
+
+    /// Plain placeholder prefabs and blank clips under the paths the code loads.
+    public static void RegisterAssets()
+    {
+        Host.RegisterResource("Muneris/MunerisController", Host.Prefab("MunerisController", typeof(MunerisController)));
+
+        GameObject element = Host.Prefab("Item", typeof(ItemElement));
+        Batch(() => Fill(element.GetComponent<ItemElement>(), element));
+        var button = Host.Child(element, "Button", typeof(UIButtonEvent), typeof(BoxCollider)).GetComponent<UIButtonEvent>();
+        button.targets = new[] { new UIButtonEvent.Target { functionName = "Buy" } };
+        element.GetComponent<ItemElement>().button = button;
+        Host.RegisterResource("ItemElements/Item", element);
+
+        GameObject drop = Host.Prefab("ItemDrop", typeof(ItemDrop), typeof(SphereCollider), typeof(ParticleSystem), typeof(MeshFilter));
+        drop.GetComponent<ItemDrop>().iconList = Enumerable.Range(0, 8).Select(i => new Mesh { name = "icon" + i }).ToArray();
+        Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
+        Host.RegisterResource("Items/ItemDrop", drop);
+
+        foreach (string model in WeaponModels)
+        {
+            Type t = typeof(Game).Assembly.GetType(model);
+            GameObject w = Host.Prefab(model, t, typeof(Animation));
+            var wc = (WeaponController)w.GetComponent(t);
+            wc.HitEffect = "Sparks"; wc.BulletName = "Bullet-Normal";
+            Batch(() => Fill(wc, w));
+            Host.RegisterResource("Weapons/" + model, w);
+        }
+        foreach (string p in new[] { "Bullet-Normal", "Bullet-Normal(Enemy)", "EnemyBullet", "Bullet-BossSpecial", "Slash", "BruteOrb" })
+            Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, typeof(Projectile), typeof(SphereCollider)));
+        foreach (string p in new[] { "NormalMissile", "Homing", "MissileRain", "EnemyMissile" })
+        {
+            Type t = typeof(Game).Assembly.GetType(p);
+            Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, t, typeof(SphereCollider)));
+        }
+        foreach (string e in new[] { "Sparks", "Explosion", "BigExplosion" })
+        {
+            GameObject x = Host.Prefab(e, typeof(ParticleSystem), typeof(ParticleDestroyer));
+            Host.Child(x, "floorCollition", typeof(ParticleSystem));
+            Host.RegisterResource("Explosions/" + e, x);
+        }
+
+        foreach (string area in new[] { "Map/StartArea/AreaManager-Start", "Map/ArenaArea/AreaManager-Arena", "Map/EndArea/AreaManager-End" })
+        {
+            GameObject a = Host.Prefab(area.Substring(area.LastIndexOf('/') + 1), typeof(AreaManager));
+            GameObject spawn = Host.Child(a, "RespawnPoint");
+            spawn.transform.localPosition = new Vector3(0, 1, 0);
+            a.GetComponent<AreaManager>().respawnPoint = spawn.transform;
+            Host.RegisterResource(area, a);
+        }
+        foreach (string clip in new[] { "Gun", "MachineGun", "Lazer", "Cannon", "Missile" })
+            Host.RegisterResource("WeaponSounds/" + clip, new AudioClip(clip, 0.5f));
+    }
+
+    // ---------------------------------------------------------------- scenes
+
+    /// Scene 0: the title with its menus, the armory, the store, the warpedia and the mission map.
+    public static void Title()
+    {
+        Camera();
+        Persistent();
+        var ui = Make<UIController3>("UI Root");
+        Fill(ui, ui.gameObject, 7);
+        ui.Animator = ui.gameObject.AddComponent<Animation>();
+        ui.ButtonGuard.SetActive(false);
+        ui.ExitPanel.SetActive(false);
+        ui.Store.SetActive(false);
+        foreach (TweenPosition t in ui.MenuList.Concat(ui.OptionsList).Concat(ui.ArmoryList)) t.duration = 0.11f;
+
+        Make<Upgrades>("Upgrades", u =>
+        {
+            u.packages = Enumerable.Range(0, 22).Select(i => new ItemPackage { Name = "Package " + i, titaniumCost = 100 * (i + 1), price = 0.99f, titaniumAmount = 1000 }).ToArray();
+            Fill(u, u.gameObject, 6);
+        });
+        Make<Warpedia>("Warpedia", w => Fill(w, w.gameObject, 9));
+        InventoryManager();
+        new GameObject("MunerisInitializer", typeof(MunerisInitializer));
+    }
+
+    /// Scenes 1 and 2: a stage: the player's ball, the HUD, the pools and the enemy managers. The
+    /// areas themselves come from the map when Game loads the stage.
+    public static void Stage()
+    {
+        Persistent();
+        GameObject camGo = Camera();
+        OrbitCamera orbit = camGo.GetComponent<OrbitCamera>();
+        camGo.AddComponent<CameraSwipe>();
+        CameraFollower follower = camGo.AddComponent<CameraFollower>();
+        follower.enabled = false;
+
+        var player = new GameObject("Player", typeof(Rigidbody), typeof(SphereCollider), typeof(Animation)) { tag = "Player" };
+        BallController ball = player.AddComponent<BallController>();
+        Fill(ball, player);
+        GameObject spine = Host.Child(player, "Spine");
+        GameObject lGun = Host.Child(spine, "L_Gun"), rGun = Host.Child(spine, "R_Gun");
+        ball.L_GunAnim = lGun.AddComponent<Animation>();
+        ball.R_GunAnim = rGun.AddComponent<Animation>();
+
+        Make<Resource>("Resource");
+        Make<Enemies>("Enemies", e => { e.enemyData = EnemyTable(); e.mobListRequest = new int[12]; Fill(e, e.gameObject); });
+        Make<InGame>("InGame", g =>
+        {
+            BallComponents b = g.BallComp;
+            b.PlayerGO = player; b.PlayerScript = ball; b.Ball = player.GetComponent<Rigidbody>(); b.BallTransform = player.transform;
+            b.BallSpine = spine.transform; b.BallTurret = spine.transform; b.Aim = Host.Child(spine, "Aim").transform;
+            b.Head = Host.Child(spine, "Head"); b.Cam = camGo.GetComponent<Camera>(); b.MainCam = camGo.transform;
+            b.CameraControl = orbit; b.CamSwipe = camGo.GetComponent<CameraSwipe>(); b.ShooterControl = follower;
+            g.ProjComp.L_Gun = lGun; g.ProjComp.R_Gun = rGun;
+            GameObject radar = new GameObject("RadarCam", typeof(Camera));
+            g.IntactComp.radarCam = radar.GetComponent<Camera>();
+            g.IntactComp.radarCamScript = radar.AddComponent<MinimapController>();
+            Fill(g.IntactComp.radarCamScript, radar);
+            g.IntactComp.radarCamScript.centerTarget = player.transform;
+            g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => Fill(r, r.gameObject));
+            Fill(g, g.gameObject);
+            g.areaParent.SetActive(true);
+            g.IntactComp.PauseMenu.SetActive(false);
+            g.IntactComp.OptionsMenu.SetActive(false);
+            g.IntactComp.GameOver.SetActive(false);
+        });
+        InventoryManager();
+    }
+
+    /// The managers kept across scenes, created once, as the first scene holds them.
+    static void Persistent()
+    {
+        if (!Game.Manager) new GameObject("Game", typeof(Game));
+        if (!Audio.Manager)
+        {
+            Make<Audio>("Audio", a =>
+            {
+                a.gameObject.AddComponent<Animation>();
+                a.audioclip = Enumerable.Range(0, 12).Select(i => new AudioClip("clip" + i, 1f)).ToArray();
+                a.AudioPool = a.audioclip.Select(c => new AudioCache { Name = c.name }).ToArray();
+                Fill(a, a.gameObject);
+            });
+        }
+        if (!Map.Manager) Make<Map>("Map", m => m.missionMaps = Maps());
+        if (!Mission.Manager) Make<Mission>("Mission", m => { m.missions = Missions(); Fill(m, m.gameObject, 5); });
+    }
+
+    static void InventoryManager()
+    {
+        Make<Item>("Item", item =>
+        {
+            item.item = Catalogue();
+            item.lists = Enumerable.Range(0, 5).Select(i => new GameObject("Grid" + i, typeof(UIGrid)).GetComponent<UIGrid>()).ToList();
+            item.Slot = Slots(item, "Slot", 3, SlotType.Weapon);
+            item.Upgrades = Slots(item, "Upgrade", 2, SlotType.Upgrade);
+            item.InvSlot = Slots(item, "InvSlot", 6, SlotType.None, 3);
+            item.buttonIcon = item.Slot.Select(p => p.icon).ToArray();
+            Fill(item, item.gameObject, 5);
+            item.Inventory.SetActive(false);
+            item.PopUp.SetActive(false);
+        });
+    }
+
+    static ItemPlacement[] Slots(Item item, string name, int count, SlotType type, int first = 0) =>
+        Enumerable.Range(0, count).Select(i =>
+        {
+            GameObject go = Host.Child(item.gameObject, name + i, typeof(ItemPlacement));
+            var p = go.GetComponent<ItemPlacement>();
+            p.slotType = type; p.SlotNum = first + i; p.index = -1; p.indexPrefKey = name + i;
+            Fill(p, go);
+            return p;
+        }).ToArray();
+
+    static GameObject Camera() => new GameObject("Main Camera", typeof(Camera), typeof(OrbitCamera)) { tag = "MainCamera" };
+
+    // ---------------------------------------------------------------- helpers
+
+    static void Batch(Action a) => Host.Batch(a);
+
+    static T Make<T>(string name, Action<T> setup = null) where T : Component
+    {
+        T c = null;
+        Host.Batch(() => { c = new GameObject(name).AddComponent<T>(); setup?.Invoke(c); });
+        return c;
+    }
+
+    /// What the scene would hold for the component's references: each unset public GameObject
+    /// field gets a child object (inactive, as the panels start hidden), each unset widget or
+    /// component field a child with that component (tweens disabled until played), each empty
+    /// array `size` of them; [Serializable] holders are filled the same way.
+    public static void Fill(object target, GameObject owner, int size = 3, int depth = 0)
+    {
+        foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (f.IsNotSerialized || f.GetCustomAttribute<HideInInspector>() != null) continue;
+            Type t = f.FieldType;
+            object v = f.GetValue(target);
+            if (t.IsArray && IsSceneType(t.GetElementType()))
+            {
+                if (v is Array a && a.Length > 0) continue;
+                Array arr = Array.CreateInstance(t.GetElementType(), size);
+                for (int i = 0; i < size; i++) arr.SetValue(Create(t.GetElementType(), owner, f.Name + i, depth), i);
+                f.SetValue(target, arr);
+            }
+            else if (IsSceneType(t))
+            {
+                if (v is UnityEngine.Object o && o) continue;
+                f.SetValue(target, Create(t, owner, f.Name, depth));
+            }
+            else if (t.IsClass && t.IsSerializable && t.Assembly == typeof(Game).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(t) && v != null && depth < 2)
+                Fill(v, owner, size, depth + 1);
+        }
+    }
+
+    static bool IsSceneType(Type t) =>
+        t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && (!t.IsAbstract || t == typeof(UITweener)) && t != typeof(MonoBehaviour)
+            && t.Assembly != typeof(Game).Assembly);
+
+    static object Create(Type t, GameObject owner, string name, int depth)
+    {
+        GameObject go = Host.Child(owner, name);
+        if (t == typeof(GameObject)) { go.SetActive(false); return go; }
+        if (t == typeof(Transform)) return go.transform;
+        Component c = go.AddComponent(t == typeof(UITweener) ? typeof(TweenPosition) : t);
+        if (c is UITweener tw) tw.enabled = false;
+        return c;
+    }
+}
