@@ -157,6 +157,17 @@ public static class Scenes
         var ui = Make<UIController3>("UI Root");
         Fill(ui, ui.gameObject, 7);
         ui.Animator = ui.gameObject.AddComponent<Animation>();
+        ui.Animator["Ball"].clip.length = 1f;
+        ui.Animator["GunCock"].clip.length = 0.5f;
+        ui.Animator["Idle"].clip.wrapMode = WrapMode.Loop;
+        ui.list = ui.MenuList;
+        for (int i = 0; i < ui.movePositions.Length; i++) ui.movePositions[i].localPosition = new Vector3(0, -40 * i, 0);
+        foreach (TweenPosition t in ui.MenuList.Concat(ui.OptionsList).Concat(ui.ArmoryList)) t.gameObject.AddComponent<TweenScale>().enabled = false;
+        ui.MusicSlider.eventReceiver = ui.gameObject; ui.MusicSlider.functionName = "OnMusicChange";
+        ui.SoundSlider.eventReceiver = ui.gameObject; ui.SoundSlider.functionName = "OnSoundChange";
+        ui.Robot.SetActive(true);
+        TitleTouch touch = ui.Robot.AddComponent<TitleTouch>();
+        touch.vertBody = Host.Child(ui.Robot, "Body").transform;
         ui.ButtonGuard.SetActive(false);
         ui.ExitPanel.SetActive(false);
         ui.Store.SetActive(false);
@@ -266,7 +277,7 @@ public static class Scenes
 
     static void Batch(Action a) => Host.Batch(a);
 
-    static T Make<T>(string name, Action<T> setup = null) where T : Component
+    public static T Make<T>(string name, Action<T> setup = null) where T : Component
     {
         T c = null;
         Host.Batch(() => { c = new GameObject(name).AddComponent<T>(); setup?.Invoke(c); });
@@ -311,7 +322,7 @@ public static class Scenes
         if (t == typeof(GameObject)) { go.SetActive(false); return go; }
         if (t == typeof(Transform)) return go.transform;
         Component c = go.AddComponent(t == typeof(UITweener) ? typeof(TweenPosition) : t);
-        if (c is UITweener tw) tw.enabled = false;
+        if (c is UITweener tw) { tw.enabled = false; tw.eventReceiver = owner; }
         return c;
     }
 }

@@ -358,8 +358,9 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 					}
 					
 					//Extra Settings
-					extraCheckbox[0].isChecked = (SecurePrefs.GetInt("displayDamage") == 1) ? true : false ;
-					extraCheckbox[1].isChecked = (SecurePrefs.GetInt("displayEnemyStats") == 1) ? true : false ;	
+					// Both start on before any stage has stored them, as InGame.Starter defaults them.
+					extraCheckbox[0].isChecked = (!SecurePrefs.HasKey("displayDamage") || SecurePrefs.GetInt("displayDamage") == 1) ? true : false ;
+					extraCheckbox[1].isChecked = (!SecurePrefs.HasKey("displayEnemyStats") || SecurePrefs.GetInt("displayEnemyStats") == 1) ? true : false ;	
 					disListID = 5;
 					break;
 

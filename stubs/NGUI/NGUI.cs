@@ -11,6 +11,8 @@ public class IgnoreTimeScale : MonoBehaviour
     float lastRealTime = -1f;
     float delta;
     public float realTimeDelta => delta;
+    /// The real time counts from when the behaviour is enabled.
+    protected void OnEnable() { lastRealTime = -1f; }
     /// The real time since the last call (the game may be paused through Time.timeScale).
     protected float UpdateRealTimeDelta()
     {
@@ -133,7 +135,7 @@ public abstract class UITweener : IgnoreTimeScale
         bool finished = false;
         if (style == Style.Loop) { if (factor > 1f) factor -= 1f; if (factor < 0f) factor += 1f; }
         else if (style == Style.PingPong) { if (factor > 1f) { factor = 2f - factor; direction = -direction; } if (factor < 0f) { factor = -factor; direction = -direction; } }
-        else if (factor >= 1f || factor <= 0f) { factor = Mathf.Clamp01(factor); finished = true; }
+        else if (direction > 0 ? factor >= 1f : factor <= 0f) { factor = Mathf.Clamp01(factor); finished = true; }
         Sample(factor);
         if (finished)
         {

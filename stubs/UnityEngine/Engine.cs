@@ -75,7 +75,8 @@ namespace UnityEngine
         public static bool quitRequested { get; private set; }
         public static void LoadLevel(int index) => Host.pendingLevel = index;
         public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL " + url); }
-        public static void Quit() { PlayerPrefs.Save(); quitRequested = true; }
+        /// Ends the program at the end of the frame (Host.Shutdown); the host loop stops.
+        public static void Quit() => quitRequested = true;
         internal static void Reset()
         {
             loadedLevel = 0; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; openedUrls.Clear(); quitRequested = false;

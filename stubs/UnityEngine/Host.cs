@@ -41,6 +41,18 @@ namespace UnityEngine
             Random.InitState(0);
         }
 
+        /// Quits the program as the engine does: every object is disabled and destroyed (OnDisable,
+        /// OnDestroy), then PlayerPrefs are written to their file.
+        public static void Shutdown()
+        {
+            foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.destroyed).ToList())
+            {
+                Messages.Send(go, "OnApplicationQuit", null, false, SendMessageOptions.DontRequireReceiver);
+                DestroyNow(go);
+            }
+            PlayerPrefs.Save();
+        }
+
         public static void RegisterScene(int index, Action builder) => scenes[index] = builder;
         public static void RegisterResource(string path, Object obj)
         {
@@ -183,6 +195,7 @@ namespace UnityEngine
             finally { inFrame = false; }
             foreach (var d in pendingDestroys.Where(d => d.time <= Time.time).ToList()) { pendingDestroys.Remove(d); DestroyNow(d.obj); }
             objects.RemoveAll(g => g.destroyed);
+            if (Application.quitRequested) Shutdown();
         }
 
         static void RunInvokes(MonoBehaviour mb)
@@ -394,7 +407,7 @@ namespace UnityEngine
                 {
                     GameObject g = t.gameObject;
                     var copy = new GameObject(g.name) { tag = g.tag, layer = g.layer };
-                    copy.activeSelf = g.activeSelf;
+                    copy.selfActive = g.selfActive;
                     m[g] = copy; m[t] = copy.transform;
                     if (t != original.transform) copy.transform.parent = (Transform)m[t.parent];
                     copy.transform.localPosition = t.localPosition;

@@ -78,7 +78,8 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf = true;
+        internal bool selfActive = true;
+        public bool activeSelf => selfActive;
         internal bool keepOnLoad;
         internal bool isAssetRoot;
         public string tag = "Untagged";
@@ -97,17 +98,17 @@ namespace UnityEngine
         }
 
         public bool IsAsset => transform.root.gameObject.isAssetRoot;
-        public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => selfActive && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool active { get => activeInHierarchy; set => SetActive(value); }
         public void SetActive(bool value)
         {
-            if (activeSelf == value) return;
-            activeSelf = value;
+            if (selfActive == value) return;
+            selfActive = value;
             Host.Refresh(this);
         }
         public void SetActiveRecursively(bool state)
         {
-            foreach (Transform t in transform.SelfAndDescendants()) t.gameObject.activeSelf = state;
+            foreach (Transform t in transform.SelfAndDescendants()) t.gameObject.selfActive = state;
             Host.Refresh(this);
         }
 

@@ -15,14 +15,14 @@ public static class World
 
     public static void FirstStart()
     {
-        PlayerPrefs.Clear();
         Host.Reset();
+        PlayerPrefs.Clear();
     }
 
     /// Quits and starts the program again: the world is emptied, the saved prefs read back.
     public static void Restart()
     {
-        PlayerPrefs.Save();
+        Host.Shutdown();
         Host.Reset();
     }
 }
