@@ -188,10 +188,12 @@ public static class Scenes
     public static void Stage()
     {
         Persistent();
+        GameObject rig = new GameObject("CameraRig", typeof(Camera), typeof(OrbitCamera), typeof(CameraSwipe));
+        rig.GetComponent<Camera>().enabled = false;
+        OrbitCamera orbit = rig.GetComponent<OrbitCamera>();
         GameObject camGo = Camera();
-        OrbitCamera orbit = camGo.GetComponent<OrbitCamera>();
-        camGo.AddComponent<CameraSwipe>();
-        CameraFollower follower = camGo.AddComponent<CameraFollower>();
+        camGo.transform.parent = rig.transform;
+        CameraFollower follower = rig.AddComponent<CameraFollower>();
         follower.enabled = false;
 
         var player = new GameObject("Player", typeof(Rigidbody), typeof(SphereCollider), typeof(Animation)) { tag = "Player" };
@@ -201,6 +203,13 @@ public static class Scenes
         GameObject lGun = Host.Child(spine, "L_Gun"), rGun = Host.Child(spine, "R_Gun");
         ball.L_GunAnim = lGun.AddComponent<Animation>();
         ball.R_GunAnim = rGun.AddComponent<Animation>();
+        ball.ballTarget = player.transform; ball.changeTarget = spine.transform;
+        RollABall roll = player.AddComponent<RollABall>();
+        roll.speed = 600; roll.BallSound = new AudioClip("ball", 1f);
+        GameObject look = Host.Child(player, "TransLook", typeof(FPSview));
+        Host.Child(player, "Controls", typeof(TouchController));
+        orbit.target = player.transform;
+        follower.target = player.transform;
 
         Make<Resource>("Resource");
         Make<Enemies>("Enemies", e => { e.enemyData = EnemyTable(); e.mobListRequest = new int[12]; Fill(e, e.gameObject); });
@@ -209,8 +218,8 @@ public static class Scenes
             BallComponents b = g.BallComp;
             b.PlayerGO = player; b.PlayerScript = ball; b.Ball = player.GetComponent<Rigidbody>(); b.BallTransform = player.transform;
             b.BallSpine = spine.transform; b.BallTurret = spine.transform; b.Aim = Host.Child(spine, "Aim").transform;
-            b.Head = Host.Child(spine, "Head"); b.Cam = camGo.GetComponent<Camera>(); b.MainCam = camGo.transform;
-            b.CameraControl = orbit; b.CamSwipe = camGo.GetComponent<CameraSwipe>(); b.ShooterControl = follower;
+            b.Head = Host.Child(spine, "Head"); b.Cam = rig.GetComponent<Camera>(); b.MainCam = camGo.transform;
+            b.CameraControl = orbit; b.CamSwipe = rig.GetComponent<CameraSwipe>(); b.ShooterControl = follower;
             g.ProjComp.L_Gun = lGun; g.ProjComp.R_Gun = rGun;
             GameObject radar = new GameObject("RadarCam", typeof(Camera));
             g.IntactComp.radarCam = radar.GetComponent<Camera>();
@@ -218,6 +227,7 @@ public static class Scenes
             Fill(g.IntactComp.radarCamScript, radar);
             g.IntactComp.radarCamScript.centerTarget = player.transform;
             g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => Fill(r, r.gameObject));
+            g.IntactComp.TransLook = look;
             Fill(g, g.gameObject);
             g.areaParent.SetActive(true);
             g.IntactComp.PauseMenu.SetActive(false);
@@ -236,7 +246,7 @@ public static class Scenes
             Make<Audio>("Audio", a =>
             {
                 a.gameObject.AddComponent<Animation>();
-                a.audioclip = Enumerable.Range(0, 12).Select(i => new AudioClip("clip" + i, 1f)).ToArray();
+                a.audioclip = Enumerable.Range(0, 21).Select(i => new AudioClip("clip" + i, 1f)).ToArray();
                 a.AudioPool = a.audioclip.Select(c => new AudioCache { Name = c.name }).ToArray();
                 Fill(a, a.gameObject);
             });
@@ -271,7 +281,7 @@ public static class Scenes
             return p;
         }).ToArray();
 
-    static GameObject Camera() => new GameObject("Main Camera", typeof(Camera), typeof(OrbitCamera)) { tag = "MainCamera" };
+    static GameObject Camera() => new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 
     // ---------------------------------------------------------------- helpers
 

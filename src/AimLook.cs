@@ -121,8 +121,11 @@ public class AimLook : MonoBehaviour {
 			tapCount[fingerId[Input.GetTouch(i).fingerId]] = Input.GetTouch(i).tapCount;
 		}
 		
-		for(int i=0;i<touchCount;i++)
+		// The slots are kept by finger id, so each touch reads its own finger's slot.
+		for(int t=0;t<touchCount;t++)
 		{
+			int i = Input.GetTouch(t).fingerId;
+			if (i >= maxTouches) continue;
 			switch (touchPhase[i])
 			{
 			case TouchPhase.Began :

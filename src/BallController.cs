@@ -70,7 +70,7 @@ public class BallController : Player {
             InGame.Manager.BallComp.Ball.transform.rotation = Quaternion.Euler(camTmp);
 
             //Shooter
-            var storeNearest = 10;
+            float storeNearest = 10;
             var cols = Physics.OverlapSphere(MyTrans.position, 15);
             foreach (var col in cols) {
                 if (!col || !col.CompareTag("Enemy")) continue;
@@ -79,9 +79,7 @@ public class BallController : Player {
                 var temp = Vector3.Distance(col.transform.position, InGame.Manager.BallComp.Ball.position);
                 if (temp >= storeNearest) continue;
 
-                // The distance is truncated, so an enemy at 7.9 sets the bar to 7 and a later one
-                // at 7.5 no longer qualifies.
-                storeNearest = (int) temp;
+                storeNearest = temp;
                 tar = col.transform;
             }
             if (tar) {

@@ -97,11 +97,12 @@ public class BallRoller : MonoBehaviour {
             }
         }
         {
-            int i = 0;
+            int t = 0;
             int length = touchCount;
-            // This loop reads slots 0..touchCount-1 by index while the first loop filled them by
-            // fingerId, so a lifted finger 0 with finger 1 still down reads finger 0's old phase.
-            for (; i < length; ++i) {
+            // The slots are kept by finger id, so each touch reads its own finger's slot.
+            for (; t < length; ++t) {
+                int i = Input.GetTouch(t).fingerId;
+                if (i >= maxTouches) continue;
                 switch (touchPhase[(i)]) {
                     case TouchPhase.Began: {
                         break;

@@ -259,8 +259,9 @@ namespace UnityEngine
         public bool Play(string animation)
         {
             foreach (AnimationState s in states) s.enabled = false;
+            // As the engine does, Play does not rewind: a state keeps the time it was given.
             AnimationState st = this[animation];
-            st.enabled = true; st.time = 0; st.weight = 1;
+            st.enabled = true; st.weight = 1;
             return true;
         }
         public void CrossFade(string animation) => Play(animation);
@@ -276,7 +277,7 @@ namespace UnityEngine
                 s.time += dt * s.speed;
                 WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip?.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
                 if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
-                if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; }
+                if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; s.time = 0; }
             }
         }
     }

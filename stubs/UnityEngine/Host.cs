@@ -285,6 +285,8 @@ namespace UnityEngine
         /// Contacts are the physics engine's: the host sends them (OnTriggerEnter, OnCollisionEnter, ...).
         public static void SendTrigger(string message, GameObject receiver, Collider other) =>
             Messages.Send(receiver, message, other, true, SendMessageOptions.DontRequireReceiver);
+        public static void SendCollision(string message, GameObject receiver, Collider other) =>
+            Messages.Send(receiver, message, new Collision { collider = other }, true, SendMessageOptions.DontRequireReceiver);
     }
 
     /// Finds and calls the messages that the engine sends by name.

@@ -288,6 +288,7 @@ namespace UnityEngine
             set
             {
                 if (value == parentTransform) return;
+                if (value != null && value.IsChildOf(this)) { Debug.LogError("Cannot parent " + name + " under itself"); return; }
                 Vector3 p = position; Quaternion r = rotation;
                 parentTransform?.children.Remove(this);
                 parentTransform = value;

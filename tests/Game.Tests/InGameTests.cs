@@ -20,7 +20,7 @@ public class InGameTests
         InGame g = InGame.Manager;
         Assert.True(g.isReady);
         Assert.Equal("Titanium: 1000", g.CreditsLabel.text);
-        Assert.Same(Camera.main.GetComponent<OrbitCamera>(), g.BallComp.CameraControl);
+        Assert.Same(Camera.main.transform.parent.GetComponent<OrbitCamera>(), g.BallComp.CameraControl);
         Assert.Equal(Camera.main.transform, g.BallComp.MainCam);
         Assert.Equal(g.IntactComp.radarCam.orthographicSize, g.IntactComp.radarCamScript.camDefSize);
         Assert.True(g.showDamage && g.showEnemStats);

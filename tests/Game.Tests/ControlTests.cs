@@ -1,0 +1,210 @@
+using UnityEngine;
+using Xunit;
+
+public class ControlTests
+{
+    static InGame G => InGame.Manager;
+    static Transform Ball => G.BallComp.BallTransform;
+
+    static void Touch(int finger, TouchPhase phase, float dx, float dy, float x = 800) =>
+        Host.SetTouches(new Touch { fingerId = finger, phase = phase, deltaPosition = new Vector2(dx, dy), position = new Vector2(x, 100) });
+
+    [Fact]
+    public void TiltAndKeysRollTheBallAndTheCameraFollows()
+    {
+        Play.Stage();
+        Vector3 start = Ball.position;
+        Host.SetAcceleration(new Vector3(0.4f, 0, 0));
+        Host.Run(1f);
+        Assert.True((Ball.position - start).magnitude > 0.5f);
+        OrbitCamera cam = G.BallComp.CameraControl;
+        float d = Vector3.Distance(cam.transform.position, Ball.position + new Vector3(0, cam.targetHeight, 0));
+        Assert.InRange(d, cam.minDistance - 0.01f, cam.maxDistance + 0.01f);
+
+        Host.SetAcceleration(Vector3.zero);
+        G.BallComp.Ball.velocity = Vector3.zero;
+        Ball.GetComponent<RollABall>().isKeyboard = true;
+        Host.SetAxis("Vertical", 1);
+        start = Ball.position;
+        Host.Run(0.5f);
+        Vector3 moved = Ball.position - start;
+        Assert.True(Vector3.Dot(moved, cam.transform.forward) > 0);
+        Assert.Equal(1f, Audio.BallSource.pitch, 3);
+    }
+
+    [Fact]
+    public void SwipeOrbitsAndZoomSetsTheDistance()
+    {
+        Play.Stage();
+        OrbitCamera cam = G.BallComp.CameraControl;
+        float x = cam.xDeg;
+        Touch(0, TouchPhase.Moved, 12, 0);
+        Host.Step(2);
+        Assert.Equal(x + 24, cam.xDeg, 3);
+
+        G.OnZoom(0.5f);
+        Assert.Equal(cam.minDistance + 0.5f * G.IntactComp.distMult, cam.maxDistance, 3);
+    }
+
+    [Fact]
+    public void FallenBallReturnsToTheCheckpoint()
+    {
+        Play.Stage();
+        GameObject marker = new GameObject("Checkpoint");
+        marker.transform.position = new Vector3(10, 1, 0);
+        var trigger = new GameObject("Trigger", typeof(SetPlayerSpawn)).GetComponent<SetPlayerSpawn>();
+        trigger.respawnPoint = marker.transform;
+        trigger.OnTriggerEnter();
+        Assert.Same(marker.transform, G.GameComp.playerSpawnPoint);
+
+        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
+        area.ActivateCheckpoint();
+        Assert.Same(area.respawnPoint, G.GameComp.playerSpawnPoint);
+
+        Ball.position = new Vector3(3, -50, 3);
+        G.BallComp.Ball.velocity = new Vector3(0, -20, 0);
+        var border = new GameObject("Border", typeof(BorderCollider), typeof(BoxCollider));
+        Host.SendCollision("OnCollisionEnter", border, Ball.GetComponent<Collider>());
+        Assert.Equal(area.respawnPoint.position, Ball.position);
+        Assert.Equal(Vector3.zero, G.BallComp.Ball.velocity);
+    }
+
+    [Fact]
+    public void TouchRollerDrivesTheRollingRig()
+    {
+        Play.Stage();
+        GameObject rig = new GameObject("Rig", typeof(CharacterController), typeof(SphereCollider));
+        BallMove move = null;
+        Host.Batch(() =>
+        {
+            move = rig.AddComponent<BallMove>();
+            move.target = Host.Child(rig, "BallMesh").transform;
+            var roller = new GameObject("Roller").AddComponent<BallRoller>();
+            roller.target = move;
+        });
+        Host.SetAcceleration(new Vector3(0, -0.5f, 0));
+        Touch(0, TouchPhase.Moved, 0.5f, 0);
+        Host.Run(0.5f);
+        Assert.Equal(new Vector2(0.5f, 0), move.deltaPos);
+        Assert.Equal(new Vector2(0.5f, 0), move.deltaRot);
+        Assert.NotEqual(0f, rig.transform.eulerAngles.y);
+        Assert.True(new Vector3(rig.transform.position.x, 0, rig.transform.position.z).magnitude > 0.5f);
+
+        var walker = new GameObject("Walker", typeof(CharacterController), typeof(Move));
+        Host.SetAxis("Vertical", 1);
+        Host.Run(0.5f);
+        Assert.True(walker.transform.position.z > 1f);
+    }
+
+    [Fact]
+    public void FingerSlotsFollowTheirFingers()
+    {
+        Play.Stage();
+        var rig = new GameObject("Rig", typeof(CharacterController), typeof(SphereCollider));
+        BallMove move = null;
+        Host.Batch(() =>
+        {
+            move = rig.AddComponent<BallMove>();
+            move.target = rig.transform;
+            new GameObject("Roller").AddComponent<BallRoller>().target = move;
+        });
+        var aim = new GameObject("Aim").AddComponent<AimLook>();
+        Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, deltaPosition = new Vector2(5, 0), position = new Vector2(800, 0) },
+                        new Touch { fingerId = 1, phase = TouchPhase.Moved, deltaPosition = new Vector2(5, 0), position = new Vector2(800, 0) });
+        Host.Step(2);
+        // Finger 0 lifts; finger 1 goes on moving.
+        Touch(0, TouchPhase.Ended, 0, 0);
+        Host.Step(1);
+        Touch(1, TouchPhase.Moved, 7, 0);
+        Host.Step(1);
+        Assert.Equal(new Vector2(7, 0), move.deltaRot);
+        float yaw = aim.transform.localEulerAngles.y;
+        Host.Step(1);
+        Assert.NotEqual(yaw, aim.transform.localEulerAngles.y);
+    }
+
+    [Fact]
+    public void BallTurnsIntoTheRobotFacingTheNearestEnemyAndBack()
+    {
+        Play.Stage();
+        Item.Manager.selectedWeapon = -1;
+        Vector3 p = Ball.position;
+        Enemy("Far", p + new Vector3(7.9f, 0, 0));
+        Enemy("Near", p + new Vector3(0, 0, 7.5f));
+
+        G.Xform();
+        Assert.Equal(115, G.IntactComp.ballSprite.alpha);
+        Host.Run(2f);
+        Assert.Empty(Host.Errors);
+        Assert.True(G.GameComp.BattleMode);
+        Assert.Equal(0f, G.BallComp.Ball.transform.eulerAngles.y, 1);
+        Assert.False(G.BallComp.CameraControl.enabled);
+        Assert.True(G.BallComp.ShooterControl.enabled);
+        Assert.False(Ball.GetComponent<RollABall>().enabled);
+        Assert.True(Ball.GetComponentInChildren<FPSview>().enabled);
+        Assert.Same(G.BallComp.BallSpine, G.BallComp.MainCam.parent);
+
+        G.Ballform();
+        Assert.Equal(255, G.IntactComp.ballSprite.alpha);
+        Host.Run(2f);
+        Assert.False(G.GameComp.BattleMode);
+        Assert.True(G.BallComp.CameraControl.enabled);
+        Assert.True(Ball.GetComponent<RollABall>().enabled);
+        Assert.Same(G.BallComp.ballTarget(), G.BallComp.CameraControl.target);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void NoFormSwitchWhilePaused()
+    {
+        Play.Stage();
+        G.isPaused = true;
+        G.Xform();
+        Host.Run(2f);
+        Assert.False(G.GameComp.BattleMode);
+    }
+
+    [Fact]
+    public void LookDeltasGoToTheViewByControlScheme()
+    {
+        Play.Stage();
+        G.Xform();
+        Host.Run(2f);
+        FPSview view = Ball.GetComponentInChildren<FPSview>();
+        TouchController touch = Ball.GetComponentInChildren<TouchController>();
+
+        Touch(0, TouchPhase.Moved, 4, 2);
+        Host.Step(1);
+        Assert.Equal(new Vector2(4, 2), view.passedPos);
+        Touch(0, TouchPhase.Ended, 0, 0);
+        Host.Step(1);
+        Assert.False(view.isMoving);
+
+        // Tilt look (scheme 2) and the look limit on the spine.
+        SecurePrefs.SetInt("currControl", 2);
+        touch.Start();
+        Host.SetTouches();
+        Host.SetAcceleration(new Vector3(0, -3, 0));
+        Host.Step(30);
+        Assert.Equal(new Vector2(3, 0), view.passedPos);
+        Host.SetAcceleration(new Vector3(-9, 0, 0));
+        Host.Step(30);
+        Assert.InRange(G.BallComp.BallSpine.localRotation.x, view.upVerLimit - 0.05f, view.downVerLimit + 0.05f);
+    }
+
+    static void Enemy(string name, Vector3 at)
+    {
+        GameObject e = null;
+        Host.Batch(() =>
+        {
+            e = new GameObject(name, typeof(SphereCollider)) { tag = "Enemy" };
+            e.AddComponent<EnemyCharController>().enabled = false;
+        });
+        e.transform.position = at;
+    }
+}
+
+static class BallExtensions
+{
+    public static Transform ballTarget(this BallComponents b) => b.PlayerScript.ballTarget;
+}
