@@ -46,3 +46,49 @@ public class InGameTests
         Assert.Contains(cache.UseSource(), sources);
     }
 }
+
+public class AudioTests
+{
+    [Fact]
+    public void MusicFollowsTheSceneAndTheStageState()
+    {
+        Play.Title();
+        Audio a = Audio.Manager;
+        Assert.Same(a.audioclip[0], Audio.defaultEmitter.clip);
+        Assert.True(Audio.defaultEmitter.isPlaying);
+
+        Game.Manager.LoadScene(1);
+        Host.RunUntil(() => InGame.Manager && InGame.Manager.isReady);
+        Host.Step(2);
+        Assert.Same(a.audioclip[3], Audio.defaultEmitter.clip);
+        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
+        area.BlockPaths();
+        Assert.Same(a.audioclip[4], Audio.defaultEmitter.clip);
+        area.UnBlockPaths();
+        Assert.Same(a.audioclip[3], Audio.defaultEmitter.clip);
+        a.PlayWin();
+        Assert.True(a.hasWon);
+        Assert.Same(a.audioclip[10], Audio.defaultEmitter.clip);
+        Assert.Same(InGame.Manager.BallComp.PlayerGO.GetComponent<RollABall>().BallSound, Audio.BallSource.clip);
+    }
+
+    [Fact]
+    public void MusicComponentAndRobotSoundsPlayTheirClips()
+    {
+        Play.Title();
+        var clip = new AudioClip("theme", 2f);
+        Scenes.Make<MusicComponent>("Music", m => m.clip = clip);
+        Host.Step(1);
+        Assert.Same(clip, Audio.defaultEmitter.clip);
+        Assert.True(Audio.defaultEmitter.loop);
+
+        Host.RegisterResource("Sounds/Gun", new AudioClip("Gun", 0.3f));
+        var robot = Scenes.Make<RobotSoundBehavior>("Robot", r => r.audioclip = Audio.Manager.audioclip);
+        robot.ChangeGun("Sounds/Gun");
+        robot.GunFireSound();
+        AudioSource shared = Audio.Manager.GetComponents<AudioSource>().First(s => s.clip != null && s.clip.name == "Gun");
+        Assert.True(shared.isPlaying);
+        robot.LevelUp();
+        Assert.Same(Audio.Manager.audioclip[4], shared.clip);
+    }
+}
