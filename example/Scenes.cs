@@ -45,7 +45,7 @@ public static class Scenes
         Sheet("Multi Missile", "MultipleMissile", WeaponType.Missile, 4, 1200, 25, false),
         Sheet("Armor", "Armor", WeaponType.None, 1, 200, 0, false, maxHealth: 20),
         Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20),
-    };
+    }.Concat(Enumerable.Range(9, 31).Select(i => Sheet("Model " + i, WeaponModels[i % 7], (WeaponType)(i % 4), 1 + i % 25, 100 * i, 5 + i, false))).ToList();
 
     static ItemSheet Sheet(string name, string model, WeaponType type, int level, float price, float damage, bool unlocked, float maxHealth = 0, float maxShield = 0) =>
         new ItemSheet
@@ -58,7 +58,7 @@ public static class Scenes
     public static List<MissionSheet> Missions()
     {
         var list = new List<MissionSheet>();
-        for (int m = 0; m < 3; m++)
+        for (int m = 0; m < 20; m++)
         {
             var sheet = new MissionSheet { Name = "Mission " + (m + 1), BossName = "Boss", BossSprite = "boss", BossHint = "hint", unlocked = m == 0, state = m == 0 ? MissionState.Unlock : MissionState.Lock };
             for (int s = 0; s < 5; s++)
@@ -76,7 +76,7 @@ public static class Scenes
     public static List<MissionMaps> Maps()
     {
         var list = new List<MissionMaps>();
-        for (int m = 0; m < 3; m++)
+        for (int m = 0; m < 20; m++)
         {
             var mm = new MissionMaps { mapName = "Sector " + (m + 1) };
             for (int s = 0; s < 5; s++) mm.mapList.Add(new MapList { stageName = "Stage " + (s + 1), mapOrientation = MapOrientation.Right, mapSequence = new MapSequence() });
@@ -103,7 +103,7 @@ public static class Scenes
         GameObject element = Host.Prefab("Item", typeof(ItemElement));
         Batch(() => Fill(element.GetComponent<ItemElement>(), element));
         var button = Host.Child(element, "Button", typeof(UIButtonEvent), typeof(BoxCollider)).GetComponent<UIButtonEvent>();
-        button.targets = new[] { new UIButtonEvent.Target { functionName = "Buy" } };
+        button.targets = new[] { new UIButtonEvent.Target { target = element, functionName = "Buy" } };
         element.GetComponent<ItemElement>().button = button;
         Host.RegisterResource("ItemElements/Item", element);
 
@@ -175,8 +175,16 @@ public static class Scenes
 
         Make<Upgrades>("Upgrades", u =>
         {
-            u.packages = Enumerable.Range(0, 22).Select(i => new ItemPackage { Name = "Package " + i, titaniumCost = 100 * (i + 1), price = 0.99f, titaniumAmount = 1000 }).ToArray();
+            // 0-2 packages and 8-21 bundles are paid in titanium; 3-7 are titanium packs for money.
+            u.packages = Enumerable.Range(0, 22).Select(i => i >= 3 && i <= 7
+                ? new ItemPackage { Name = "Titanium Pack " + i, price = 0.99f * i, titaniumAmount = 1000 * i }
+                : new ItemPackage { Name = "Package " + i, titaniumCost = 100 * (i + 1) }).ToArray();
             Fill(u, u.gameObject, 6);
+            foreach (GameObject b in u.buyButton)
+            {
+                b.AddComponent<BoxCollider>();
+                Host.Child(b, "Sprite (btn_Buy)", typeof(UISprite));
+            }
         });
         Make<Warpedia>("Warpedia", w => Fill(w, w.gameObject, 9));
         InventoryManager();
@@ -263,8 +271,15 @@ public static class Scenes
             item.lists = Enumerable.Range(0, 5).Select(i => new GameObject("Grid" + i, typeof(UIGrid)).GetComponent<UIGrid>()).ToList();
             item.Slot = Slots(item, "Slot", 3, SlotType.Weapon);
             item.Upgrades = Slots(item, "Upgrade", 2, SlotType.Upgrade);
-            item.InvSlot = Slots(item, "InvSlot", 6, SlotType.None, 3);
+            item.InvSlot = Slots(item, "InvSlot", 27, SlotType.None, 3);
+            for (int i = 9; i < 27; i++) item.InvSlot[i].locked = i != 18;
             item.buttonIcon = item.Slot.Select(p => p.icon).ToArray();
+            item.InventoryModel = Host.Child(item.gameObject, "Inventory-Model");
+            item.InventoryModel.AddComponent<WeaponSlot>().weapons = item.item.Select(s => Host.Child(item.InventoryModel, s.modelName)).ToArray();
+            item.InventoryModel.SetActive(false);
+            item.Warning = Host.Child(item.gameObject, "Warning", typeof(ItemWarning)).GetComponent<ItemWarning>();
+            Fill(item.Warning, item.Warning.gameObject);
+            item.Warning.gameObject.SetActive(false);
             Fill(item, item.gameObject, 5);
             item.Inventory.SetActive(false);
             item.PopUp.SetActive(false);

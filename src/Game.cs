@@ -31,7 +31,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// One item index per slot (the three quick slots, then the inventory's); -1 is an empty slot.
     /// </summary>
-    public int[] slots = { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };
+    public int[] slots = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(-1, 30));
     public int selectedweapon = -1;
     public int exp;
     public int expGoal;

@@ -406,11 +406,21 @@ public class Item : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Always returns false.
+	/// Puts a picked-up item into the first free unlocked inventory slot and keeps it in
+	/// Game.Manager.slots; isFull is set once no free unlocked slot is left. False when full.
 	/// </summary>
 	public bool StoreItem(int index, int level){
 		bool s = false;
-		
+		isFull = true;
+		for (int i = 0; i < InvSlot.Length; i++)
+		{
+			if (InvSlot[i].locked || InvSlot[i].isOccupied) continue;
+			if (s) { isFull = false; break; }
+			InvSlot[i].StoreItem(index, null);
+			InvSlot[i].level = level;
+			Game.Manager.StoreWeapon(InvSlot[i].SlotNum, index);
+			s = true;
+		}
 		return s;
 	}
 	
@@ -432,8 +442,16 @@ public class Item : MonoBehaviour {
 		currentSlot = invslot;
 		
 	}
+	/// <summary>
+	/// Sells the item shown in the detail for its price and empties its inventory slot.
+	/// </summary>
 	public void SellItem(){
-		
+		Game.Manager.AddCredits((int)item[currentItem].price);
+		Game.Manager.StoreWeapon(currentSlot.SlotNum, -1);
+		currentSlot.EmptySlot();
+		isFull = false;
+		UpdateTitaniumUI();
+		CloseDetail();
 	}
 	public void CloseDetail(){
         ItemDetail.SetActiveRecursively(false);

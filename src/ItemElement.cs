@@ -117,7 +117,7 @@ public class ItemElement : MonoBehaviour
             for (int a = 0; a < Item.Manager.Upgrades.Length; a++)
                 if (Item.Manager.item[i].equipped)
                 {
-                    if (!Item.Manager.Upgrades[a].isOccupied && Item.Manager.Upgrades[a].isOccupied)
+                    if (Item.Manager.Upgrades[a].isOccupied)
                         if (Item.Manager.Upgrades[a].index == i)
                         {
                             Item.Manager.Upgrades[a].StoreItem(i, gameObject);

@@ -111,9 +111,12 @@ public class ItemPlacement: IgnoreTimeScale
 
     }
 
+    /// <summary>
+    /// A click on an inventory slot holding an item opens its detail.
+    /// </summary>
     public virtual void OnClick()
     {
-                
+        if (slotType == SlotType.None && index > -1) Item.Manager.OnItemDetail(index, this);
     }
     public virtual void OnPress(bool pressed)
     {

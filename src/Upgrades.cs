@@ -735,7 +735,7 @@ public class Upgrades : MonoBehaviour {
 		for(int i = 0; i < Mission.Manager.missions.Count; i++){
 			// Indexes 3 to 9. The same ranges as MissionBundle apply, and missions before index 3
 			// are never touched here.
-			if(i > 2 && i < 10){ //xml index
+			if(i > 2 && i < 10 && Mission.Manager.missions[i].state == MissionState.Lock){ //xml index
 				Mission.Manager.missions[i].state = MissionState.Unlock;
 				SecurePrefs.SetInt("Mission" + i, (int) Mission.Manager.missions[i].state);
 			}
@@ -765,7 +765,7 @@ public class Upgrades : MonoBehaviour {
 		for(int i = 0; i < Mission.Manager.missions.Count; i++){
 			// The range starts at 5 rather than 3, so indexes 3 and 4 are not unlocked by this
 			// package.
-			if(i > 4 && i < 15){ //xml index
+			if(i > 4 && i < 15 && Mission.Manager.missions[i].state == MissionState.Lock){ //xml index
 				Mission.Manager.missions[i].state = MissionState.Unlock;
 				SecurePrefs.SetInt("Mission" + i, (int) Mission.Manager.missions[i].state);
 			}
@@ -791,6 +791,7 @@ public class Upgrades : MonoBehaviour {
 		
 		//unlocks all missions
 		for(int i = 0; i < Mission.Manager.missions.Count; i++){
+			if (Mission.Manager.missions[i].state != MissionState.Lock) continue;
 			Mission.Manager.missions[i].state = MissionState.Unlock;
 			SecurePrefs.SetInt("Mission" + i, (int) Mission.Manager.missions[i].state);
 		}

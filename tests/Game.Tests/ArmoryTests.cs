@@ -1,0 +1,147 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ArmoryTests
+{
+    static Item I => Item.Manager;
+    static readonly int[] GridOfType = { 2, 0, 1, 3 };
+    /// The element of item i, on the armory's page for its type.
+    static ItemElement Element(int i)
+    {
+        if (!I.Inventory.activeSelf) I.OpenInventory();
+        WeaponType t = I.item[i].type;
+        I.ChangeList(t == WeaponType.None ? 4 : GridOfType[(int)t]);
+        return I.lists.SelectMany(g => g.GetComponentsInChildren<ItemElement>(true)).First(e => e.index == i);
+    }
+    static void Click(ItemElement e) { e.button.gameObject.SendMessage("OnClick"); Host.Step(2); }
+
+    static void Tap(ItemPlacement slot, float seconds)
+    {
+        slot.OnPress(true);
+        Host.Run(seconds);
+        slot.OnPress(false);
+        Host.Step(2);
+    }
+
+    [Fact]
+    public void ArmoryListsTheCatalogueAndBuysWithTitanium()
+    {
+        Play.Title();
+        Assert.Equal(I.item.Count(s => s.type == WeaponType.Cannon), I.lists[2].transform.childCount);
+        Assert.Equal(I.item.Count(s => s.type == WeaponType.None), I.lists[4].transform.childCount);
+
+        Click(Element(4));
+        Assert.Equal(700, Game.Manager.credits);
+        Assert.True(I.item[4].unlocked);
+        Assert.Equal("Successful transaction", I.PopUpMessage.text);
+        Assert.Equal("Equip", Element(4).Price.text);
+
+        Click(Element(6));
+        Assert.Equal("NOT ENOUGH TITANIUM.", I.PopUpMessage.text);
+        Assert.Equal(700, Game.Manager.credits);
+        Assert.False(I.item[6].unlocked);
+
+        Play.Title(firstStart: false);
+        Assert.True(I.item[4].unlocked);
+        Assert.Equal(700, Game.Manager.credits);
+    }
+
+    [Fact]
+    public void RankLocksItemsAboveThePlayerLevel()
+    {
+        Play.Title();
+        ItemElement e = Element(3);
+        Assert.True(e.LockedGO.activeSelf);
+        Assert.False(e.UnLockedGO.activeSelf);
+        Assert.Equal("Rank 3", e.Rank.text);
+        Game.Manager.GainExp(Game.Manager.expGoal);
+        Game.Manager.GainExp(Game.Manager.expGoal);
+        e.SetInfo(3);
+        Assert.False(e.LockedGO.activeSelf);
+    }
+
+    [Fact]
+    public void EquippingPutsAWeaponInOneSlotAndTheSlotSelectsIt()
+    {
+        Play.Title();
+        Click(Element(0));
+        Click(Element(2));
+        Assert.Equal(new[] { 0, 2, -1 }, Game.Manager.slots.Take(3));
+        Assert.Equal("Equipped", Element(0).Price.text);
+        // Equipping again keeps it in the slot that holds it.
+        Click(Element(0));
+        Assert.Equal(new[] { 0, 2, -1 }, Game.Manager.slots.Take(3));
+
+        Tap(I.Slot[0], 0.005f);
+        Assert.Equal(0, I.selectedWeapon);
+        Assert.Equal(0, Game.Manager.selectedweapon);
+        Assert.True(I.InventoryModel.GetComponent<WeaponSlot>().weapons[0].activeSelf);
+        Assert.False(I.InventoryModel.GetComponent<WeaponSlot>().weapons[2].activeSelf);
+
+        Tap(I.Slot[1], 0.2f);
+        Assert.True(I.Slot[1].removeButton.activeSelf);
+        I.Slot[1].UnEquip();
+        Assert.Equal(-1, Game.Manager.slots[1]);
+        Assert.False(I.Slot[1].isOccupied);
+        Assert.False(I.item[2].equipped);
+
+        Play.Title(firstStart: false);
+        Assert.Equal(0, Game.Manager.slots[0]);
+        Assert.Equal(0, I.Slot[0].index);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void UpgradesAddTheirBonusToTheDisplayedStats()
+    {
+        Play.Title();
+        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        Click(Element(7));
+        Assert.True(I.item[7].unlocked);
+        Click(Element(7));
+        Assert.True(I.Upgrades[0].isOccupied);
+        Assert.Equal(120, Game.Manager.maxHealthDisplay);
+        Assert.Equal("120", ui.nguiStats[1].text);
+        // Tapping the equipped upgrade again stores it in the slot that holds it.
+        I.Upgrades[0].icon.spriteName = "";
+        Click(Element(7));
+        Assert.Equal("Armor", I.Upgrades[0].icon.spriteName);
+        Assert.False(I.Upgrades[1].isOccupied);
+
+        var warning = I.Warning;
+        warning.OnWarning(I.Upgrades[0].gameObject, "UnEquip", "Remove?");
+        Assert.True(warning.gameObject.activeSelf);
+        warning.UnEquip();
+        Assert.False(I.Upgrades[0].isOccupied);
+        Assert.Equal("", warning.message.text);
+        Assert.False(warning.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PickedUpWeaponsFillTheInventoryAndSell()
+    {
+        Play.Stage();
+        Assert.True(I.StoreItem(5, 2));
+        ItemPlacement slot = I.InvSlot[0];
+        Assert.Equal(5, slot.index);
+        Assert.Equal(5, Game.Manager.slots[slot.SlotNum]);
+
+        slot.OnClick();
+        Assert.True(I.ItemDetail.activeSelf);
+        Assert.Equal(I.item[5].Name, I.ItemLabels[0].text);
+        int credits = Game.Manager.credits;
+        I.SellItem();
+        Assert.Equal(credits + (int)I.item[5].price, Game.Manager.credits);
+        Assert.Equal(-1, slot.index);
+        Assert.False(I.ItemDetail.activeSelf);
+
+        // 9 open slots and slot 18: ten picks fill it.
+        for (int i = 0; i < 10; i++) Assert.True(I.StoreItem(1, 1));
+        Assert.True(I.isFull);
+        Assert.False(I.StoreItem(1, 1));
+        I.UnlockTab(1);
+        Assert.True(I.StoreItem(1, 1));
+        Assert.False(I.isFull);
+    }
+}
