@@ -186,7 +186,20 @@ public static class Scenes
                 Host.Child(b, "Sprite (btn_Buy)", typeof(UISprite));
             }
         });
-        Make<Warpedia>("Warpedia", w => Fill(w, w.gameObject, 9));
+        Make<Warpedia>("Warpedia", w =>
+        {
+            WarpediaEntry[] Entries(string kind) => Enumerable.Range(0, 2).Select(i => new WarpediaEntry { Name = kind + " " + i, spriteName = kind + i, description = "", otherDescription = kind + "Info" }).ToArray();
+            w.beamGun = Entries("Beam"); w.machineGun = Entries("MachineGun"); w.cannon = Entries("Cannon"); w.missile = Entries("Missile");
+            w.enemies = Entries("Enemy"); w.locations = Entries("Location");
+            GameObject template = Host.Prefab("WarpediaItem", typeof(WarpediaItem), typeof(UIPanel));
+            var wi = template.GetComponent<WarpediaItem>();
+            Batch(() => Fill(wi, template));
+            wi.button.targets = new[] { new UIButtonEvent.Target() };
+            w.EntryTemplate = template;
+            Fill(w, w.gameObject, 9);
+            w.beamGrid.transform.parent = w.pages[5].transform; w.machineGrid.transform.parent = w.pages[6].transform;
+            w.cannonGrid.transform.parent = w.pages[7].transform; w.missileGrid.transform.parent = w.pages[8].transform;
+        });
         InventoryManager();
         new GameObject("MunerisInitializer", typeof(MunerisInitializer));
     }
@@ -260,7 +273,14 @@ public static class Scenes
             });
         }
         if (!Map.Manager) Make<Map>("Map", m => m.missionMaps = Maps());
-        if (!Mission.Manager) Make<Mission>("Mission", m => { m.missions = Missions(); Fill(m, m.gameObject, 5); });
+        if (!Mission.Manager) Make<Mission>("Mission", m =>
+        {
+            m.missions = Missions();
+            m.stars = Enumerable.Range(0, 5).Select(i => new Star { stars = Enumerable.Range(0, 3).Select(j => Host.Child(m.gameObject, "Star" + i + j, typeof(UISprite)).GetComponent<UISprite>()).ToArray() }).ToArray();
+            Fill(m, m.gameObject, 5);
+            m.Boss.AddComponent<UISprite>();
+            m.mapDrag.minBounds = new Vector3(-2000, 0, 0); m.mapDrag.maxBounds = new Vector3(0, 0, 0);
+        });
     }
 
     static void InventoryManager()

@@ -594,6 +594,8 @@ public class Mission : MonoBehaviour
 		Audio.Manager.PlayWin();
 
 		missions[mID].stages[sID].Status = StageStatus.completed;
+		// Each completion rates the stage one more star.
+		missions[mID].stages[sID].AddStar(1);
 
 		// Mission 20, stage 5 is the final stage. Completing it marks the mission Done and opens
 		// no further stage.
@@ -943,8 +945,14 @@ public class Mission : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Steps the map one page in direction i (-1 back, 1 on), as Move scrolls it continuously.
+	/// </summary>
 	public virtual void Nav(int i)
 	{
+		page += i;
+		mapDrag.MoveAbsolute(Vector3.right * i);
+		mapDrag.RestrictWithinBounds(true);
 	}
 
 	public virtual void AnimateIn()

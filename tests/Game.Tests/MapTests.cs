@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MapTests
+{
+    static Warpedia W => Warpedia.Manager;
+    static Mission M => Mission.Manager;
+
+    static void Escape(float seconds = 0.05f) { Host.PressKey(KeyCode.Escape); Host.Run(seconds); }
+
+    [Fact]
+    public void WarpediaShowsWeaponStatsAndStepsBack()
+    {
+        Play.Title();
+        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        ui.OnWarpedia();
+        W.OnPage(5);
+        Assert.True(W.pages[5].activeSelf && !W.pages[0].activeSelf);
+        WarpediaItem[] entries = W.beamGrid.GetComponentsInChildren<WarpediaItem>();
+        Assert.Equal(2, entries.Length);
+        Assert.Equal("Beam 1", entries[1].Name.text);
+        Assert.Contains("Min Damage[-]space" + Item.Manager.item[21].damage, W.beamGun[1].description);
+
+        entries[1].button.gameObject.SendMessage("OnClick");
+        Assert.True(W.beamDescription.activeSelf);
+        Assert.Equal("Beam 1", W.beamdLabel[0].text);
+        Assert.Equal(W.beamGun[1].description, W.beamdLabel[2].text);
+
+        Escape();
+        Assert.True(W.pages[5].activeSelf && !W.beamDescription.activeSelf);
+        Escape();
+        Assert.True(W.pages[0].activeSelf);
+        Escape(0.3f);
+        Assert.False(W.pages[0].activeSelf);
+        Assert.Equal(UIState.title, ui.uiState);
+        Assert.Empty(Host.Errors);
+    }
+
+    static MissionObject Marker(int index)
+    {
+        MissionObject o = null;
+        Host.Batch(() =>
+        {
+            GameObject go = Host.Child(M.Map, "Mission" + index, typeof(MissionObject));
+            o = go.GetComponent<MissionObject>();
+            Scenes.Fill(o, go);
+            o.parent = M.Map;
+            o.missionIndex = index;
+        });
+        return o;
+    }
+
+    [Fact]
+    public void MapShowsMissionStatesAndOpensUnlockedStages()
+    {
+        Play.Title();
+        SecurePrefs.SetInt("Mission2", (int)MissionState.Done);
+        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        ui.AccessGalaxyMap();
+        MissionObject m0 = Marker(0), m1 = Marker(1), m2 = Marker(2);
+        Assert.False(m0.lockSprite.gameObject.activeSelf);
+        Assert.True(m1.lockSprite.gameObject.activeSelf);
+        Assert.True(m2.doneSprite.gameObject.activeSelf);
+        Assert.Equal(Color.green, m2.arrowSprite.color);
+
+        m1.OnMission();
+        Assert.False(M.MissionList.activeSelf);
+        m0.OnMission();
+        Assert.True(M.MissionList.activeSelf);
+        Assert.Equal("01", M.missionNo.text);
+        Assert.Equal("unlocked", M.MStatSprite[0].spriteName);
+        Assert.Equal("locked", M.MStatSprite[1].spriteName);
+
+        var select = Scenes.Make<MissionSelect>("Stage1", s => s.stageIndex = 1);
+        select.OnClick();
+        Host.Run(0.5f);
+        Assert.False(M.MissionDialog.activeSelf);
+        select.stageIndex = 0;
+        select.OnClick();
+        Host.Run(0.5f);
+        Assert.True(M.MissionDialog.activeSelf);
+        Assert.Equal("Play Tutorial.", M.DetailsLabel.text);
+
+        M.StartMission();
+        Assert.True(Game.Manager.isTutorial);
+        Assert.True(Host.RunUntil(() => Application.loadedLevel == 2 && !Game.Manager.isLoading, 300));
+    }
+
+    [Fact]
+    public void StagesBeyondTheTutorialLoadTheStageScene()
+    {
+        Play.Title();
+        M.missions[1].stages[0].Status = StageStatus.completed;
+        M.missions[1].stages[0].stars = 2;
+        M.SetMission(1);
+        Assert.Equal(Color.white, M.stars[0].stars[1].color);
+        Assert.Equal(Color.gray, M.stars[0].stars[2].color);
+        M.SetStage(1);
+        Host.Run(0.5f);
+        Assert.Equal(0, Application.loadedLevel);
+        M.SetStage(0);
+        Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && !Game.Manager.isLoading, 300));
+        Assert.Equal(1, Mission.mission());
+    }
+
+    [Fact]
+    public void MapScrollsAndEscapeCloses()
+    {
+        Play.Title();
+        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        ui.AccessGalaxyMap();
+        Host.Step(2);
+        Transform map = M.mapDrag.transform;
+        M.Move(-300);
+        Host.Run(1f);
+        M.Stop();
+        Assert.InRange(map.localPosition.x, -310f, -290f);
+        M.Nav(-1);
+        Assert.Equal(-1, M.page);
+        Assert.InRange(map.localPosition.x, -312f, -290f);
+        M.Move(3000);
+        Host.Run(1f);
+        Assert.Equal(0f, map.localPosition.x);
+
+        Escape(0.3f);
+        Assert.False(M.Map.activeSelf);
+        Assert.Equal(UIState.title, ui.uiState);
+    }
+
+    [Fact]
+    public void StageStatesAreSavedAndComeBack()
+    {
+        Play.Title();
+        M.missions[0].stages[1].Status = StageStatus.completed;
+        M.missions[3].unlocked = true;
+        M.SaveMissionState();
+        Play.Title(firstStart: false);
+        Assert.Equal(StageStatus.completed, M.missions[0].stages[1].Status);
+        Assert.True(M.missions[3].unlocked);
+        Assert.False(M.missions[4].unlocked);
+    }
+}
