@@ -45,7 +45,8 @@ public static class Scenes
         Sheet("Multi Missile", "MultipleMissile", WeaponType.Missile, 4, 1200, 25, false),
         Sheet("Armor", "Armor", WeaponType.None, 1, 200, 0, false, maxHealth: 20),
         Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20),
-    }.Concat(Enumerable.Range(9, 31).Select(i => Sheet("Model " + i, WeaponModels[i % 7], (WeaponType)(i % 4), 1 + i % 25, 100 * i, 5 + i, false))).ToList();
+        Sheet("Rain Launcher", "MissileLauncher1", WeaponType.Missile, 3, 900, 15, false),
+    }.Concat(Enumerable.Range(10, 30).Select(i => Sheet("Model " + i, WeaponModels[i % 7], (WeaponType)(i % 4), 1 + i % 25, 100 * i, 5 + i, false))).ToList();
 
     static ItemSheet Sheet(string name, string model, WeaponType type, int level, float price, float damage, bool unlocked, float maxHealth = 0, float maxShield = 0) =>
         new ItemSheet
@@ -85,6 +86,7 @@ public static class Scenes
         return list;
     }
 
+    public static readonly string[] EnemyTypes = { "EnemyCharController", "EnemyCharController", "EnemyCharController", "EnemyCharController", "DroneController", "MinionController", "AssassinController", "BruteController", "EnemyCharController", "MechBossController", "EnemyCharController", "DestroyerController" };
     public static readonly string[] EnemyNames = { "SpiderMineTiny", "SpiderMineSmall", "SpiderMineMedium", "SpiderMineLarge", "Drone", "Minion", "Assassin", "Brute", "SpiderBoss", "MechBoss", "TurretBoss", "Destroyer" };
 
     public static List<EnemyData> EnemyTable() =>
@@ -115,23 +117,46 @@ public static class Scenes
         foreach (string model in WeaponModels)
         {
             Type t = typeof(Game).Assembly.GetType(model);
-            GameObject w = Host.Prefab(model, t, typeof(Animation));
+            GameObject w = Host.Prefab(model, t, typeof(Animation), typeof(LineRenderer));
             var wc = (WeaponController)w.GetComponent(t);
-            wc.HitEffect = "Sparks"; wc.BulletName = "Bullet-Normal";
+            wc.HitEffect = "Sparks";
+            wc.BulletName = model == "Cannon" ? "CannonBall" : model.Contains("Missile") ? "NormalMissile" : "Bullet-Normal";
             Batch(() => Fill(wc, w));
+            if (wc is MultipleLazer ml) { ml.laserColor = new[] { Color.red, Color.green, Color.blue }; ml.textureScale = new[] { new Vector2(1, 2), new Vector2(1, 2), new Vector2(1, 2) }; }
             Host.RegisterResource("Weapons/" + model, w);
+        }
+        foreach (string p in new[] { "CannonBall", "NormalMissile", "SmallMissile", "MissileRain" })
+        {
+            Type t = typeof(Game).Assembly.GetType(p == "SmallMissile" ? "Homing" : p);
+            GameObject m = Host.Prefab(p, t, typeof(SphereCollider));
+            t.GetField("Explosion").SetValue(m.GetComponent(t), "Explosion");
+            Batch(() => Fill(m.GetComponent(t), m));
+            Host.Child(m, "missile", typeof(MeshRenderer));
+            Host.RegisterResource("Projectiles/" + p, m);
+        }
+        for (int i = 0; i < EnemyNames.Length; i++)
+        {
+            Type t = typeof(Game).Assembly.GetType(EnemyTypes[i]);
+            GameObject e = Host.Prefab(EnemyNames[i], t, typeof(CharacterController));
+            e.tag = "Enemy";
+            var c = (EnemyCharController)e.GetComponent(t);
+            c.enemyID = (EnemyID)i;
+            Host.Child(e, "Model", typeof(Animation));
+            foreach (string aim in new[] { "aim", "aimL", "aimR" })
+                t.GetField(aim)?.SetValue(c, Host.Child(e, aim).transform);
+            Host.RegisterResource("Enemies/" + EnemyNames[i], e);
         }
         foreach (string p in new[] { "Bullet-Normal", "Bullet-Normal(Enemy)", "EnemyBullet", "Bullet-BossSpecial", "Slash", "BruteOrb" })
             Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, typeof(Projectile), typeof(SphereCollider)));
-        foreach (string p in new[] { "NormalMissile", "Homing", "MissileRain", "EnemyMissile" })
-        {
-            Type t = typeof(Game).Assembly.GetType(p);
-            Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, t, typeof(SphereCollider)));
-        }
-        foreach (string e in new[] { "Sparks", "Explosion", "BigExplosion" })
+        GameObject enemyMissile = Host.Prefab("EnemyMissile", typeof(EnemyMissile), typeof(SphereCollider));
+        enemyMissile.GetComponent<EnemyMissile>().Explosion = "Explosion";
+        Batch(() => Fill(enemyMissile.GetComponent<EnemyMissile>(), enemyMissile));
+        Host.RegisterResource("Projectiles/EnemyMissile", enemyMissile);
+        foreach (string e in new[] { "Sparks", "Explosion", "BigExplosion", "MachinegunHit2" })
         {
             GameObject x = Host.Prefab(e, typeof(ParticleSystem), typeof(ParticleDestroyer));
             Host.Child(x, "floorCollition", typeof(ParticleSystem));
+            x.GetComponent<ParticleDestroyer>().other = Host.Child(x, "other", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             Host.RegisterResource("Explosions/" + e, x);
         }
 
@@ -222,8 +247,8 @@ public static class Scenes
         Fill(ball, player);
         GameObject spine = Host.Child(player, "Spine");
         GameObject lGun = Host.Child(spine, "L_Gun"), rGun = Host.Child(spine, "R_Gun");
-        ball.L_GunAnim = lGun.AddComponent<Animation>();
-        ball.R_GunAnim = rGun.AddComponent<Animation>();
+        // The gun animations are the weapon models' own, found once a weapon is in the hands.
+        ball.L_GunAnim = ball.R_GunAnim = null;
         ball.ballTarget = player.transform; ball.changeTarget = spine.transform;
         RollABall roll = player.AddComponent<RollABall>();
         roll.speed = 600; roll.BallSound = new AudioClip("ball", 1f);
@@ -232,6 +257,15 @@ public static class Scenes
         orbit.target = player.transform;
         follower.target = player.transform;
 
+        var floor = new GameObject("Floor", typeof(BoxCollider)) { tag = "Stage" };
+        floor.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
+        floor.transform.position = new Vector3(0, -0.5f, 0);
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject hit = new GameObject("HitLabel" + i) { tag = "HitLabel" };
+            Host.Child(hit, "Label", typeof(UILabel), typeof(TweenColor), typeof(TweenPosition));
+            foreach (UITweener t in hit.GetComponentsInChildren<UITweener>(true)) t.enabled = false;
+        }
         Make<Resource>("Resource");
         Make<Enemies>("Enemies", e => { e.enemyData = EnemyTable(); e.mobListRequest = new int[12]; Fill(e, e.gameObject); });
         Make<InGame>("InGame", g =>
@@ -239,6 +273,7 @@ public static class Scenes
             BallComponents b = g.BallComp;
             b.PlayerGO = player; b.PlayerScript = ball; b.Ball = player.GetComponent<Rigidbody>(); b.BallTransform = player.transform;
             b.BallSpine = spine.transform; b.BallTurret = spine.transform; b.Aim = Host.Child(spine, "Aim").transform;
+            b.Aim.gameObject.AddComponent<RayPointerMain>();
             b.Head = Host.Child(spine, "Head"); b.Cam = rig.GetComponent<Camera>(); b.MainCam = camGo.transform;
             b.CameraControl = orbit; b.CamSwipe = rig.GetComponent<CameraSwipe>(); b.ShooterControl = follower;
             g.ProjComp.L_Gun = lGun; g.ProjComp.R_Gun = rGun;
@@ -256,6 +291,12 @@ public static class Scenes
             g.IntactComp.GameOver.SetActive(false);
         });
         InventoryManager();
+    }
+
+    /// The floating damage labels start hidden once the HUD has collected them.
+    public static void HideHitLabels()
+    {
+        foreach (GameObject hit in GameObject.FindGameObjectsWithTag("HitLabel")) hit.SetActiveRecursively(false);
     }
 
     /// The managers kept across scenes, created once, as the first scene holds them.

@@ -17,7 +17,7 @@ public class NormalMissile : MissileController {
 		base.OnEnable();
 	}
 	
-	public virtual float TakeOffDelay() {
+	public override float TakeOffDelay() {
 		return takeoffDelay;
 	}
 	

@@ -67,10 +67,13 @@ namespace UnityEngine
             Vector3 c = Vector3.Max(b.min, Vector3.Min(b.max, p));
             return (c - p).magnitude;
         }
+        /// A ray that starts inside the shape does not hit it, as in the engine.
         internal static bool RayBox(Bounds b, Vector3 o, Vector3 d, out float distance)
         {
             float tmin = 0, tmax = float.MaxValue;
             distance = 0;
+            Vector3 lo = b.min, hi = b.max;
+            if (o.x > lo.x && o.x < hi.x && o.y > lo.y && o.y < hi.y && o.z > lo.z && o.z < hi.z) return false;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { b.min.x, b.min.y, b.min.z }, maxs = { b.max.x, b.max.y, b.max.z };
             for (int i = 0; i < 3; i++)
             {
@@ -104,7 +107,7 @@ namespace UnityEngine
             Vector3 c = transform.TransformPoint(center), m = origin - c;
             float r = WorldRadius, b = Vector3.Dot(m, dir), k = Vector3.Dot(m, m) - r * r;
             distance = 0;
-            if (k > 0 && b > 0) return false;
+            if (k < 0 || (k > 0 && b > 0)) return false;
             float disc = b * b - k;
             if (disc < 0) return false;
             distance = Math.Max(0f, -b - (float)Math.Sqrt(disc));
@@ -134,11 +137,21 @@ namespace UnityEngine
         public bool isGrounded { get; private set; } = true;
         public CollisionFlags collisionFlags { get; private set; }
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius));
+        /// Moves by motion; a downward move stops on the first collider below (the floor).
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position += motion;
+            Vector3 start = transform.position;
+            isGrounded = false;
+            if (motion.y <= 0)
+            {
+                Vector3 foot = new Vector3(start.x + motion.x, bounds.min.y + 0.05f, start.z + motion.z);
+                float reach = 0.05f - motion.y, best = float.MaxValue;
+                foreach (RaycastHit h in Physics.RaycastAll(foot, Vector3.up * -1, reach))
+                    if (h.collider != this && !h.collider.isTrigger && h.distance < best) best = h.distance;
+                if (best <= reach) { motion.y = 0.05f - best; isGrounded = true; }
+            }
+            transform.position = start + motion;
             velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
-            isGrounded = motion.y <= 0;
             collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
             return collisionFlags;
         }

@@ -98,8 +98,11 @@ namespace UnityEngine
         }
 
         public bool IsAsset => transform.root.gameObject.isAssetRoot;
-        public bool activeInHierarchy => selfActive && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        /// As in the engine version the game was written for, each object's activity is its own:
+        /// SetActiveRecursively switches a whole tree, and a parent's flag does not hide its children.
+        public bool activeInHierarchy => selfActive && !destroyed;
+        /// The object's own flag, as the engine's older API had it (the parents are not asked).
+        public bool active { get => selfActive; set => SetActive(value); }
         public void SetActive(bool value)
         {
             if (selfActive == value) return;
@@ -279,7 +282,17 @@ namespace UnityEngine
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
+        Quaternion rotationValue = Quaternion.identity;
+        /// Kept normalized, as the engine does with a rotation it is handed.
+        public Quaternion localRotation
+        {
+            get => rotationValue;
+            set
+            {
+                float m = (float)Math.Sqrt(Quaternion.Dot(value, value));
+                rotationValue = m > 1e-6f ? new Quaternion(value.x / m, value.y / m, value.z / m, value.w / m) : Quaternion.identity;
+            }
+        }
         public Vector3 localScale = Vector3.one;
 
         public Transform parent

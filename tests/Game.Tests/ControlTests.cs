@@ -74,6 +74,7 @@ public class ControlTests
     {
         Play.Stage();
         GameObject rig = new GameObject("Rig", typeof(CharacterController), typeof(SphereCollider));
+        rig.transform.position = new Vector3(0, 1, 0);
         BallMove move = null;
         Host.Batch(() =>
         {
@@ -91,6 +92,7 @@ public class ControlTests
         Assert.True(new Vector3(rig.transform.position.x, 0, rig.transform.position.z).magnitude > 0.5f);
 
         var walker = new GameObject("Walker", typeof(CharacterController), typeof(Move));
+        walker.transform.position = new Vector3(0, 1, 0);
         Host.SetAxis("Vertical", 1);
         Host.Run(0.5f);
         Assert.True(walker.transform.position.z > 1f);

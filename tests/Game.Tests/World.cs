@@ -41,6 +41,7 @@ public static class Play
         Title();
         Game.Manager.LoadScene(level);
         Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
+        Scenes.HideHitLabels();
         Host.Step(3);
     }
 }
