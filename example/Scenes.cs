@@ -109,7 +109,8 @@ public static class Scenes
         element.GetComponent<ItemElement>().button = button;
         Host.RegisterResource("ItemElements/Item", element);
 
-        GameObject drop = Host.Prefab("ItemDrop", typeof(ItemDrop), typeof(SphereCollider), typeof(ParticleSystem), typeof(MeshFilter));
+        GameObject drop = Host.Prefab("ItemDrop", typeof(ItemDrop), typeof(SphereCollider), typeof(ParticleSystem), typeof(MeshFilter), typeof(MeshRenderer));
+        drop.tag = "Item";
         drop.GetComponent<ItemDrop>().iconList = Enumerable.Range(0, 8).Select(i => new Mesh { name = "icon" + i }).ToArray();
         Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
         Host.RegisterResource("Items/ItemDrop", drop);
@@ -144,6 +145,25 @@ public static class Scenes
             Host.Child(e, "Model", typeof(Animation));
             foreach (string aim in new[] { "aim", "aimL", "aimR" })
                 t.GetField(aim)?.SetValue(c, Host.Child(e, aim).transform);
+            Type shieldType = c is DroneController ? typeof(ShieldInteractionDrone) : typeof(ShieldInteraction);
+            c.MyShield = Host.Child(e, "Shield", shieldType, typeof(ParticleSystem), typeof(SphereCollider));
+            c.MyShield.tag = "Enemy";
+            if (c is DestroyerController d)
+            {
+                d.destroyerModel = Host.Child(e, "Model2").transform;
+                d.weapons = new[] { Host.Child(e, "WeaponL"), Host.Child(e, "WeaponR") };
+                d.barrierImpact = Host.Child(e, "Barrier", typeof(BarrierImpact), typeof(SphereCollider));
+            }
+            if (t.GetField("animator") != null)
+            {
+                GameObject fx = Host.Child(e, "Effects", typeof(Animator), typeof(Animation));
+                var seq = fx.GetComponent<Animator>();
+                seq.animator = fx.GetComponent<Animation>();
+                seq.animator.clip = new AnimationClip { name = "Attack" };
+                seq.sequence = Enumerable.Range(0, 6).Select(i => new AnimationSheet { animation = "Attack" + i, speed = 1, effects = new SpecialEffect[0] }).ToArray();
+                t.GetField("animator").SetValue(c, seq);
+            }
+            if (c is MechBossController mb) mb.aimParts = new[] { Host.Child(e, "AimPart0").transform, Host.Child(e, "AimPart1").transform };
             Host.RegisterResource("Enemies/" + EnemyNames[i], e);
         }
         foreach (string p in new[] { "Bullet-Normal", "Bullet-Normal(Enemy)", "EnemyBullet", "Bullet-BossSpecial", "Slash", "BruteOrb" })
@@ -152,7 +172,7 @@ public static class Scenes
         enemyMissile.GetComponent<EnemyMissile>().Explosion = "Explosion";
         Batch(() => Fill(enemyMissile.GetComponent<EnemyMissile>(), enemyMissile));
         Host.RegisterResource("Projectiles/EnemyMissile", enemyMissile);
-        foreach (string e in new[] { "Sparks", "Explosion", "BigExplosion", "MachinegunHit2" })
+        foreach (string e in new[] { "Sparks", "Explosion", "BigExplosion", "MachinegunHit2", "AssassinExplosion", "BruteAttackEffects", "BruteExplosion", "MinionExplosion", "SpiderMineBossExplosion2" })
         {
             GameObject x = Host.Prefab(e, typeof(ParticleSystem), typeof(ParticleDestroyer));
             Host.Child(x, "floorCollition", typeof(ParticleSystem));
@@ -268,6 +288,7 @@ public static class Scenes
         }
         Make<Resource>("Resource");
         Make<Enemies>("Enemies", e => { e.enemyData = EnemyTable(); e.mobListRequest = new int[12]; Fill(e, e.gameObject); });
+        Make<Spawn>("Spawn", s => { s.normalSettings.spawnInterval = 0.5f; s.waveSettings.waveCount = 2; s.waveSettings.waveInterval = 1f; s.replaceSettings.replaceLimit = 3; });
         Make<InGame>("InGame", g =>
         {
             BallComponents b = g.BallComp;

@@ -100,10 +100,10 @@ public void PrepareEnemies(){
 			else if( spawnType == 1)	{spawnTags = "SpiderMineSmall";	spawnID = EnemyID.SpiderMineSmall;}
 			else if( spawnType == 2)	{spawnTags = "SpiderMineMedium";	spawnID = EnemyID.SpiderMineMedium;}
 			else if( spawnType == 3)	{spawnTags = "SpiderMineLarge";	spawnID = EnemyID.SpiderMineLarge;}
-			else if( spawnType == 4)	{spawnTags = "Minion";			spawnID = EnemyID.Minion;}
-			else if( spawnType == 5)	{spawnTags = "Assassin";		spawnID = EnemyID.Assassin;}
-			else if( spawnType == 6)	{spawnTags = "Brute";			spawnID = EnemyID.Brute;}
-			else if( spawnType == 7)	{spawnTags = "Drone";			spawnID = EnemyID.Drone;}
+			else if( spawnType == 4)	{spawnTags = "Drone";			spawnID = EnemyID.Drone;}
+			else if( spawnType == 5)	{spawnTags = "Minion";			spawnID = EnemyID.Minion;}
+			else if( spawnType == 6)	{spawnTags = "Assassin";		spawnID = EnemyID.Assassin;}
+			else if( spawnType == 7)	{spawnTags = "Brute";			spawnID = EnemyID.Brute;}
 			else if( spawnType == 8)	{spawnTags = "SpiderBoss";		spawnID = EnemyID.SpiderBoss;}
 			else if( spawnType == 9)	{spawnTags = "MechBoss";		spawnID = EnemyID.MechBoss;}
 			else if( spawnType == 10)	{spawnTags = "TurretBoss";		spawnID = EnemyID.TurretBoss;}

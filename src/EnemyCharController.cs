@@ -356,7 +356,7 @@ public class EnemyCharController : GameCharacter
 		Game.Manager.GainExp((int)exp);
 		InGame.Manager.IntactComp.UpdateExpBar();
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
-		spawnPoint.ClearSpawned(spawnID);
+		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
 		gameObject.SetActiveRecursively(false);
 		isProcessing = false;
 	}

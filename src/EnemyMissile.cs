@@ -72,8 +72,8 @@ public class EnemyMissile : MissileController
 		
 		foreach( Collider col in cols )
 		{
-            // Holds the last collider scanned, not the one that set hit; damage goes to it.
-            col2 = col;
+            // Holds the player's collider, so the damage goes to the player that was hit.
+            if (col.gameObject.tag == "Player") col2 = col;
 			if( col.isTrigger && col.gameObject.tag == "Player")
             {
                 hit = true;
@@ -125,10 +125,9 @@ public class EnemyMissile : MissileController
                 tr.rotation = fwd.rotation;
             }
 
-            GameCharacter gm = col2.gameObject.GetComponent<GameCharacter>();
+            GameCharacter gm = col2 ? col2.gameObject.GetComponent<GameCharacter>() : null;
 
-            // Only runs when that last collider has a GameCharacter; otherwise the explosion deals
-            // no damage.
+            // Only runs when the player was hit; a missile ending on a wall deals no damage.
             if (gm)
                 gm.DamageTarget(-damageAmount);
 

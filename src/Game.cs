@@ -72,8 +72,8 @@ public class Game : MonoBehaviour
     /// <summary>
     /// Pool folders and the copies made of each, per Resource list.
     /// </summary>
-    public string[] resourceFolders = { "Items" };
-    public int[] resourceCounts = { 3 };
+    public string[] resourceFolders = { "Items", "Enemies" };
+    public int[] resourceCounts = { 3, 2 };
     public string[] explosionFolders = { "Explosions" };
     public int[] explosionCounts = { 3 };
     public string[] projectileFolders = { "Projectiles" };

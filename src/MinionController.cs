@@ -156,7 +156,7 @@ public class MinionController : EnemyCharController
 		InGame.Manager.IntactComp.UpdateExpBar();
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
 		
-		spawnPoint.ClearSpawned(spawnID);
+		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
 		gameObject.SetActiveRecursively(false);
 		
 		isProcessing = false;

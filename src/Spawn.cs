@@ -147,11 +147,12 @@ public class Spawn : MonoBehaviour
 			isDone = false;
 			if (time > delay && currCount < activeEnemies)
 			{
-				// Rerolls until it finds a free point; this spins forever within the frame if none
-				// remain.
+				// Rerolls until it finds a free point, one roll a frame, so a zone whose points are all
+				// occupied waits instead of stalling the frame.
 				while (spawnGroup[currentZone].spawnPoints[rnd].enemy || spawnGroup[currentZone].spawnPoints[rnd].isOccupied)
 				{
 					rnd = UnityEngine.Random.Range(0, length);
+					yield return null;
 				}
 				spawnGroup[currentZone].spawnPoints[rnd].SpawnNormal(Enemies.Manager.RequestEnemy(spawnGroup[currentZone].spawnPoints[rnd].transform, spawnGroup[currentZone].checkPointTrigger));
 				noneCount--;
