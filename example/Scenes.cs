@@ -46,7 +46,9 @@ public static class Scenes
         Sheet("Armor", "Armor", WeaponType.None, 1, 200, 0, false, maxHealth: 20),
         Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20),
         Sheet("Rain Launcher", "MissileLauncher1", WeaponType.Missile, 3, 900, 15, false),
-    }.Concat(Enumerable.Range(10, 30).Select(i => Sheet("Model " + i, WeaponModels[i % 7], (WeaponType)(i % 4), 1 + i % 25, 100 * i, 5 + i, false))).ToList();
+    }.Concat(Enumerable.Range(10, 30).Select(i => Rarity(Sheet("Model " + i, WeaponModels[i % 7], (WeaponType)(i % 4), 1 + i % 25, 100 * i, 5 + i, false), (WeaponRarity)(i % 3)))).ToList();
+
+    static ItemSheet Rarity(ItemSheet s, WeaponRarity r) { s.rarity = r; return s; }
 
     static ItemSheet Sheet(string name, string model, WeaponType type, int level, float price, float damage, bool unlocked, float maxHealth = 0, float maxShield = 0) =>
         new ItemSheet
@@ -112,6 +114,7 @@ public static class Scenes
         GameObject drop = Host.Prefab("ItemDrop", typeof(ItemDrop), typeof(SphereCollider), typeof(ParticleSystem), typeof(MeshFilter), typeof(MeshRenderer));
         drop.tag = "Item";
         drop.GetComponent<ItemDrop>().iconList = Enumerable.Range(0, 8).Select(i => new Mesh { name = "icon" + i }).ToArray();
+        drop.GetComponent<ItemDrop>().mat = new[] { new Material { name = "regen" }, new Material { name = "ammo" } };
         Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
         Host.RegisterResource("Items/ItemDrop", drop);
 

@@ -331,9 +331,9 @@ public class Mission : MonoBehaviour
 		{
 			case StageType.DestroyEnemies:
 				
-				// Once Enemies goes below zero, further kills are ignored so completion is not
+				// Once Enemies reaches zero, further kills are ignored so completion is not
 				// started again.
-				if (Enemies <= -1) return;
+				if (Enemies <= 0) return;
 				
 				if (idType == 0)
 				{
@@ -343,8 +343,7 @@ public class Mission : MonoBehaviour
 					// enemyCount 10 with 12 kills shows 0.
 					enemyCount.text = OnLocalize("Enemies") + ": " + Mathf.Clamp(missions[mID].stages[sID].enemyCount - tempKilled, 0, missions[mID].stages[sID].enemyCount);
 
-					// Completion starts on the kill that brings Enemies to 0 or below. A later
-					// kill can start it again while Enemies is still 0.
+					// Completion starts on the kill that brings Enemies to 0.
 					if (Enemies <= 0) StartCoroutine(MissionComplete());
 				}
 				
@@ -374,7 +373,8 @@ public class Mission : MonoBehaviour
 			
 			case StageType.GetItem:
 				
-				// Every call counts as an item, whatever idType or ObjectType is passed.
+				// Picked-up items and retrieved equipment count; kills (idType 0) do not.
+				if (idType == 0) break;
 				numberItems += 1;
 				
 				if (numberItems >= missions[mID].stages[sID].numberofItem) StartCoroutine(MissionComplete());
