@@ -310,6 +310,11 @@ public static class Scenes
             g.IntactComp.TransLook = look;
             Fill(g, g.gameObject);
             g.areaParent.SetActive(true);
+            g.overlayTweener = g.screenOverlay.gameObject.AddComponent<TweenColor>();
+            g.overlayTweener.enabled = false;
+            g.overlayTweener.duration = 0.2f;
+            g.overlayTweener.eventReceiver = g.gameObject;
+            g.overlayTweener.callWhenFinished = "PlayBack";
             g.IntactComp.PauseMenu.SetActive(false);
             g.IntactComp.OptionsMenu.SetActive(false);
             g.IntactComp.GameOver.SetActive(false);

@@ -72,6 +72,8 @@ public class EnemyCharController : GameCharacter
 			Animator = GetComponentInChildren(typeof(Animation)) as Animation;
 		}
 		controller = GetComponent(typeof(CharacterController)) as CharacterController;
+		// Registered so that pausing the stage freezes this enemy's animations.
+		if (InGame.Manager && Animator) InGame.Manager.AddAnimation(Animator);
 		if (Mission.Manager)
 		{
 			mID = Mission.mission();

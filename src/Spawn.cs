@@ -114,6 +114,7 @@ public class Spawn : MonoBehaviour
 		if (currCount > 0)
 		{
 			currCount--;
+			if (Enemies.Manager) Enemies.Manager.UpdateEnemyCount();
 		}
 		else
 		{

@@ -1,0 +1,230 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StageTests
+{
+    static InGame G => InGame.Manager;
+    static Mission M => Mission.Manager;
+    static Player P => G.BallComp.PlayerScript;
+
+    [Fact]
+    public void HitsTakeTheShieldThenTheHullAndFlash()
+    {
+        Play.Stage();
+        P.shield = 10;
+        P.DamageTarget(-25);
+        Assert.Equal(0, P.shield);
+        Assert.Equal(P.maxHealth - 15, P.health);
+        Assert.Equal((P.maxHealth - 15) / P.maxHealth, G.IntactComp.HealthBar.sliderValue, 3);
+        Assert.Equal(Mathf.FloorToInt(P.maxHealth - 15) + "/" + P.maxHealth, G.IntactComp.HealthVal.text);
+        Assert.Equal("0/" + P.maxShield, G.IntactComp.ShieldVal.text);
+        Assert.True(G.screenOverlay.gameObject.activeSelf);
+        Host.Run(1f);
+        Assert.False(G.screenOverlay.gameObject.activeSelf);
+        Assert.Contains(Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>(), s => s.clip == Audio.Manager.audioclip[11]);
+    }
+
+    [Fact]
+    public void DeathShowsGameOverAndContinueRespawns()
+    {
+        Play.Stage();
+        Game.Manager.UpdateAmmo(1, -20);
+        int entryAmmo = Game.Manager.machineGunAmmo + 20;
+        Ball(new Vector3(8, 1, 8));
+        P.shield = 0;
+        P.DamageTarget(-10000);
+        Host.Run(2f);
+        Assert.Equal(1, G.GameComp.DeathFlag);
+        Assert.Equal("GAME", M.levelStat.text);
+        Assert.Equal("OVER", M.StageStat.text);
+        Assert.True(Game.Manager.isLoadingFeaturedAd);
+        Assert.Contains(Muneris.Events, e => e == "takeover feature: no ad");
+
+        M.StartCoroutine(M.Respawn());
+        Host.Run(3f);
+        Assert.Equal(0, G.GameComp.DeathFlag);
+        Assert.False(Game.Manager.isLoadingFeaturedAd);
+        Assert.Equal(P.maxHealth, P.health);
+        Assert.Equal(entryAmmo, Game.Manager.machineGunAmmo);
+        Assert.Equal(G.GameComp.playerSpawnPoint.position.x, G.BallComp.BallTransform.position.x, 2);
+        Assert.Empty(Host.Errors);
+    }
+
+    static void Ball(Vector3 at) => G.BallComp.BallTransform.position = at;
+
+    [Fact]
+    public void QuitAndRestartLeaveTheStage()
+    {
+        Play.Stage();
+        G.ReturnTitle();
+        Assert.True(Host.RunUntil(() => Application.loadedLevel == 0, 300));
+
+        Play.Stage();
+        M.StartCoroutine(M.Restart());
+        Host.Run(1.5f);
+        Assert.True(Game.Manager.isRestart);
+        Assert.True(Host.RunUntil(() => InGame.Manager && InGame.Manager.isReady, 600));
+        // Mission 1 stage 1 is the tutorial.
+        Assert.Equal(2, Application.loadedLevel);
+    }
+
+    static void Kill(int times, int id = 0) { for (int i = 0; i < times; i++) M.UpdateStatus(0, id); }
+
+    [Fact]
+    public void DestroyingAllEnemiesCompletesOnceAndUnlocksTheNextStage()
+    {
+        Play.Stage();
+        int credits = Game.Manager.credits;
+        Kill(3);
+        Assert.Equal("Enemies: 1", M.enemyCount.text);
+        Kill(1);
+        Host.Run(4f);
+        Stage s = M.missions[0].stages[0];
+        Assert.Equal(StageStatus.completed, s.Status);
+        Assert.Equal(1, s.stars);
+        Assert.Equal(StageStatus.unlocked, M.missions[0].stages[1].Status);
+        Assert.Equal(credits + 100, Game.Manager.credits);
+        Assert.Equal("COMPLETED", M.StageStat.text);
+        Assert.True(Audio.Manager.hasWon);
+
+        Kill(2);
+        Host.Run(4f);
+        Assert.Equal(credits + 100, Game.Manager.credits);
+        Assert.Equal(1, s.stars);
+    }
+
+    [Fact]
+    public void EachStageTypeHasItsGoal()
+    {
+        Play.Stage();
+        Stage s = M.missions[0].stages[0];
+        int credits = Game.Manager.credits;
+
+        s.type = StageType.BeatBoss;
+        Kill(3, 2);
+        Host.Run(4f);
+        Assert.Equal(StageStatus.unlocked, s.Status);
+        Kill(1, 9);
+        Host.Run(4f);
+        Assert.Equal(StageStatus.completed, s.Status);
+
+        s.type = StageType.GetItem;
+        s.numberofItem = 2;
+        M.UpdateStatus(1, 0);
+        Kill(5);
+        Host.Run(4f);
+        Assert.Equal(credits + 100, Game.Manager.credits);
+        M.UpdateStatus(Mission.MissionType.EquipmentRetrieval, 4);
+        Host.Run(4f);
+        Assert.Equal(credits + 200, Game.Manager.credits);
+
+        s.type = StageType.Survival;
+        s.survivalTime = 1;
+        s.areas = 1;
+        G.isPaused = false;
+        M.StartSurvival();
+        Host.Run(0.5f);
+        Assert.InRange(M.surviveTime, 0.01f, 0.9f);
+        Host.Run(5f);
+        Assert.Equal(credits + 300, Game.Manager.credits);
+    }
+
+    [Fact]
+    public void ArenaDoorsCloseOnEntryAndOpenWhenTheLastEnemyFalls()
+    {
+        Play.Stage();
+        DoorActivator arena = null;
+        Host.Batch(() =>
+        {
+            arena = new GameObject("Arena", typeof(BoxCollider)).AddComponent<DoorActivator>();
+            arena.doors = new[] { Host.Child(arena.gameObject, "Door", typeof(Animation)).GetComponent<Animation>() };
+            arena.hasBoss = true;
+        });
+        arena.doors[0]["DoorOpen"].clip.length = 1;
+        Host.Step(2);
+        Spawn.Manager.currCount = 2;
+        arena.ActivateDoors();
+        Assert.Equal(1f, arena.doors[0]["DoorOpen"].speed);
+        Assert.Equal(2, Enemies.Manager.EnemyCount);
+        Assert.Same(Audio.Manager.audioclip[4], Audio.defaultEmitter.clip);
+
+        Spawn.Manager.ReduceActive();
+        Spawn.Manager.ReduceActive();
+        Spawn.Manager.isDone = true;
+        Host.Step(3);
+        Assert.True(arena.doors[0]["DoorOpen"].speed < 0);
+        Assert.Equal(0, Enemies.Manager.EnemyCount);
+        Assert.Same(Audio.Manager.audioclip[3], Audio.defaultEmitter.clip);
+
+        M.missions[0].stages[0].type = StageType.BeatBoss;
+        Spawn.Manager.currCount = 1;
+        arena.ActivateDoors();
+        Assert.True(M.OnBossHint.activeSelf && G.isPaused);
+        M.OffBossDesc();
+        Assert.False(G.isPaused);
+    }
+
+    [Fact]
+    public void KeysAndFogOfWar()
+    {
+        Play.Stage();
+        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
+        area.EnemyList(EnemyID.SpiderMineTiny, 1);
+        area.PrepareEnemies();
+        area.enemies[0].spawnedPoint = new GameObject("P0").transform;
+        area.patrolPoints = new[] { area.enemies[0].spawnedPoint.gameObject, new GameObject("P1") };
+        area.patrolPoints[1].transform.position = new Vector3(3, 1, 3);
+        area.itemCount = 1;
+        area.StartCoroutine(area.ActivateTreasure());
+        Host.Step(5);
+        ItemDrop key = Object.FindObjectsOfType(typeof(ItemDrop)).Cast<ItemDrop>().Single();
+        Assert.Equal(DropType.Key, key.dropType);
+        Assert.Equal(new Vector3(3, 1, 3), key.transform.position);
+
+        GameObject tile = null;
+        Host.Batch(() => { tile = new GameObject("Tile", typeof(UISprite), typeof(MeshRenderer), typeof(BoxCollider), typeof(FogOfWar)); });
+        Assert.False(tile.GetComponent<UISprite>().enabled);
+        var unveiler = new GameObject("Unveiler", typeof(SphereCollider)) { tag = "Unveiler" };
+        Host.SendTrigger("OnTriggerEnter", tile, unveiler.GetComponent<Collider>());
+        Assert.True(tile.GetComponent<UISprite>().enabled);
+        Assert.False(tile.GetComponent<FogOfWar>().enabled);
+    }
+
+    [Fact]
+    public void PauseFreezesAndTheOptionsMenuSetsVolumes()
+    {
+        Play.Stage();
+        var e = WeaponTests.Enemy(new Vector3(10, 1, 10));
+        e.Animator.Play("Walk");
+        Host.PressKey(KeyCode.Escape);
+        Host.Step(1);
+        Assert.True(G.isPaused && G.IntactComp.PauseMenu.activeSelf);
+        Assert.False(G.IntactComp.radarCam.gameObject.activeSelf);
+        Assert.Equal(0f, e.Animator["Walk"].speed);
+
+        G.OpenOptionsMenu();
+        Assert.Equal(Audio.Manager.musicVolume, G.IntactComp.MusicSlider.sliderValue, 3);
+        Assert.True(G.IntactComp.extraCheckbox[0].isChecked);
+        Host.PressKey(KeyCode.Escape);
+        Host.Step(1);
+        Assert.False(G.IntactComp.OptionsMenu.activeSelf);
+
+        G.UnPauseGame();
+        Assert.False(G.isPaused);
+        Assert.True(G.IntactComp.radarCam.gameObject.activeSelf);
+        Assert.Equal(1f, e.Animator["Walk"].speed);
+
+        Game.Manager.isLoadingFeaturedAd = true;
+        Host.SendApplicationPause(true);
+        Assert.True(G.isPaused);
+        Assert.False(G.IntactComp.PauseMenu.activeSelf);
+        G.UnPauseGame();
+        Assert.False(Game.Manager.isLoadingFeaturedAd);
+
+        G.ShowInventory();
+        Assert.All(G.InvComp.invGrp, g => Assert.True(g.activeSelf));
+        G.HideInventory();
+        Assert.All(G.InvComp.invGrp, g => Assert.False(g.activeSelf));
+    }
+}
