@@ -189,6 +189,7 @@ public static class Scenes
             GameObject spawn = Host.Child(a, "RespawnPoint");
             spawn.transform.localPosition = new Vector3(0, 1, 0);
             a.GetComponent<AreaManager>().respawnPoint = spawn.transform;
+            if (area.Contains("End")) Host.Child(a, "Exit", typeof(BoxCollider)).tag = "EndPoint";
             Host.RegisterResource(area, a);
         }
         foreach (string clip in new[] { "Gun", "MachineGun", "Lazer", "Cannon", "Missile" })
@@ -306,7 +307,7 @@ public static class Scenes
             g.IntactComp.radarCamScript = radar.AddComponent<MinimapController>();
             Fill(g.IntactComp.radarCamScript, radar);
             g.IntactComp.radarCamScript.centerTarget = player.transform;
-            g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => Fill(r, r.gameObject));
+            g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => { Fill(r, r.gameObject); r.center = player; r.radarWidth = 60; r.radarZoom = 1; });
             g.IntactComp.TransLook = look;
             Fill(g, g.gameObject);
             g.areaParent.SetActive(true);
@@ -320,6 +321,7 @@ public static class Scenes
             g.IntactComp.GameOver.SetActive(false);
         });
         InventoryManager();
+        if (Application.loadedLevel == 2) Make<Tutorial>("Tutorial", t => Fill(t, t.gameObject, 40));
     }
 
     /// The floating damage labels start hidden once the HUD has collected them.

@@ -116,6 +116,9 @@ public class EnemyCharController : GameCharacter
 			MyShield.SetActiveRecursively(true);
 			MyShield.SendMessage("SetValues", SendMessageOptions.DontRequireReceiver);
 		}
+		// A spawned enemy shows on the radar, as item drops do.
+		if (InGame.Manager && InGame.Manager.isReady)
+			InGame.Manager.IntactComp.nguiRadar.RequestBlip(gameObject);
 	}
 
 	/// <summary>

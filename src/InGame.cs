@@ -82,6 +82,9 @@ public class InGame : MonoBehaviour
         IntactComp.Init();
         GameComp.playerSpawnPoint = Game.Manager.playerSpawnPoint;
         isReady = true;
+        // The stage's exit shows on the radar.
+        GameObject exit = GameObject.FindGameObjectWithTag("EndPoint");
+        if (exit) IntactComp.nguiRadar.RequestBlip(exit);
 
         // Both display options start at 1 (on) the first time, so the GetInt reads below and in
         // OpenOptionsMenu always see a stored value.
