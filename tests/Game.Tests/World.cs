@@ -15,6 +15,7 @@ public static class World
 
     public static void FirstStart()
     {
+        Muneris.Events.Clear();
         Host.Reset();
         PlayerPrefs.Clear();
     }
