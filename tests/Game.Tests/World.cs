@@ -11,6 +11,7 @@ public static class World
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId + ".prefs");
         Host.Echo = false;
+        System.AppDomain.CurrentDomain.ProcessExit += (s, e) => File.Delete(PlayerPrefs.FilePath);
     }
 
     public static void FirstStart()
