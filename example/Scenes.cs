@@ -276,8 +276,10 @@ public static class Scenes
         ball.ballTarget = player.transform; ball.changeTarget = spine.transform;
         RollABall roll = player.AddComponent<RollABall>();
         roll.speed = 600; roll.BallSound = new AudioClip("ball", 1f);
+        // The robot form's look controls start off; the ball form rolls.
         GameObject look = Host.Child(player, "TransLook", typeof(FPSview));
-        Host.Child(player, "Controls", typeof(TouchController));
+        look.GetComponent<FPSview>().enabled = false;
+        Host.Child(player, "Controls", typeof(TouchController)).GetComponent<TouchController>().enabled = false;
         orbit.target = player.transform;
         follower.target = player.transform;
 

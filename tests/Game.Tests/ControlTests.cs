@@ -210,3 +210,18 @@ static class BallExtensions
 {
     public static Transform ballTarget(this BallComponents b) => b.PlayerScript.ballTarget;
 }
+
+public class JoystickTests
+{
+    [Fact]
+    public void TheJoystickSchemeShowsTheStickInRobotForm()
+    {
+        Play.Stage();
+        SecurePrefs.SetInt("currControl", 1);
+        InGame.Manager.BallComp.PlayerScript.currControl = 1;
+        InGame.Manager.Xform();
+        Host.Run(2f);
+        Assert.True(InGame.Manager.IntactComp.Joystick.activeSelf);
+        Assert.False(InGame.Manager.BallComp.PlayerGO.GetComponentInChildren<TouchController>().enabled);
+    }
+}

@@ -318,3 +318,41 @@ public class PickupTests
         Assert.Equal(1, Mission.Manager.numberItems);
     }
 }
+
+public class SimpleEnemyTests
+{
+    [Fact]
+    public void WalkersNavigatorsAndDetectorsGoForTheirTarget()
+    {
+        Play.Stage();
+        Transform goal = new GameObject("Goal").transform;
+        goal.position = new Vector3(10, 1, 0);
+        SimpleMoveEnemy walker = null;
+        NavMeshEnemy nav = null;
+        Host.Batch(() =>
+        {
+            var w = new GameObject("Walker", typeof(CharacterController));
+            w.transform.position = new Vector3(0, 1, 0);
+            walker = w.AddComponent<SimpleMoveEnemy>();
+            walker.target = goal;
+            var n = new GameObject("Navigator", typeof(NavMeshAgent));
+            n.transform.position = new Vector3(0, 1, 5);
+            nav = n.AddComponent<NavMeshEnemy>();
+            nav.target = goal;
+        });
+        Host.Run(1f);
+        Assert.True(walker.transform.position.x > 3);
+        Assert.True(nav.transform.position.x > 2);
+
+        var e = WeaponTests.Enemy(new Vector3(-10, 1, -10));
+        e.enabled = false;
+        GameObject detector = null;
+        Host.Batch(() => { detector = Host.Child(e.gameObject, "Detector", typeof(SphereCollider)); detector.AddComponent<Detector>(); });
+        Assert.Equal(0.05f * e.chaseRange, detector.GetComponent<SphereCollider>().radius, 3);
+        Host.SendTrigger("OnTriggerEnter", detector, InGame.Manager.BallComp.PlayerGO.GetComponent<Collider>());
+        Assert.True(e.enabled);
+        Assert.Same(InGame.Manager.BallComp.PlayerGO.transform, e.target);
+        Host.SendTrigger("OnTriggerExit", detector, InGame.Manager.BallComp.PlayerGO.GetComponent<Collider>());
+        Assert.Equal(e.idleSpeed, e.speed);
+    }
+}
