@@ -105,7 +105,7 @@ public static class Scenes
         Host.RegisterResource("Muneris/MunerisController", Host.Prefab("MunerisController", typeof(MunerisController)));
 
         GameObject element = Host.Prefab("Item", typeof(ItemElement));
-        Batch(() => Fill(element.GetComponent<ItemElement>(), element));
+        Host.Batch(() => Fill(element.GetComponent<ItemElement>(), element));
         var button = Host.Child(element, "Button", typeof(UIButtonEvent), typeof(BoxCollider)).GetComponent<UIButtonEvent>();
         button.targets = new[] { new UIButtonEvent.Target { target = element, functionName = "Buy" } };
         element.GetComponent<ItemElement>().button = button;
@@ -115,7 +115,7 @@ public static class Scenes
         drop.tag = "Item";
         drop.GetComponent<ItemDrop>().iconList = Enumerable.Range(0, 8).Select(i => new Mesh { name = "icon" + i }).ToArray();
         drop.GetComponent<ItemDrop>().mat = new[] { new Material { name = "regen" }, new Material { name = "ammo" } };
-        Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
+        Host.Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
         Host.RegisterResource("Items/ItemDrop", drop);
 
         foreach (string model in WeaponModels)
@@ -125,7 +125,7 @@ public static class Scenes
             var wc = (WeaponController)w.GetComponent(t);
             wc.HitEffect = "Sparks";
             wc.BulletName = model == "Cannon" ? "CannonBall" : model.Contains("Missile") ? "NormalMissile" : "Bullet-Normal";
-            Batch(() => Fill(wc, w));
+            Host.Batch(() => Fill(wc, w));
             if (wc is MultipleLazer ml) { ml.laserColor = new[] { Color.red, Color.green, Color.blue }; ml.textureScale = new[] { new Vector2(1, 2), new Vector2(1, 2), new Vector2(1, 2) }; }
             Host.RegisterResource("Weapons/" + model, w);
         }
@@ -134,7 +134,7 @@ public static class Scenes
             Type t = typeof(Game).Assembly.GetType(p == "SmallMissile" ? "Homing" : p);
             GameObject m = Host.Prefab(p, t, typeof(SphereCollider));
             t.GetField("Explosion").SetValue(m.GetComponent(t), "Explosion");
-            Batch(() => Fill(m.GetComponent(t), m));
+            Host.Batch(() => Fill(m.GetComponent(t), m));
             Host.Child(m, "missile", typeof(MeshRenderer));
             Host.RegisterResource("Projectiles/" + p, m);
         }
@@ -173,7 +173,7 @@ public static class Scenes
             Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, typeof(Projectile), typeof(SphereCollider)));
         GameObject enemyMissile = Host.Prefab("EnemyMissile", typeof(EnemyMissile), typeof(SphereCollider));
         enemyMissile.GetComponent<EnemyMissile>().Explosion = "Explosion";
-        Batch(() => Fill(enemyMissile.GetComponent<EnemyMissile>(), enemyMissile));
+        Host.Batch(() => Fill(enemyMissile.GetComponent<EnemyMissile>(), enemyMissile));
         Host.RegisterResource("Projectiles/EnemyMissile", enemyMissile);
         foreach (string e in new[] { "Sparks", "Explosion", "BigExplosion", "MachinegunHit2", "AssassinExplosion", "BruteAttackEffects", "BruteExplosion", "MinionExplosion", "SpiderMineBossExplosion2" })
         {
@@ -220,7 +220,6 @@ public static class Scenes
         ui.ButtonGuard.SetActive(false);
         ui.ExitPanel.SetActive(false);
         ui.Store.SetActive(false);
-        foreach (TweenPosition t in ui.MenuList.Concat(ui.OptionsList).Concat(ui.ArmoryList)) t.duration = 0.11f;
 
         Make<Upgrades>("Upgrades", u =>
         {
@@ -242,7 +241,7 @@ public static class Scenes
             w.enemies = Entries("Enemy"); w.locations = Entries("Location");
             GameObject template = Host.Prefab("WarpediaItem", typeof(WarpediaItem), typeof(UIPanel));
             var wi = template.GetComponent<WarpediaItem>();
-            Batch(() => Fill(wi, template));
+            Host.Batch(() => Fill(wi, template));
             wi.button.targets = new[] { new UIButtonEvent.Target() };
             w.EntryTemplate = template;
             Fill(w, w.gameObject, 9);
@@ -393,8 +392,6 @@ public static class Scenes
     static GameObject Camera() => new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 
     // ---------------------------------------------------------------- helpers
-
-    static void Batch(Action a) => Host.Batch(a);
 
     public static T Make<T>(string name, Action<T> setup = null) where T : Component
     {

@@ -300,7 +300,6 @@ public class Game : MonoBehaviour
     //scenes
     public virtual void LoadScene(int level)
     {
-        isLoading = true;
         StartCoroutine(Loading(level));
     }
 

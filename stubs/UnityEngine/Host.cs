@@ -181,7 +181,7 @@ namespace UnityEngine
                     if (!c.started && c.live && c.IsEnabled)
                     {
                         c.started = true;
-                        object r = Messages.Invoke(c, "Start");
+                        Messages.Invoke(c, "Start");
                     }
                 foreach (Component c in all) if (c.live) Messages.Invoke(c, "FixedUpdate");
                 foreach (Component c in all) if (c.live && c is Rigidbody rb) rb.Integrate(Time.deltaTime);

@@ -83,34 +83,6 @@ public class WeaponTests
     }
 
     [Fact]
-    public void CannonFiresShellsThatHitAndCharge()
-    {
-        Play.Stage();
-        var enemy = Enemy(G.BallComp.BallTransform.position + new Vector3(0, 0, 3));
-        float health = enemy.health;
-        Equip(4);
-        int shells = Game.Manager.cannonCharge;
-        FireFor(1f);
-        Assert.True(Game.Manager.cannonCharge < shells);
-        Assert.True(enemy.health < health);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void MissilesFlyAndExplodeOnTheEnemy()
-    {
-        Play.Stage();
-        var enemy = Enemy(G.BallComp.BallTransform.position + new Vector3(0, 0, 4));
-        float health = enemy.health;
-        Equip(5);
-        int missiles = Game.Manager.missileCount;
-        FireFor(3f);
-        Assert.True(Game.Manager.missileCount < missiles);
-        Assert.True(enemy.health < health);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
     public void NoAmmoNoShotAndUnlimitedSpendsNothing()
     {
         Play.Stage();
@@ -156,6 +128,8 @@ public class MoreWeaponTests
 
     [Theory]
     [InlineData(1, 1, 2)]
+    [InlineData(4, 0, 3)]
+    [InlineData(5, 3, 4)]
     [InlineData(3, 2, 2)]
     [InlineData(6, 3, 4)]
     [InlineData(9, 3, 4)]
