@@ -372,6 +372,8 @@ public static class Scenes
             item.InventoryModel.SetActive(false);
             item.Warning = Host.Child(item.gameObject, "Warning", typeof(ItemWarning)).GetComponent<ItemWarning>();
             Fill(item.Warning, item.Warning.gameObject);
+            Button(Host.Child(item.Warning.gameObject, "Confirm"), item.Warning.gameObject, "UnEquip");
+            Button(Host.Child(item.Warning.gameObject, "Cancel"), item.Warning.gameObject, "CloseWarning");
             item.Warning.gameObject.SetActive(false);
             Fill(item, item.gameObject, 5);
             item.Inventory.SetActive(false);
@@ -386,8 +388,16 @@ public static class Scenes
             var p = go.GetComponent<ItemPlacement>();
             p.slotType = type; p.SlotNum = first + i; p.index = -1; p.indexPrefKey = name + i;
             Fill(p, go);
+            Button(p.removeButton, go, "OnRemove");
             return p;
         }).ToArray();
+
+    /// A button that sends function to target when clicked.
+    static void Button(GameObject button, GameObject target, string function)
+    {
+        button.AddComponent<BoxCollider>();
+        button.AddComponent<UIButtonEvent>().targets = new[] { new UIButtonEvent.Target { target = target, functionName = function } };
+    }
 
     static GameObject Camera() => new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 

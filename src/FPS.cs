@@ -15,15 +15,15 @@ public class FPS : MonoBehaviour
 	
 	public virtual void Update (){
 		timeleft -= Time.deltaTime;
-		// Dividing timeScale by deltaTime gives the frame rate of the current frame. The label is
-		// currently cleared rather than filled with accum/frames.
+		// Dividing timeScale by deltaTime gives the frame rate of the current frame; the label shows
+		// the interval's mean, accum/frames.
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;
 		
 		// Interval ended - update label text and start new interval
 		if( timeleft <= 0.0f )
 		{
-			fpsLabel.text="";
+			fpsLabel.text=(accum/frames).ToString("f2");
 			timeleft = updateInterval;
 			accum = 0.0f;
 			frames = 0;

@@ -76,9 +76,9 @@ public void WeaponChanged(int id){
 	newWeapon.transform.parent = weaponSlot[0];
 	newWeapon.transform.position = weaponSlot[0].position;
 	newWeapon.transform.rotation = weaponSlot[0].rotation;
-	// The left copy has its x scale negated to mirror it; the right copy keeps its sign, e.g. 1
-	// becomes -1 on the left only.
-	float newScale = newWeapon.transform.localScale.x * -1;
+	// The left copy is mirrored to a negative x scale and the right copy kept positive, whatever
+	// sign a pooled copy comes back with.
+	float newScale = -Mathf.Abs(newWeapon.transform.localScale.x);
 	Vector3 scale = newWeapon.transform.localScale;
 	scale.x = newScale;
 	newWeapon.transform.localScale = scale;
@@ -93,7 +93,7 @@ public void WeaponChanged(int id){
 	newWeapon.transform.parent = weaponSlot[1];
 	newWeapon.transform.position = weaponSlot[1].position;
 	newWeapon.transform.rotation = weaponSlot[1].rotation;
-	newScale = newWeapon.transform.localScale.x * 1;
+	newScale = Mathf.Abs(newWeapon.transform.localScale.x);
 	scale = newWeapon.transform.localScale;
 	scale.x = newScale;
 	newWeapon.transform.localScale = scale;

@@ -249,7 +249,7 @@ public class Game : MonoBehaviour
         SecurePrefs.SetInt("exp", exp);
         SecurePrefs.SetInt("playerLevel", playerLevel);
         PlayerPrefs.Save();
-        DisplayPlayerStats();
+        UpdateStats(1);
     }
 
     public virtual void ComputeExpGoal()

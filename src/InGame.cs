@@ -243,10 +243,10 @@ public class InGame : MonoBehaviour
             W1.StopFire();
             W2.StopFire();
         }
-        // The ball icon is dimmed to 115 and the transform icon lit to 255; Ballform sets the
+        // The ball icon is dimmed to 115/255 and the transform icon lit to full; Ballform sets the
         // reverse.
-        IntactComp.ballSprite.alpha = 115;
-        IntactComp.transSprite.alpha = 255;
+        IntactComp.ballSprite.alpha = 115f / 255;
+        IntactComp.transSprite.alpha = 1;
         // Tutorial steps only advance in scene index 2, which this file treats as the tutorial
         // level throughout.
         if (Application.loadedLevel == 2 && Tutorial.Manager.State == TutorialState.BattleInteract)
@@ -271,8 +271,8 @@ public class InGame : MonoBehaviour
 
         GameComp.isBallRadar = GameComp.BattleMode;
         BallComp.PlayerScript.StartCoroutine(BallComp.PlayerScript.Xform());
-        IntactComp.ballSprite.alpha = 255;
-        IntactComp.transSprite.alpha = 115;
+        IntactComp.ballSprite.alpha = 1;
+        IntactComp.transSprite.alpha = 115f / 255;
         if (Application.loadedLevel == 2 && Tutorial.Manager.State == TutorialState.BattleInteract)
             Tutorial.Manager.UpdateState((int)TutorialState.InventoryTutorial);
     }
@@ -649,7 +649,7 @@ public class InGame : MonoBehaviour
                 Vector3 distance = hitPoints[i].transform.position - Manager.BallComp.CameraControl.transform.position;
                 float dist = distance.magnitude;
                 hitPointsLabel[i].transform.localScale = new Vector3(20 * dist, 20 * dist, 1);
-                hitPointsLabel[i].text = "-" + damage;
+                hitPointsLabel[i].text = damage.ToString();
                 hitPoints[i].SetActiveRecursively(true);
                 hitPointsTweenCol[i].Reset();
                 hitPointsTweenPos[i].Reset();
@@ -678,9 +678,9 @@ public class InGame : MonoBehaviour
                 // The text uses NGUI color markup: [FFFF00] turns the text yellow and [-] restores
                 // the previous color.
                 if (critical)
-                    hitPointsLabel[i].text = "-" + damage + " [FFFF00]CRITICAL[-]";
+                    hitPointsLabel[i].text = damage + " [FFFF00]CRITICAL[-]";
                 else
-                    hitPointsLabel[i].text = "-" + damage;
+                    hitPointsLabel[i].text = damage.ToString();
                 hitPoints[i].SetActiveRecursively(true);
                 hitPointsTweenCol[i].Reset();
                 hitPointsTweenPos[i].Reset();

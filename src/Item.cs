@@ -275,6 +275,8 @@ public class Item : MonoBehaviour {
                     }
 		break;
 		}		
+		// The unlocked slots are free to fill.
+		isFull = false;
 	}
 	/// <summary>
 	/// Upgrades are named by their slot type; typed weapons by level and type, e.g. level 2 Laser
@@ -416,7 +418,7 @@ public class Item : MonoBehaviour {
 		{
 			if (InvSlot[i].locked || InvSlot[i].isOccupied) continue;
 			if (s) { isFull = false; break; }
-			InvSlot[i].StoreItem(index, null);
+			InvSlot[i].StoreItem(index, level);
 			InvSlot[i].level = level;
 			Game.Manager.StoreWeapon(InvSlot[i].SlotNum, index);
 			s = true;

@@ -165,6 +165,14 @@ public class ItemPlacement: IgnoreTimeScale
     }
 
     /// <summary>
+    /// The remove button asks through the armory's warning, whose confirm sends UnEquip back here.
+    /// </summary>
+    public virtual void OnRemove()
+    {
+        Item.Manager.Warning.OnWarning(gameObject, "UnEquip", Item.Manager.OnLocalize("Remove") + " " + Item.Manager.item[index].Name + "?");
+    }
+
+    /// <summary>
     /// Needs index &gt; -1, because item[index] is read before index is cleared.
     /// </summary>
     public virtual void UnEquip()

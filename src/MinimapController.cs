@@ -9,6 +9,8 @@ public class MinimapController : MonoBehaviour {
 	public float smoothTime = 0.3f;
 	
 	private Vector3 velocity = Vector3.zero;
+	// The camera eases with its own velocity, apart from the follow point's.
+	private Vector3 camVelocity = Vector3.zero;
 	
 	private Transform MyTrans; //Camera Transform
 	
@@ -71,7 +73,7 @@ public class MinimapController : MonoBehaviour {
 		
 		// While zoomed, Update leaves the camera where ZoomIn placed it.
 		if(!isZoom) {
-			MyTrans.position = Vector3.SmoothDamp(MyTrans.position, dest, ref velocity, smoothTime);
+			MyTrans.position = Vector3.SmoothDamp(MyTrans.position, dest, ref camVelocity, smoothTime);
 			MyTrans.position = new Vector3(MyTrans.position.x,
 										   lookatHeight,
 										   MyTrans.position.z);

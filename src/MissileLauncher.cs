@@ -100,6 +100,8 @@ public class MissileLauncher : WeaponController {
     }
 
     public override void Update() {
+        // Firing stops once the missiles run out, as StartFire refuses at 0.
+        if (Game.Manager.AmmoLeft(3) <= 0) onfire = false;
         // Starts a new volley every 1/rate seconds while firing; the timer does not wait for the
         // previous volley to finish.
         if (onfire && !(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {

@@ -109,6 +109,9 @@ public class MissileLauncher1 : WeaponController
 	
 	public override void Update()
 	{
+		// Firing stops once the missiles run out, as StartFire refuses at 0.
+		if(Game.Manager.AmmoLeft(3)<=0)
+			onfire = false;
 		// The shot interval is 1/rate seconds, so rate 2 gives at most one shot every 0.5 s. A
 		// rate of zero makes the interval infinite, so nothing fires.
 		if( onfire  &&  Time.time > lastFireTime + 1/rate)

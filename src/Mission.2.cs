@@ -82,8 +82,10 @@ public class Mission : MonoBehaviour
 	
 	public bool isNotified  = false;
 	
-	int tempKilled = 0;
-	int titaniumLoot = 0;
+	[HideInInspector]
+	public int tempKilled = 0;
+	[HideInInspector]
+	public int titaniumLoot = 0;
 
 	public UILabel loot;
 	public UILabel MissionReward;
@@ -865,6 +867,8 @@ public class Mission : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.1f);
 		
+		// The title's controller is found again, as the one of an earlier visit is gone after a stage.
+		uicontrol = (UIController3)FindObjectOfType(typeof(UIController3));
 		uicontrol.uiState = UIState.title;
 	}
 	
@@ -882,6 +886,11 @@ public class Mission : MonoBehaviour
 		Audio.Manager.PlayMainBGM();
 		
 		Game.Manager.LoadScene(1);
+		Map.SetActiveRecursively(false);
+		MissionList.SetActiveRecursively(false);
+		MapBG.SetActiveRecursively(false);
+		nav1.SetActiveRecursively(false);
+		nav2.SetActiveRecursively(false);
 	}
 	
 	public virtual IEnumerator Close() 

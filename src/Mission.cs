@@ -54,6 +54,8 @@ public class Stage{
         }	
         // Must run after enemyCount is settled, since Mission.Manager receives the final value.
         Mission.Manager.Enemies = enemyCount;
+        // Each run of the stage, a restart included, counts its kills and loot from zero.
+        Mission.Manager.tempKilled = Mission.Manager.titaniumLoot = 0;
 		
 		switch (type) {
 		

@@ -162,6 +162,9 @@ public class MultipleMissile : WeaponController
 	
 	public override void Update()
 	{
+		// Firing stops once the missiles run out, as StartFire refuses at 0.
+		if(Game.Manager.AmmoLeft(3)<=0)
+			onfire = false;
 		if( onfire  &&  Time.time > lastFireTime + 1/rate)
 		{
 			StartCoroutine(Fire());

@@ -13,6 +13,8 @@ public class SetPlayerSpawn : MonoBehaviour {
 		{	//save for newely spawn place
 			InGame.Manager.GameComp.playerSpawnPoint=respawnPoint;
 		}
+		// The area's checkpoint does the rest (its spawn point, the alert, a survival clock).
+		SendMessageUpwards("ActivateCheckpoint", null, SendMessageOptions.DontRequireReceiver);
 	}
 	public virtual void Main (){}
 }

@@ -22,6 +22,16 @@ public class WeaponDrop : MonoBehaviour
 		defAtlas = sprite.atlas;
 	}
 
+	/// <summary>
+	/// A drop placed in an area rolls its item once the stage is ready.
+	/// </summary>
+	public IEnumerator Start()
+	{
+		while(!InGame.Manager.isReady)
+			yield return null;
+		RandomizeItemDrop();
+	}
+
 	public void RandomizeItemDrop()
 	{
 		if(InGame.Manager.isReady)
@@ -72,9 +82,9 @@ public class WeaponDrop : MonoBehaviour
 
 		if(col.CompareTag("Player"))
 		{
-			if(!Item.Manager.isFull)
+			// A full inventory leaves the drop where it is.
+			if(!Item.Manager.isFull && Item.Manager.StoreItem(weapID, level))
 			{
-				Item.Manager.StoreItem(weapID, level);
 				InGame.Manager.UpdatePick();
 				// The drop is moved to the origin at once so it cannot be picked up again during
 				// the frame it waits.

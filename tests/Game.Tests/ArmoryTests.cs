@@ -109,11 +109,17 @@ public class ArmoryTests
         Assert.Equal("Armor", I.Upgrades[0].icon.spriteName);
         Assert.False(I.Upgrades[1].isOccupied);
 
+        // The remove button asks first; the warning's confirm takes the upgrade off.
         var warning = I.Warning;
-        warning.OnWarning(I.Upgrades[0].gameObject, "UnEquip", "Remove?");
+        float shown = Game.Manager.maxHealthDisplay;
+        Tap(I.Upgrades[0], 0.2f);
+        I.Upgrades[0].removeButton.SendMessage("OnClick");
         Assert.True(warning.gameObject.activeSelf);
-        warning.UnEquip();
+        Assert.Equal("Remove Armor?", warning.message.text);
+        Assert.True(I.Upgrades[0].isOccupied);
+        warning.transform.Find("Confirm").SendMessage("OnClick");
         Assert.False(I.Upgrades[0].isOccupied);
+        Assert.Equal(shown - 20, Game.Manager.maxHealthDisplay);
         Assert.Equal("", warning.message.text);
         Assert.False(warning.gameObject.activeSelf);
     }

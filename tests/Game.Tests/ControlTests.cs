@@ -135,7 +135,8 @@ public class ControlTests
         Enemy("Near", p + new Vector3(0, 0, 7.5f));
 
         G.Xform();
-        Assert.Equal(115, G.IntactComp.ballSprite.alpha);
+        Assert.Equal(115f / 255, G.IntactComp.ballSprite.alpha, 3);
+        Assert.Equal(1f, G.IntactComp.transSprite.alpha);
         Host.Run(2f);
         Assert.Empty(Host.Errors);
         Assert.True(G.GameComp.BattleMode);
@@ -147,7 +148,8 @@ public class ControlTests
         Assert.Same(G.BallComp.BallSpine, G.BallComp.MainCam.parent);
 
         G.Ballform();
-        Assert.Equal(255, G.IntactComp.ballSprite.alpha);
+        Assert.Equal(1f, G.IntactComp.ballSprite.alpha);
+        Assert.Equal(115f / 255, G.IntactComp.transSprite.alpha, 3);
         Host.Run(2f);
         Assert.False(G.GameComp.BattleMode);
         Assert.True(G.BallComp.CameraControl.enabled);

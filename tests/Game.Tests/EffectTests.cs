@@ -156,8 +156,15 @@ public class FirstPersonTests
         int ammo = Game.Manager.machineGunAmmo;
         main.uiWeaponSlot[0].SendMessage("OnClick");
         Assert.True(input.weapon1 && input.weapon2);
+        // The pooled copies come back for the next equip: left mirrored, right not, each time.
+        main.StopFire();
+        main.AssignWeapon(1, 2);
+        main.uiWeaponSlot[1].SendMessage("OnClick");
+        main.StopFire();
+        main.uiWeaponSlot[0].SendMessage("OnClick");
         Assert.Equal(-1f, main.currentWeapon[0].transform.localScale.x);
         Assert.Equal(1f, main.currentWeapon[1].transform.localScale.x);
+        main.StartFire();
         Host.Run(2.5f);
         Assert.True(Game.Manager.machineGunAmmo < ammo);
         main.StopFire();
@@ -183,9 +190,8 @@ public class FirstPersonTests
     {
         Play.Title();
         var fps = Scenes.Make<FPS>("FPS", f => f.fpsLabel = f.gameObject.AddComponent<UILabel>());
-        fps.fpsLabel.text = "stale";
         Host.Run(0.6f);
-        Assert.Equal("", fps.fpsLabel.text);
+        Assert.Equal("60.00", fps.fpsLabel.text);
 
         new GameObject("Visible", typeof(MeshRenderer));
         Scenes.Make<DrawCallsJS>("DrawCalls");

@@ -297,6 +297,44 @@ public class PickupTests
         Play.Stage();
         Mission.Manager.missions[0].stages[0].type = StageType.GetItem;
         Mission.Manager.missions[0].stages[0].numberofItem = 5;
+        G.epicRate = 0; G.rareRate = 100;
+        WeaponDrop drop = NewDrop();
+        Host.Step(1);
+        Assert.Equal(WeaponRarity.Rare, Item.Manager.item[drop.weapID].rarity);
+        // The picked gun goes to the inventory; the robot keeps the gun in its hands.
+        WeaponTests.Equip(0);
+        Host.SendTrigger("OnTriggerEnter", drop.gameObject, PlayerBody);
+        Host.Step(2);
+        Assert.Equal(drop.weapID, Item.Manager.InvSlot[0].index);
+        Assert.Equal(0, Game.Manager.selectedweapon);
+        Assert.True(G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>());
+        Assert.Equal("Item Picked: 1", G.itemCountText.text);
+        Assert.Equal(1, Mission.Manager.numberItems);
+        Assert.False(drop.gameObject.activeSelf);
+
+        Mission.Manager.UpdateStatus(0, 3);
+        Assert.Equal(1, Mission.Manager.numberItems);
+
+        // A full inventory, as the next stage starts with it, leaves the drop where it lies until a
+        // tab is unlocked.
+        while (Item.Manager.StoreItem(1, 1)) { }
+        Game.Manager.LoadScene(1);
+        Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
+        WeaponDrop second = NewDrop();
+        Host.Step(1);
+        Host.SendTrigger("OnTriggerEnter", second.gameObject, PlayerBody);
+        Host.Step(2);
+        Assert.True(second.gameObject.activeSelf);
+        Assert.Equal(0, G.pickCtr);
+        Item.Manager.UnlockTab(1);
+        Host.SendTrigger("OnTriggerEnter", second.gameObject, PlayerBody);
+        Host.Step(2);
+        Assert.False(second.gameObject.activeSelf);
+        Assert.Equal(second.weapID, Item.Manager.InvSlot[9].index);
+    }
+
+    static WeaponDrop NewDrop()
+    {
         WeaponDrop drop = null;
         Host.Batch(() =>
         {
@@ -304,18 +342,7 @@ public class PickupTests
             Host.Child(go, "Icon", typeof(UISprite));
             drop = go.AddComponent<WeaponDrop>();
         });
-        G.epicRate = 0; G.rareRate = 100;
-        drop.RandomizeItemDrop();
-        Assert.Equal(WeaponRarity.Rare, Item.Manager.item[drop.weapID].rarity);
-        Host.SendTrigger("OnTriggerEnter", drop.gameObject, PlayerBody);
-        Host.Step(2);
-        Assert.Equal(drop.weapID, Item.Manager.InvSlot[0].index);
-        Assert.Equal("Item Picked: 1", G.itemCountText.text);
-        Assert.Equal(1, Mission.Manager.numberItems);
-        Assert.False(drop.gameObject.activeSelf);
-
-        Mission.Manager.UpdateStatus(0, 3);
-        Assert.Equal(1, Mission.Manager.numberItems);
+        return drop;
     }
 }
 

@@ -46,6 +46,8 @@ public class GameTests
         Assert.Equal(110, Game.Manager.maxHealth);
         Assert.Equal(110, Game.Manager.maxShield);
         Assert.Equal("2", ui.nguiStats[0].text);
+        Assert.Equal("110", ui.nguiStats[1].text);
+        Assert.Equal("110", ui.nguiStats[2].text);
 
         Game.Manager.GainExp(Game.Manager.expGoal * 3);
         Assert.True(Game.Manager.playerLevel >= 4);

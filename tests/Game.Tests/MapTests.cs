@@ -105,6 +105,35 @@ public class MapTests
     }
 
     [Fact]
+    public void AStageFromTheMapLeavesTheMapBehindAndTheTitleStillAnswersEscape()
+    {
+        Play.Title();
+        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        ui.AccessGalaxyMap();
+        Host.Run(1f);
+        M.missions[1].stages[0].Status = StageStatus.unlocked;
+        M.SetMission(1);
+        M.SetStage(0);
+        Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && InGame.Manager && InGame.Manager.isReady, 600));
+        Assert.False(M.Map.activeSelf || M.MissionList.activeSelf || M.MapBG.activeSelf || M.nav1.activeSelf);
+        Escape();
+        Escape(1.5f);
+        Assert.Equal(1, Application.loadedLevel);
+        Assert.True(InGame.Manager.isPaused);
+
+        InGame.Manager.ReturnTitle();
+        Assert.True(Host.RunUntil(() => Application.loadedLevel == 0 && !Game.Manager.isLoading, 600));
+        Host.Step(2);
+        ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        ui.AccessGalaxyMap();
+        Host.Run(1f);
+        Escape(0.3f);
+        Assert.Equal(UIState.title, ui.uiState);
+        Escape();
+        Assert.True(ui.ExitPanel.activeSelf);
+    }
+
+    [Fact]
     public void MapScrollsAndEscapeCloses()
     {
         Play.Title();

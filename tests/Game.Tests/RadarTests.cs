@@ -14,8 +14,9 @@ public class RadarTests
         Camera cam = G.IntactComp.radarCam;
         G.BallComp.BallTransform.position = new Vector3(20, 1, 0);
         Host.Run(3f);
-        // The follow point and the camera share one smoothing velocity, so the camera trails.
-        Assert.InRange(map.transform.position.x, 8f, 21f);
+        // The camera eases onto the stopped ball, as the follow point does.
+        Assert.Equal(20f, map.transform.position.x, 0.2f);
+        Assert.Equal(20f, map.centerTargetBlip.position.x, 0.2f);
         Assert.Equal(map.lookatHeight, map.transform.position.y, 2);
 
         G.ViewMiniMap();

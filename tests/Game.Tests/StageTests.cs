@@ -95,6 +95,17 @@ public class StageTests
     }
 
     [Fact]
+    public void ARestartedRunCountsItsKillsFromZero()
+    {
+        Play.Stage();
+        Kill(1);
+        G.RestartRun();
+        Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
+        Kill(1);
+        Assert.Equal("Enemies: 3", M.enemyCount.text);
+    }
+
+    [Fact]
     public void EachStageTypeHasItsGoal()
     {
         Play.Stage();

@@ -63,7 +63,8 @@ public class WeaponTests
         Assert.Equal(Game.Manager.machineGunAmmo.ToString(), G.ammoLeft.text);
         Assert.Equal(ammo - Game.Manager.machineGunAmmo, G.weaponUsedCount.machineGunAmmo);
         Assert.True(enemy.health < health);
-        Assert.Contains(GameObject.FindGameObjectsWithTag("HitLabel"), l => l.GetComponentInChildren<UILabel>().text.StartsWith("-"));
+        // The damage arrives negative: the label reads "-7", not "--7".
+        Assert.Contains(GameObject.FindGameObjectsWithTag("HitLabel"), l => System.Text.RegularExpressions.Regex.IsMatch(l.GetComponentInChildren<UILabel>().text, @"^-\d"));
         Assert.Contains(Object.FindObjectsOfType(typeof(ParticleDestroyer)).Cast<ParticleDestroyer>(), p => p.name == "Sparks(Clone)");
         Assert.Empty(Host.Errors);
     }
@@ -148,6 +149,22 @@ public class MoreWeaponTests
         Assert.True(Game.Manager.AmmoLeft(ammoType) < ammo);
         Assert.True(enemy.health < health);
         Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(9)]
+    public void LaunchersStopWhenTheMissilesRunOut(int item)
+    {
+        Play.Stage();
+        WeaponTests.Equip(item);
+        Game.Manager.missileCount = 1;
+        G.Fire();
+        Host.Run(1.5f);
+        Assert.Equal(0, Game.Manager.missileCount);
+        Assert.False(G.ProjComp.L_Gun.GetComponentInChildren<WeaponController>().onfire);
+        Assert.False(G.ProjComp.R_Gun.GetComponentInChildren<WeaponController>().onfire);
     }
 
     [Fact]
