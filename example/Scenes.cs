@@ -33,20 +33,36 @@ public static class Scenes
     // ---------------------------------------------------------------- scene data
 
     public static readonly string[] WeaponModels = { "MachineGun", "DoubleBarrelMGun", "Lazer", "MultipleLazer", "Cannon", "MissileLauncher", "MultipleMissile", "MissileLauncher1" };
+    /// The upgrades' models: a weapon drop can roll an upgrade too.
+    public static readonly string[] UpgradeModels = { "Armor", "ShieldBooster" };
 
-    public static List<ItemSheet> Catalogue() => new List<ItemSheet>
+    /// Ordered as the warpedia reads it: machine guns from item 0, cannons from 10, beams from 20,
+    /// missiles from 30; the two upgrades follow at 40 and 41.
+    public static List<ItemSheet> Catalogue()
     {
-        Sheet("Vulcan", "MachineGun", WeaponType.MachineGun, 1, 0, 5, true),
-        Sheet("Twin Vulcan", "DoubleBarrelMGun", WeaponType.MachineGun, 2, 500, 7, false),
-        Sheet("Beam", "Lazer", WeaponType.Laser, 1, 0, 6, true),
-        Sheet("Multi Beam", "MultipleLazer", WeaponType.Laser, 3, 800, 9, false),
-        Sheet("Cannon", "Cannon", WeaponType.Cannon, 1, 300, 30, false),
-        Sheet("Missile", "MissileLauncher", WeaponType.Missile, 1, 400, 20, false),
-        Sheet("Multi Missile", "MultipleMissile", WeaponType.Missile, 4, 1200, 25, false),
-        Sheet("Armor", "Armor", WeaponType.None, 1, 200, 0, false, maxHealth: 20),
-        Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20),
-        Sheet("Rain Launcher", "MissileLauncher1", WeaponType.Missile, 3, 900, 15, false),
-    }.Concat(Enumerable.Range(10, 30).Select(i => Rarity(Sheet("Model " + i, WeaponModels[i % 7], (WeaponType)(i % 4), 1 + i % 25, 100 * i, 5 + i, false), (WeaponRarity)(i % 3)))).ToList();
+        var list = new List<ItemSheet>();
+        void Class(WeaponType type, string[] models, params ItemSheet[] named)
+        {
+            list.AddRange(named);
+            for (int i = list.Count; i % 10 != 0; i = list.Count)
+                list.Add(Rarity(Sheet("Model " + i, models[i % models.Length], type, 1 + i % 25, 100 * i, 5 + i % 10, false), (WeaponRarity)(i % 3)));
+        }
+        Class(WeaponType.MachineGun, new[] { "MachineGun", "DoubleBarrelMGun" },
+            Sheet("Vulcan", "MachineGun", WeaponType.MachineGun, 1, 0, 5, true),
+            Sheet("Twin Vulcan", "DoubleBarrelMGun", WeaponType.MachineGun, 2, 500, 7, false));
+        Class(WeaponType.Cannon, new[] { "Cannon" },
+            Sheet("Cannon", "Cannon", WeaponType.Cannon, 1, 300, 30, false));
+        Class(WeaponType.Laser, new[] { "Lazer", "MultipleLazer" },
+            Sheet("Beam", "Lazer", WeaponType.Laser, 1, 0, 6, true),
+            Sheet("Multi Beam", "MultipleLazer", WeaponType.Laser, 3, 800, 9, false));
+        Class(WeaponType.Missile, new[] { "MissileLauncher", "MultipleMissile", "MissileLauncher1" },
+            Sheet("Missile", "MissileLauncher", WeaponType.Missile, 1, 400, 20, false),
+            Sheet("Multi Missile", "MultipleMissile", WeaponType.Missile, 4, 1200, 25, false),
+            Sheet("Rain Launcher", "MissileLauncher1", WeaponType.Missile, 3, 900, 15, false));
+        list.Add(Sheet("Armor", "Armor", WeaponType.None, 1, 200, 0, false, maxHealth: 20));
+        list.Add(Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20));
+        return list;
+    }
 
     static ItemSheet Rarity(ItemSheet s, WeaponRarity r) { s.rarity = r; return s; }
 
@@ -58,19 +74,26 @@ public static class Scenes
             slotType = type == WeaponType.None ? SlotType.Upgrade : SlotType.Weapon, description = name, rarity = WeaponRarity.Normal,
         };
 
+    /// Twenty missions of five stages; missions 0-2 are free. Each stage holds four maze enemies and
+    /// three arena enemies (seven in all); the fifth stage of a mission is a boss stage, its boss
+    /// by mission: spider boss, mech boss, turret boss, destroyer in turn.
     public static List<MissionSheet> Missions()
     {
         var list = new List<MissionSheet>();
         for (int m = 0; m < 20; m++)
         {
-            var sheet = new MissionSheet { Name = "Mission " + (m + 1), BossName = "Boss", BossSprite = "boss", BossHint = "hint", unlocked = m == 0, state = m == 0 ? MissionState.Unlock : MissionState.Lock };
+            var sheet = new MissionSheet { Name = "Mission " + (m + 1), BossName = "Boss", BossSprite = "boss", BossHint = "hint", unlocked = m == 0, state = m < 3 ? MissionState.Unlock : MissionState.Lock };
             for (int s = 0; s < 5; s++)
+            {
+                bool boss = s == 4;
                 sheet.stages.Add(new Stage
                 {
-                    description = "Stage " + (s + 1), type = s == 4 ? StageType.BeatBoss : StageType.DestroyEnemies, areas = 3,
-                    Status = m == 0 && s == 0 ? StageStatus.unlocked : StageStatus.locked,
-                    spiderTiny = 2, spiderSmall = 1, drone = 1, spiderBoss = s == 4 ? 1 : 0, baseReward = 100,
+                    description = "Stage " + (s + 1), type = boss ? StageType.BeatBoss : StageType.DestroyEnemies, areas = 3,
+                    Status = m == 0 && s == 0 ? StageStatus.unlocked : StageStatus.locked, enemyCount = 7,
+                    spiderTiny = 2, spiderSmall = 1, drone = 1, minion = 1, assassin = 1, brute = 1, baseReward = 100,
+                    spiderBoss = boss && m % 4 == 0 ? 1 : 0, boss2 = boss && m % 4 == 1 ? 1 : 0, boss3 = boss && m % 4 == 2 ? 1 : 0, boss4 = boss && m % 4 == 3 ? 1 : 0,
                 });
+            }
             list.Add(sheet);
         }
         return list;
@@ -82,7 +105,9 @@ public static class Scenes
         for (int m = 0; m < 20; m++)
         {
             var mm = new MissionMaps { mapName = "Sector " + (m + 1) };
-            for (int s = 0; s < 5; s++) mm.mapList.Add(new MapList { stageName = "Stage " + (s + 1), mapOrientation = MapOrientation.Right, mapSequence = new MapSequence() });
+            // The even stages' arena sends waves, the odd stages' refills its fallen.
+            for (int s = 0; s < 5; s++)
+                mm.mapList.Add(new MapList { stageName = "Stage " + (s + 1), mapOrientation = MapOrientation.Right, mapSequence = new MapSequence { ArenaMap = new[] { s % 2 == 0 ? "AreaManager-Arena" : "AreaManager-Arena2" } } });
             list.Add(mm);
         }
         return list;
@@ -99,6 +124,10 @@ public static class Scenes
 
     // ---------------------------------------------------------------- assets
 
+    /// The layer of triggers, pickups and projectiles, which the game's rays leave out (its
+    /// ignoreLayer masks).
+    public const int IgnoreRaycast = 2;
+
     /// Plain placeholder prefabs and blank clips under the paths the code loads.
     public static void RegisterAssets()
     {
@@ -113,6 +142,7 @@ public static class Scenes
 
         GameObject drop = Host.Prefab("ItemDrop", typeof(ItemDrop), typeof(SphereCollider), typeof(ParticleSystem), typeof(MeshFilter), typeof(MeshRenderer));
         drop.tag = "Item";
+        drop.layer = IgnoreRaycast;
         drop.GetComponent<ItemDrop>().iconList = Enumerable.Range(0, 8).Select(i => new Mesh { name = "icon" + i }).ToArray();
         drop.GetComponent<ItemDrop>().mat = new[] { new Material { name = "regen" }, new Material { name = "ammo" } };
         Host.Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
@@ -121,57 +151,30 @@ public static class Scenes
         foreach (string model in WeaponModels)
         {
             Type t = typeof(Game).Assembly.GetType(model);
-            GameObject w = Host.Prefab(model, t, typeof(Animation), typeof(LineRenderer));
+            GameObject w = Host.Prefab(model, t, typeof(Animation));
             var wc = (WeaponController)w.GetComponent(t);
             wc.HitEffect = "Sparks";
-            wc.BulletName = model == "Cannon" ? "CannonBall" : model.Contains("Missile") ? "NormalMissile" : "Bullet-Normal";
+            wc.BulletName = model == "Cannon" ? "CannonBall" : model == "MissileLauncher1" ? "MissileRain" : model.Contains("Missile") ? "NormalMissile" : "Bullet-Normal";
+            t.GetField("ignoreLayer")?.SetValue(wc, (LayerMask)(1 << IgnoreRaycast));
             Host.Batch(() => Fill(wc, w));
             if (wc is MultipleLazer ml) { ml.laserColor = new[] { Color.red, Color.green, Color.blue }; ml.textureScale = new[] { new Vector2(1, 2), new Vector2(1, 2), new Vector2(1, 2) }; }
             Host.RegisterResource("Weapons/" + model, w);
         }
+        foreach (string model in UpgradeModels) Host.RegisterResource("Weapons/" + model, Host.Prefab(model, typeof(Animation)));
         foreach (string p in new[] { "CannonBall", "NormalMissile", "SmallMissile", "MissileRain" })
         {
             Type t = typeof(Game).Assembly.GetType(p == "SmallMissile" ? "Homing" : p);
-            GameObject m = Host.Prefab(p, t, typeof(SphereCollider));
+            GameObject m = Host.Prefab(p, t);
+            m.layer = IgnoreRaycast;
             t.GetField("Explosion").SetValue(m.GetComponent(t), "Explosion");
             Host.Batch(() => Fill(m.GetComponent(t), m));
             Host.Child(m, "missile", typeof(MeshRenderer));
             Host.RegisterResource("Projectiles/" + p, m);
         }
-        for (int i = 0; i < EnemyNames.Length; i++)
-        {
-            Type t = typeof(Game).Assembly.GetType(EnemyTypes[i]);
-            GameObject e = Host.Prefab(EnemyNames[i], t, typeof(CharacterController));
-            e.tag = "Enemy";
-            var c = (EnemyCharController)e.GetComponent(t);
-            c.enemyID = (EnemyID)i;
-            Host.Child(e, "Model", typeof(Animation));
-            foreach (string aim in new[] { "aim", "aimL", "aimR" })
-                t.GetField(aim)?.SetValue(c, Host.Child(e, aim).transform);
-            Type shieldType = c is DroneController ? typeof(ShieldInteractionDrone) : typeof(ShieldInteraction);
-            c.MyShield = Host.Child(e, "Shield", shieldType, typeof(ParticleSystem), typeof(SphereCollider));
-            c.MyShield.tag = "Enemy";
-            if (c is DestroyerController d)
-            {
-                d.destroyerModel = Host.Child(e, "Model2").transform;
-                d.weapons = new[] { Host.Child(e, "WeaponL"), Host.Child(e, "WeaponR") };
-                d.barrierImpact = Host.Child(e, "Barrier", typeof(BarrierImpact), typeof(SphereCollider));
-            }
-            if (t.GetField("animator") != null)
-            {
-                GameObject fx = Host.Child(e, "Effects", typeof(Animator), typeof(Animation));
-                var seq = fx.GetComponent<Animator>();
-                seq.animator = fx.GetComponent<Animation>();
-                seq.animator.clip = new AnimationClip { name = "Attack" };
-                seq.sequence = Enumerable.Range(0, 6).Select(i => new AnimationSheet { animation = "Attack" + i, speed = 1, effects = new SpecialEffect[0] }).ToArray();
-                t.GetField("animator").SetValue(c, seq);
-            }
-            if (c is MechBossController mb) mb.aimParts = new[] { Host.Child(e, "AimPart0").transform, Host.Child(e, "AimPart1").transform };
-            Host.RegisterResource("Enemies/" + EnemyNames[i], e);
-        }
+        for (int i = 0; i < EnemyNames.Length; i++) Host.RegisterResource("Enemies/" + EnemyNames[i], Enemy(i));
         foreach (string p in new[] { "Bullet-Normal", "Bullet-Normal(Enemy)", "EnemyBullet", "Bullet-BossSpecial", "Slash", "BruteOrb" })
-            Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, typeof(Projectile), typeof(SphereCollider)));
-        GameObject enemyMissile = Host.Prefab("EnemyMissile", typeof(EnemyMissile), typeof(SphereCollider));
+            Host.RegisterResource("Projectiles/" + p, Host.Prefab(p, typeof(Projectile)));
+        GameObject enemyMissile = Host.Prefab("EnemyMissile", typeof(EnemyMissile));
         enemyMissile.GetComponent<EnemyMissile>().Explosion = "Explosion";
         Host.Batch(() => Fill(enemyMissile.GetComponent<EnemyMissile>(), enemyMissile));
         Host.RegisterResource("Projectiles/EnemyMissile", enemyMissile);
@@ -183,17 +186,161 @@ public static class Scenes
             Host.RegisterResource("Explosions/" + e, x);
         }
 
-        foreach (string area in new[] { "Map/StartArea/AreaManager-Start", "Map/ArenaArea/AreaManager-Arena", "Map/EndArea/AreaManager-End" })
-        {
-            GameObject a = Host.Prefab(area.Substring(area.LastIndexOf('/') + 1), typeof(AreaManager));
-            GameObject spawn = Host.Child(a, "RespawnPoint");
-            spawn.transform.localPosition = new Vector3(0, 1, 0);
-            a.GetComponent<AreaManager>().respawnPoint = spawn.transform;
-            if (area.Contains("End")) Host.Child(a, "Exit", typeof(BoxCollider)).tag = "EndPoint";
-            Host.RegisterResource(area, a);
-        }
+        Host.RegisterResource("Map/StartArea/AreaManager-Start", Area("AreaManager-Start", SpawnType.Normal, CheckPointTrigger.MazeSpawn, 4));
+        Host.RegisterResource("Map/ArenaArea/AreaManager-Arena", Area("AreaManager-Arena", SpawnType.Wave, CheckPointTrigger.ArenaSpawn, 2));
+        Host.RegisterResource("Map/ArenaArea/AreaManager-Arena2", Area("AreaManager-Arena2", SpawnType.Replacement, CheckPointTrigger.ArenaSpawn, 2));
+        Host.RegisterResource("Map/EndArea/AreaManager-End", Area("AreaManager-End", SpawnType.Normal, CheckPointTrigger.BossSpawn, 1));
         foreach (string clip in new[] { "Gun", "MachineGun", "Lazer", "Cannon", "Missile" })
             Host.RegisterResource("WeaponSounds/" + clip, new AudioClip(clip, 0.5f));
+    }
+
+    /// An enemy as its prefab holds it: a body four units tall standing on its pivot's floor, its
+    /// model clips, a shield bubble that the homing missiles find, the aim points it shoots from
+    /// and, for the kinds that attack through it, the game's sequencer with the attack sheets
+    /// whose callbacks reach the controller. Ranges are squared distances, as the controllers
+    /// compare them.
+    static GameObject Enemy(int i)
+    {
+        Type t = typeof(Game).Assembly.GetType(EnemyTypes[i]);
+        GameObject e = Host.Prefab(EnemyNames[i], t, typeof(CharacterController), typeof(Animation));
+        e.tag = "Enemy";
+        var c = (EnemyCharController)e.GetComponent(t);
+        c.enemyID = (EnemyID)i;
+        c.MyName = EnemyNames[i];
+        c.idleSpeed = 2; c.chaseSpeed = 4;
+        CharacterController body = e.GetComponent<CharacterController>();
+        body.height = 4; body.radius = 1; body.center = new Vector3(0, 1, 0);
+        // The model's clips: the destroyer's own clip is its roll into a ball, the others walk.
+        Animation model = e.GetComponent<Animation>();
+        model.clip = model[c is DestroyerController ? "BallMode" : "Walk"].clip;
+        if (c is DestroyerController) model.clip.length = 0.5f;
+        else model.clip.wrapMode = WrapMode.Loop;
+        foreach (string aim in new[] { "aim", "aimL", "aimR" })
+            t.GetField(aim)?.SetValue(c, Point(e, aim, new Vector3(aim == "aimL" ? -1 : aim == "aimR" ? 1 : 0, 0, 1.2f)));
+        c.MyShield = Host.Child(e, "Shield", c is DroneController ? typeof(ShieldInteractionDrone) : typeof(ShieldInteraction), typeof(ParticleSystem), typeof(SphereCollider));
+        c.MyShield.tag = "Enemy";
+        var bubble = c.MyShield.GetComponent<SphereCollider>();
+        bubble.isTrigger = true; bubble.radius = 1;
+        switch (c)
+        {
+            case DroneController: c.attackRange = 64; break;
+            case MinionController m:
+                c.attackRange = 64;
+                m.animator = Sequencer(e, Sheet("Aim"), Sheet("Shoot", Effect(0.3f, "FireProjectile", 0.1f, "")));
+                break;
+            case AssassinController a:
+                c.attackRange = 9; a.attackRangeAlt = 100;
+                a.animator = Sequencer(e, Sheet("Slash", Effect(0.1f, "FireProjectile", 1f, "AttackCallback")));
+                break;
+            case BruteController b:
+                c.attackRange = 9; b.attackRangeAlt = 100;
+                b.effects = Sequencer(e, Sheet("Gather", Effect(0.3f, "", 0.2f, "")), Sheet("Throw", Effect(0.2f, "FireSpecial", 0.2f, "")), Sheet("Recover"));
+                break;
+            case MechBossController mb:
+                c.attackRange = 144;
+                mb.aimParts = new[] { Point(e, "AimPart0", new Vector3(-1, 0, 1.2f)), Point(e, "AimPart1", new Vector3(1, 0, 1.2f)), Point(e, "AimPart2", new Vector3(0, 0, 1.2f)) };
+                mb.animator = Sequencer(e, Sheet("Barrage", Effect(0.1f, "Fire1MachineGun", 1f, "OffFire1MachineGun")),
+                    Sheet("Special", Effect(0.1f, "Fire2MachineGun", 1f, "OffFire2MachineGun"), Effect(0.2f, "FireBall", 0.3f, "SpecialEnd")));
+                break;
+            case DestroyerController d:
+                d.battleDuration = 3; d.ballDuration = 3; d.chargeDuration = 2;
+                d.destroyerModel = Host.Child(e, "Model").transform;
+                d.weapons = new[] { Host.Child(e, "WeaponL"), Host.Child(e, "WeaponR") };
+                d.barrierImpact = Host.Child(e, "Barrier", typeof(BarrierImpact), typeof(SphereCollider));
+                d.barrierImpact.GetComponent<SphereCollider>().isTrigger = true;
+                d.barrierImpact.GetComponent<SphereCollider>().radius = 2;
+                d.animator = Sequencer(e, Sheet("ChargeReady", Effect(0.3f, "", 0.1f, "")), Sheet("Charge", Effect(0.1f, "StartChase", 0.1f, "")), Sheet("ChargeEnd"));
+                break;
+            default: c.attackRange = 4; break;
+        }
+        return e;
+    }
+
+    static Transform Point(GameObject parent, string name, Vector3 at)
+    {
+        Transform p = Host.Child(parent, name).transform;
+        p.localPosition = at;
+        return p;
+    }
+
+    /// The game's sequencer on the enemy's own object, so that its callbacks reach the controller.
+    static Animator Sequencer(GameObject enemy, params AnimationSheet[] sheets)
+    {
+        Animator seq = null;
+        Host.Batch(() => seq = enemy.AddComponent<Animator>());
+        seq.animator = enemy.GetComponent<Animation>();
+        seq.sequence = sheets;
+        return seq;
+    }
+
+    static AnimationSheet Sheet(string clip, params SpecialEffect[] effects) => new AnimationSheet { animation = clip, speed = 1, effects = effects };
+
+    static SpecialEffect Effect(float delayIn, string callbackIn, float delayOut, string callbackOut) =>
+        new SpecialEffect { delayIn = delayIn, callbackIn = callbackIn, delayOut = delayOut, callbackOut = callbackOut };
+
+    /// An area as its prefab holds it, in the area's own frame (the stage runs along +x, the
+    /// player enters at x -12 and leaves at x +12): the respawn point and the checkpoint trigger
+    /// that moves it there, one spawn zone with its points ahead of the entry, a trigger that
+    /// clears the spawns at the exit, fog tiles over the floor, and by kind the arena's doors,
+    /// the end's boss doors and exit, the start's weapon drop.
+    static GameObject Area(string name, SpawnType spawnType, CheckPointTrigger enemies, int points)
+    {
+        GameObject a = Host.Prefab(name, typeof(AreaManager));
+        AreaManager area = a.GetComponent<AreaManager>();
+        area.respawnPoint = Point(a, "RespawnPoint", new Vector3(0, 1, 0));
+        Trigger(a, "Checkpoint", Vector3.zero, new Vector3(4, 4, 4), typeof(SetPlayerSpawn)).GetComponent<SetPlayerSpawn>().respawnPoint = area.respawnPoint;
+
+        GameObject zone = Trigger(a, "SpawnZone", new Vector3(0, 2, 6), new Vector3(24, 4, 20), typeof(SpawnGroup));
+        SpawnGroup group = zone.GetComponent<SpawnGroup>();
+        group.spawnType = spawnType;
+        group.checkPointTrigger = enemies;
+        group.spawnPoints = Enumerable.Range(0, points).Select(i =>
+            Trigger(zone, "SpawnPoint" + i, new Vector3(4 * i - 2 * (points - 1), -1, 4), Vector3.one, typeof(SpawnPoint)).GetComponent<SpawnPoint>()).ToArray();
+        Trigger(a, "SpawnClear", new Vector3(12, 2, 0), new Vector3(1, 4, 24), typeof(SpawnGroupClear));
+
+        GameObject tiles = Host.Child(a, "MapTiles", typeof(MiniMapColorChanger));
+        for (int x = 0; x < 3; x++)
+            Trigger(tiles, "Tile" + x, new Vector3(8 * x - 8, 0, 0), new Vector3(8, 1, 24), typeof(UISprite), typeof(MeshRenderer), typeof(FogOfWar));
+
+        if (enemies != CheckPointTrigger.MazeSpawn)
+        {
+            var doors = Trigger(a, "Doors", new Vector3(-10, 2, 0), new Vector3(2, 4, 24), typeof(DoorActivator)).GetComponent<DoorActivator>();
+            doors.hasBoss = enemies == CheckPointTrigger.BossSpawn;
+            doors.doors = new[] { Door(a, "DoorIn", -12), Door(a, "DoorOut", 12) };
+        }
+        if (enemies == CheckPointTrigger.BossSpawn) Trigger(a, "Exit", new Vector3(11, 2, 0), new Vector3(2, 4, 4)).tag = "EndPoint";
+        if (enemies == CheckPointTrigger.MazeSpawn)
+        {
+            GameObject weaponDrop = Trigger(a, "WeaponDrop", new Vector3(6, 1, -6), Vector3.one, typeof(ParticleSystem));
+            weaponDrop.tag = "Item";
+            Host.Child(weaponDrop, "Icon", typeof(UISprite));
+            Host.Batch(() => weaponDrop.AddComponent<WeaponDrop>());
+        }
+        return a;
+    }
+
+    /// A trigger box of the raycast-ignored layer, with these components.
+    static GameObject Trigger(GameObject parent, string name, Vector3 at, Vector3 size, params Type[] types)
+    {
+        GameObject go = Host.Child(parent, name, new[] { typeof(BoxCollider) }.Concat(types).ToArray());
+        go.transform.localPosition = at;
+        go.layer = IgnoreRaycast;
+        BoxCollider box = go.GetComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = size;
+        return go;
+    }
+
+    /// A door (no geometry here) that closes by playing its one-second clip forward and opens by
+    /// playing it back.
+    static Animation Door(GameObject area, string name, float x)
+    {
+        GameObject door = Host.Child(area, name, typeof(Animation));
+        door.transform.localPosition = new Vector3(x, 2, 0);
+        Animation anim = door.GetComponent<Animation>();
+        anim.clip = anim["DoorOpen"].clip;
+        anim.clip.length = 1;
+        return anim;
     }
 
     // ---------------------------------------------------------------- scenes
@@ -252,8 +399,9 @@ public static class Scenes
         new GameObject("MunerisInitializer", typeof(MunerisInitializer));
     }
 
-    /// Scenes 1 and 2: a stage: the player's ball, the HUD, the pools and the enemy managers. The
-    /// areas themselves come from the map when Game loads the stage.
+    /// Scenes 1 and 2: a stage: the player's ball with the robot inside it, the cameras, the HUD,
+    /// the pools and the enemy managers. The areas themselves come from the map when Game loads
+    /// the stage.
     public static void Stage()
     {
         Persistent();
@@ -265,13 +413,23 @@ public static class Scenes
         CameraFollower follower = rig.AddComponent<CameraFollower>();
         follower.enabled = false;
 
+        // The ball (radius 1, resting on the floor) holds the robot. Its spine carries the head and
+        // the hands; the hands hold the robot's own gun models until a weapon takes their place, and
+        // are pitched up so that a gun's own aim (22 degrees down) on the spine's look limit
+        // (11.5 degrees down) shoots level.
         var player = new GameObject("Player", typeof(Rigidbody), typeof(SphereCollider), typeof(Animation)) { tag = "Player" };
+        player.GetComponent<SphereCollider>().radius = 1;
+        player.GetComponent<Rigidbody>().drag = 1;
         BallController ball = player.AddComponent<BallController>();
         Fill(ball, player);
+        ball.minimapDetector.tag = "Unveiler";
+        ball.minimapDetector.layer = IgnoreRaycast;
+        ball.minimapDetector.AddComponent<SphereCollider>().isTrigger = true;
         GameObject spine = Host.Child(player, "Spine");
-        GameObject lGun = Host.Child(spine, "L_Gun"), rGun = Host.Child(spine, "R_Gun");
-        // The gun animations are the weapon models' own, found once a weapon is in the hands.
-        ball.L_GunAnim = ball.R_GunAnim = null;
+        spine.transform.localPosition = new Vector3(0, 0.5f, 0);
+        GameObject lGun = Hand(spine, "L_Gun", -0.6f), rGun = Hand(spine, "R_Gun", 0.6f);
+        ball.L_GunAnim = lGun.GetComponentInChildren<Animation>();
+        ball.R_GunAnim = rGun.GetComponentInChildren<Animation>();
         ball.ballTarget = player.transform; ball.changeTarget = spine.transform;
         RollABall roll = player.AddComponent<RollABall>();
         roll.speed = 600; roll.BallSound = new AudioClip("ball", 1f);
@@ -279,8 +437,16 @@ public static class Scenes
         GameObject look = Host.Child(player, "TransLook", typeof(FPSview));
         look.GetComponent<FPSview>().enabled = false;
         Host.Child(player, "Controls", typeof(TouchController)).GetComponent<TouchController>().enabled = false;
+        // The ball-form camera orbits as Ballform sets it. The robot-form camera follows a point
+        // ahead of the robot turned back, so that its offsets put it three units behind the robot at
+        // its look height (2.7), looking ahead over the ball.
         orbit.target = player.transform;
-        follower.target = player.transform;
+        orbit.minDistance = 5; orbit.maxDistance = 8; orbit.yMinLimit = orbit.yMaxLimit = 30; orbit.targetHeight = -0.5f;
+        Transform camTarget = Host.Child(player, "CameraTarget").transform;
+        camTarget.localPosition = new Vector3(0, 1, 7);
+        camTarget.localRotation = Quaternion.Euler(0, 180, 0);
+        follower.target = camTarget;
+        follower.horOffset = 10;
 
         var floor = new GameObject("Floor", typeof(BoxCollider)) { tag = "Stage" };
         floor.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
@@ -298,17 +464,21 @@ public static class Scenes
         {
             BallComponents b = g.BallComp;
             b.PlayerGO = player; b.PlayerScript = ball; b.Ball = player.GetComponent<Rigidbody>(); b.BallTransform = player.transform;
-            b.BallSpine = spine.transform; b.BallTurret = spine.transform; b.Aim = Host.Child(spine, "Aim").transform;
-            b.Aim.gameObject.AddComponent<RayPointerMain>();
+            b.BallSpine = spine.transform; b.BallTurret = spine.transform;
+            // The sights ride with the camera rig in ball form, as Ballform puts them back.
+            b.Aim = Host.Child(rig, "Aim", typeof(RayPointerMain)).transform;
             b.Head = Host.Child(spine, "Head"); b.Cam = rig.GetComponent<Camera>(); b.MainCam = camGo.transform;
             b.CameraControl = orbit; b.CamSwipe = rig.GetComponent<CameraSwipe>(); b.ShooterControl = follower;
             g.ProjComp.L_Gun = lGun; g.ProjComp.R_Gun = rGun;
+            g.GameComp.isBallRadar = true;
+            g.GameComp.ignoreLayer = 1 << IgnoreRaycast;
             GameObject radar = new GameObject("RadarCam", typeof(Camera));
             g.IntactComp.radarCam = radar.GetComponent<Camera>();
             g.IntactComp.radarCamScript = radar.AddComponent<MinimapController>();
+            g.IntactComp.radarCamScript.centerTargetBlip = new GameObject("RadarCenter").transform;
             Fill(g.IntactComp.radarCamScript, radar);
             g.IntactComp.radarCamScript.centerTarget = player.transform;
-            g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => { Fill(r, r.gameObject); r.center = player; r.radarWidth = 60; r.radarZoom = 1; });
+            g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => { Fill(r, r.gameObject); r.center = player; r.radarWidth = 30; r.radarZoom = 1; });
             g.IntactComp.TransLook = look;
             Fill(g, g.gameObject);
             g.areaParent.SetActive(true);
@@ -322,13 +492,46 @@ public static class Scenes
             g.IntactComp.GameOver.SetActive(false);
         });
         InventoryManager();
-        if (Application.loadedLevel == 2) Make<Tutorial>("Tutorial", t => Fill(t, t.gameObject, 40));
+        if (Application.loadedLevel == 2) Tutorial();
     }
 
-    /// The floating damage labels start hidden once the HUD has collected them.
-    public static void HideHitLabels()
+    /// A hand on the spine holding the robot's own gun model.
+    static GameObject Hand(GameObject spine, string name, float x)
     {
-        foreach (GameObject hit in GameObject.FindGameObjectsWithTag("HitLabel")) hit.SetActiveRecursively(false);
+        GameObject hand = Host.Child(spine, name);
+        hand.transform.localPosition = new Vector3(x, 0, 0.5f);
+        hand.transform.localRotation = Quaternion.Euler(-33.5f, 0, 0);
+        Host.Child(hand, "Gun", typeof(Animation));
+        return hand;
+    }
+
+    /// Scene 2's own parts: the slides (those of the steps where the player must roll, move or shoot
+    /// to go on are empty, so the game runs), the floor triggers of the roll and move steps, and
+    /// the training drone of the shooting step.
+    static void Tutorial()
+    {
+        Make<Tutorial>("Tutorial", t =>
+        {
+            Fill(t, t.gameObject, 40);
+            foreach (TutorialState step in new[] { TutorialState.TiltInteract, TutorialState.MoveInteract, TutorialState.ControlTilt }) t.Slides[(int)step] = null;
+        });
+        foreach (var (state, at) in new[] { (TutorialState.TiltInteract, new Vector3(0, 1, 10)), (TutorialState.MoveInteract, new Vector3(10, 1, 0)) })
+        {
+            GameObject trigger = Make<TutorialTrigger>("TutorialTrigger" + (int)state, tt => { tt.state = (int)state; tt.nextstate = (int)state + 1; }).gameObject;
+            trigger.transform.position = at;
+            trigger.layer = IgnoreRaycast;
+            BoxCollider box = trigger.AddComponent<BoxCollider>();
+            box.isTrigger = true; box.size = new Vector3(4, 2, 4);
+        }
+        Make<TutorialAI>("TrainingDrone", ai =>
+        {
+            ai.tag = "Enemy";
+            ai.transform.position = new Vector3(20, 1, 0);
+            ai.agent = ai.gameObject.AddComponent<CharacterController>();
+            ai.agent.height = 4; ai.agent.radius = 1; ai.agent.center = new Vector3(0, 1, 0);
+            ai.Animator = ai.gameObject.AddComponent<Animation>();
+            ai.health = ai.maxHealth = 10;
+        });
     }
 
     /// The managers kept across scenes, created once, as the first scene holds them.

@@ -63,8 +63,6 @@ public class DoorActivator : MonoBehaviour
 				doors[i]["DoorOpen"].speed=1;
 				doors[i].Play();
 			}
-			// The arena's enemy count is handed on so the kills can open the doors again.
-			Enemies.Manager.ActivateDoors(doors, Spawn.Manager.currCount);
 				
 			StartCoroutine("MonitorDoors");
 	}

@@ -62,6 +62,10 @@ public class InGame : MonoBehaviour
             hitPointsTweenCol[i] = hitPoints[i].GetComponentInChildren<TweenColor>();
             hitPointsTweenPos[i] = hitPoints[i].GetComponentInChildren<TweenPosition>();
             hitPointsLabel[i] = hitPoints[i].GetComponentInChildren<UILabel>();
+            // A label shows only while its tween runs, and is free again once the tween finishes.
+            hitPointsTweenPos[i].eventReceiver = gameObject;
+            hitPointsTweenPos[i].callWhenFinished = "HideHitLabel";
+            hitPoints[i].SetActiveRecursively(false);
         }
 
         // Initialization waits in Starter until Game.Manager stops loading, and isReady stays
@@ -689,6 +693,11 @@ public class InGame : MonoBehaviour
                 break;
             }
         }
+    }
+
+    void HideHitLabel(TweenPosition tween)
+    {
+        hitPoints[System.Array.IndexOf(hitPointsTweenPos, tween)].SetActiveRecursively(false);
     }
 
     public void PlayHit(Color from, Color to)

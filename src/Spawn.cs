@@ -114,7 +114,6 @@ public class Spawn : MonoBehaviour
 		if (currCount > 0)
 		{
 			currCount--;
-			if (Enemies.Manager) Enemies.Manager.UpdateEnemyCount();
 		}
 		else
 		{

@@ -1,5 +1,6 @@
 // Stand-in for the Standard Assets' CharacterMotor: moves the object's CharacterController by
-// inputMoveDirection at its speed, jumps on inputJump and falls back under gravity.
+// inputMoveDirection at its speed, jumps on inputJump when its controller is grounded and falls
+// back under gravity.
 using UnityEngine;
 
 [RequireComponent(typeof(CharacterController))]
@@ -13,21 +14,15 @@ public class CharacterMotor : MonoBehaviour
     public float gravity = 20f;
     float verticalSpeed;
     CharacterController controller;
-    public bool grounded => controller != null && controller.isGrounded && verticalSpeed <= 0;
 
     void Awake() { controller = GetComponent<CharacterController>(); }
     void Update()
     {
         if (controller == null) return;
         Vector3 move = canControl ? Vector3.ClampMagnitude(inputMoveDirection, 1f) * maxForwardSpeed : Vector3.zero;
-        bool onGround = transform.position.y <= groundY + 1e-4f;
-        if (onGround) { verticalSpeed = 0; if (canControl && inputJump) verticalSpeed = jumpSpeed; }
+        if (controller.isGrounded && verticalSpeed <= 0) { verticalSpeed = 0; if (canControl && inputJump) verticalSpeed = jumpSpeed; }
         else verticalSpeed -= gravity * Time.deltaTime;
         move.y = verticalSpeed;
-        Vector3 step = move * Time.deltaTime;
-        if (transform.position.y + step.y < groundY) step.y = groundY - transform.position.y;
-        controller.Move(step);
+        controller.Move(move * Time.deltaTime);
     }
-    float groundY = float.NaN;
-    void Start() { groundY = transform.position.y; }
 }

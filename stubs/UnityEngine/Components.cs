@@ -12,7 +12,8 @@ namespace UnityEngine
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
-    /// Integrates velocity each fixed step: forces over mass, then drag (no gravity, no solver).
+    /// Integrates velocity each fixed step: forces over mass and gravity, then drag (no solver); a
+    /// body moving down rests on the first collider below it, as a character controller does.
     public class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -44,11 +45,22 @@ namespace UnityEngine
         internal void Integrate(float dt)
         {
             if (isKinematic) { force = Vector3.zero; return; }
-            velocity += force * dt;
+            velocity += (useGravity ? force + Physics.gravity : force) * dt;
             force = Vector3.zero;
             velocity *= Mathf.Clamp01(1f - drag * dt);
             if (velocity.sqrMagnitude > 0) sleeping = false;
-            if (!sleeping) transform.position += velocity * dt;
+            if (sleeping) return;
+            Vector3 step = velocity * dt;
+            Collider body = GetComponent<Collider>();
+            if (step.y <= 0 && body != null)
+            {
+                Vector3 foot = new Vector3(transform.position.x + step.x, body.bounds.min.y + 0.05f, transform.position.z + step.z);
+                float reach = 0.05f - step.y, best = float.MaxValue;
+                foreach (RaycastHit h in Physics.RaycastAll(foot, Vector3.up * -1, reach))
+                    if (!h.collider.transform.IsChildOf(transform) && !h.collider.isTrigger && h.distance < best) best = h.distance;
+                if (best <= reach) { step.y = 0.05f - best; velocity.y = 0; }
+            }
+            transform.position += step;
         }
     }
 
@@ -253,7 +265,7 @@ namespace UnityEngine
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
-        readonly List<AnimationState> states = new List<AnimationState>();
+        List<AnimationState> states = new List<AnimationState>();
 
         public AnimationState this[string name]
         {

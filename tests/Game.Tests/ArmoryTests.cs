@@ -31,19 +31,19 @@ public class ArmoryTests
         Assert.Equal(I.item.Count(s => s.type == WeaponType.Cannon), I.lists[2].transform.childCount);
         Assert.Equal(I.item.Count(s => s.type == WeaponType.None), I.lists[4].transform.childCount);
 
-        Click(Element(4));
+        Click(Element(10));
         Assert.Equal(700, Game.Manager.credits);
-        Assert.True(I.item[4].unlocked);
+        Assert.True(I.item[10].unlocked);
         Assert.Equal("Successful transaction", I.PopUpMessage.text);
-        Assert.Equal("Equip", Element(4).Price.text);
+        Assert.Equal("Equip", Element(10).Price.text);
 
-        Click(Element(6));
+        Click(Element(31));
         Assert.Equal("NOT ENOUGH TITANIUM.", I.PopUpMessage.text);
         Assert.Equal(700, Game.Manager.credits);
-        Assert.False(I.item[6].unlocked);
+        Assert.False(I.item[31].unlocked);
 
         Play.Title(firstStart: false);
-        Assert.True(I.item[4].unlocked);
+        Assert.True(I.item[10].unlocked);
         Assert.Equal(700, Game.Manager.credits);
     }
 
@@ -51,13 +51,13 @@ public class ArmoryTests
     public void RankLocksItemsAboveThePlayerLevel()
     {
         Play.Title();
-        ItemElement e = Element(3);
+        ItemElement e = Element(21);
         Assert.True(e.LockedGO.activeSelf);
         Assert.False(e.UnLockedGO.activeSelf);
         Assert.Equal("Rank 3", e.Rank.text);
         Game.Manager.GainExp(Game.Manager.expGoal);
         Game.Manager.GainExp(Game.Manager.expGoal);
-        e.SetInfo(3);
+        e.SetInfo(21);
         Assert.False(e.LockedGO.activeSelf);
     }
 
@@ -66,25 +66,25 @@ public class ArmoryTests
     {
         Play.Title();
         Click(Element(0));
-        Click(Element(2));
-        Assert.Equal(new[] { 0, 2, -1 }, Game.Manager.slots.Take(3));
+        Click(Element(20));
+        Assert.Equal(new[] { 0, 20, -1 }, Game.Manager.slots.Take(3));
         Assert.Equal("Equipped", Element(0).Price.text);
         // Equipping again keeps it in the slot that holds it.
         Click(Element(0));
-        Assert.Equal(new[] { 0, 2, -1 }, Game.Manager.slots.Take(3));
+        Assert.Equal(new[] { 0, 20, -1 }, Game.Manager.slots.Take(3));
 
         Tap(I.Slot[0], 0.005f);
         Assert.Equal(0, I.selectedWeapon);
         Assert.Equal(0, Game.Manager.selectedweapon);
         Assert.True(I.InventoryModel.GetComponent<WeaponSlot>().weapons[0].activeSelf);
-        Assert.False(I.InventoryModel.GetComponent<WeaponSlot>().weapons[2].activeSelf);
+        Assert.False(I.InventoryModel.GetComponent<WeaponSlot>().weapons[20].activeSelf);
 
         Tap(I.Slot[1], 0.2f);
         Assert.True(I.Slot[1].removeButton.activeSelf);
         I.Slot[1].UnEquip();
         Assert.Equal(-1, Game.Manager.slots[1]);
         Assert.False(I.Slot[1].isOccupied);
-        Assert.False(I.item[2].equipped);
+        Assert.False(I.item[20].equipped);
 
         Play.Title(firstStart: false);
         Assert.Equal(0, Game.Manager.slots[0]);
@@ -97,15 +97,15 @@ public class ArmoryTests
     {
         Play.Title();
         var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
-        Click(Element(7));
-        Assert.True(I.item[7].unlocked);
-        Click(Element(7));
+        Click(Element(40));
+        Assert.True(I.item[40].unlocked);
+        Click(Element(40));
         Assert.True(I.Upgrades[0].isOccupied);
         Assert.Equal(120, Game.Manager.maxHealthDisplay);
         Assert.Equal("120", ui.nguiStats[1].text);
         // Tapping the equipped upgrade again stores it in the slot that holds it.
         I.Upgrades[0].icon.spriteName = "";
-        Click(Element(7));
+        Click(Element(40));
         Assert.Equal("Armor", I.Upgrades[0].icon.spriteName);
         Assert.False(I.Upgrades[1].isOccupied);
 
@@ -128,17 +128,17 @@ public class ArmoryTests
     public void PickedUpWeaponsFillTheInventoryAndSell()
     {
         Play.Stage();
-        Assert.True(I.StoreItem(5, 2));
+        Assert.True(I.StoreItem(30, 2));
         ItemPlacement slot = I.InvSlot[0];
-        Assert.Equal(5, slot.index);
-        Assert.Equal(5, Game.Manager.slots[slot.SlotNum]);
+        Assert.Equal(30, slot.index);
+        Assert.Equal(30, Game.Manager.slots[slot.SlotNum]);
 
         slot.OnClick();
         Assert.True(I.ItemDetail.activeSelf);
-        Assert.Equal(I.item[5].Name, I.ItemLabels[0].text);
+        Assert.Equal(I.item[30].Name, I.ItemLabels[0].text);
         int credits = Game.Manager.credits;
         I.SellItem();
-        Assert.Equal(credits + (int)I.item[5].price, Game.Manager.credits);
+        Assert.Equal(credits + (int)I.item[30].price, Game.Manager.credits);
         Assert.Equal(-1, slot.index);
         Assert.False(I.ItemDetail.activeSelf);
 

@@ -50,22 +50,16 @@ public class ControlTests
     public void FallenBallReturnsToTheCheckpoint()
     {
         Play.Stage();
-        GameObject marker = new GameObject("Checkpoint");
-        marker.transform.position = new Vector3(10, 1, 0);
-        var trigger = new GameObject("Trigger", typeof(SetPlayerSpawn)).GetComponent<SetPlayerSpawn>();
-        trigger.respawnPoint = marker.transform;
-        trigger.OnTriggerEnter();
-        Assert.Same(marker.transform, G.GameComp.playerSpawnPoint);
-
-        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
-        area.ActivateCheckpoint();
-        Assert.Same(area.respawnPoint, G.GameComp.playerSpawnPoint);
+        // The arena's checkpoint moves the respawn point there.
+        AreaManager arena = Play.Areas[1];
+        Host.SendTrigger("OnTriggerEnter", arena.GetComponentInChildren<SetPlayerSpawn>().gameObject, Play.Body);
+        Assert.Same(arena.respawnPoint, G.GameComp.playerSpawnPoint);
 
         Ball.position = new Vector3(3, -50, 3);
         G.BallComp.Ball.velocity = new Vector3(0, -20, 0);
         var border = new GameObject("Border", typeof(BorderCollider), typeof(BoxCollider));
         Host.SendCollision("OnCollisionEnter", border, Ball.GetComponent<Collider>());
-        Assert.Equal(area.respawnPoint.position, Ball.position);
+        Assert.Equal(arena.respawnPoint.position, Ball.position);
         Assert.Equal(Vector3.zero, G.BallComp.Ball.velocity);
     }
 

@@ -5,40 +5,50 @@ using Xunit;
 public class EnemyTests
 {
     static InGame G => InGame.Manager;
-    static Vector3 Ahead(float d) => G.BallComp.BallTransform.position + new Vector3(0, 0, d);
 
     [Theory]
-    [InlineData("SpiderMineTiny")]
-    [InlineData("Drone")]
-    [InlineData("Minion")]
-    [InlineData("Assassin")]
-    [InlineData("Brute")]
-    [InlineData("MechBoss")]
-    [InlineData("Destroyer")]
-    public void EachKindChasesActsAndDies(string kind)
+    [InlineData("SpiderMineTiny", 1, 0, 0)]
+    [InlineData("Drone", 1, 0, 0)]
+    [InlineData("Minion", 1, 0, 1)]
+    [InlineData("Assassin", 1, 0, 1)]
+    [InlineData("Brute", 1, 0, 1)]
+    [InlineData("MechBoss", 1, 4, 2)]
+    [InlineData("Destroyer", 3, 4, 2)]
+    public void EachKindChasesActsAndDies(string kind, int mission, int stage, int area)
     {
-        Play.Stage();
-        var go = (GameObject)Object.Instantiate(Resources.Load("Enemies/" + kind));
-        var e = go.GetComponent<EnemyCharController>();
-        e.spawnedPoint = new GameObject("Spot").transform;
-        e.spawnedPoint.position = Ahead(8);
-        e.ResetData();
+        Play.Map(mission, stage);
+        EnemyCharController[] spawned = Play.EnterZone(area, 2.5f);
+        EnemyCharController e = spawned.First(x => x.name.StartsWith(kind));
         Assert.True(e.maxHealth > 0);
-        Vector3 start = go.transform.position;
-        float player = G.BallComp.PlayerScript.health + G.BallComp.PlayerScript.shield;
-        Host.Run(4f);
+        Assert.Equal(kind, e.MyName);
+        // The others are taken out first, so whatever hurts the player is this kind.
+        foreach (EnemyCharController other in spawned.Where(x => x != e)) { other.DamageTarget(-10000); other.DamageTarget(-10000); }
+        Player player = G.BallComp.PlayerScript;
+        float start = Vector3.Distance(e.transform.position, player.transform.position), least = player.health + player.shield;
+        for (int frame = 0; frame < 600; frame++)
+        {
+            Host.Step(1);
+            least = Mathf.Min(least, player.health + player.shield);
+        }
         Assert.Empty(Host.Errors);
-        Assert.True(Vector3.Distance(go.transform.position, start) > 0.1f || G.BallComp.PlayerScript.health + G.BallComp.PlayerScript.shield < player,
-            kind + " neither moved nor hurt the player");
+        // The spider mines only chase; every other kind attacks the player by itself.
+        if (kind.StartsWith("Spider")) Assert.True(Vector3.Distance(e.transform.position, player.transform.position) < start - 2);
+        else Assert.True(least < player.maxHealth + player.maxShield, kind + " never hurt the player");
+        if (e is DestroyerController d)
+        {
+            Host.SendTrigger("OnTriggerEnter", d.barrierImpact, Play.Body);
+            Assert.True(d.hasFallBack);
+        }
 
-        int exp = Game.Manager.exp, level = Game.Manager.playerLevel;
+        int exp = Game.Manager.exp, level = Game.Manager.playerLevel, left = Mission.Manager.Enemies;
         e.DamageTarget(-(e.maxHealth + e.maxShield) * 4);
         e.DamageTarget(-(e.maxHealth + e.maxShield) * 4);
         Host.Run(3f);
         Assert.True(e.isDead);
-        Assert.False(go.activeSelf);
+        Assert.False(e.gameObject.activeSelf);
         Assert.True(Game.Manager.exp != exp || Game.Manager.playerLevel > level);
-        Assert.Equal(3, Mission.Manager.Enemies);
+        if (stage < 4) Assert.Equal(left - 1, Mission.Manager.Enemies);
+        else Assert.Equal(StageStatus.completed, Mission.Manager.missions[mission].stages[stage].Status);
         Assert.Empty(Host.Errors);
     }
 }
@@ -46,49 +56,28 @@ public class EnemyTests
 public class SpawnTests
 {
     static InGame G => InGame.Manager;
-    static Collider PlayerBody => G.BallComp.PlayerGO.GetComponent<Collider>();
-
-    static SpawnGroup Zone(SpawnType type, int points)
-    {
-        SpawnGroup group = null;
-        Host.Batch(() =>
-        {
-            GameObject g = new GameObject("Zone", typeof(BoxCollider));
-            group = g.AddComponent<SpawnGroup>();
-            group.spawnType = type;
-            group.checkPointTrigger = CheckPointTrigger.MazeSpawn;
-            group.spawnPoints = Enumerable.Range(0, points).Select(i =>
-            {
-                GameObject p = Host.Child(g, "Point" + i, typeof(SpawnPoint));
-                p.transform.position = new Vector3(5 * i - 5, 1, 12);
-                return p.GetComponent<SpawnPoint>();
-            }).ToArray();
-        });
-        Host.Step(1);
-        return group;
-    }
+    static SpawnGroup Zone(int area) => Play.Areas[area].GetComponentInChildren<SpawnGroup>();
 
     [Fact]
     public void NormalZoneFillsItsPointsAndKillsCount()
     {
         Play.Stage();
-        SpawnGroup zone = Zone(SpawnType.Normal, 3);
-        Host.SendTrigger("OnTriggerEnter", zone.gameObject, PlayerBody);
-        Host.Run(3f);
+        SpawnGroup zone = Zone(0);
+        Play.EnterZone(0, 3f);
         Assert.All(zone.spawnPoints, p => Assert.True(p.enemy && p.enemy.gameObject.activeSelf));
         Assert.Equal(zone.spawnPoints[1].transform.position.x, zone.spawnPoints[1].enemy.spawnedPoint.position.x);
-        Assert.Equal(3, Spawn.Manager.currCount);
+        Assert.Equal(4, Spawn.Manager.currCount);
 
         EnemyCharController e = zone.spawnPoints[0].enemy;
         e.DamageTarget(-10000);
         e.DamageTarget(-10000);
         Host.Run(2f);
         Assert.Null(zone.spawnPoints[0].enemy);
-        Assert.Equal(2, Spawn.Manager.currCount);
-        Assert.Equal(3, Mission.Manager.Enemies);
+        Assert.Equal(3, Spawn.Manager.currCount);
+        Assert.Equal(6, Mission.Manager.Enemies);
 
-        var clear = new GameObject("Clear", typeof(SpawnGroupClear));
-        Host.SendTrigger("OnTriggerEnter", clear, PlayerBody);
+        // The area's clearing trigger, at its exit, returns the rest.
+        Host.SendTrigger("OnTriggerEnter", Play.Areas[0].GetComponentInChildren<SpawnGroupClear>().gameObject, Play.Body);
         Host.Step(3);
         Assert.Equal(0, Spawn.Manager.currCount);
         Assert.All(zone.spawnPoints, p => Assert.Null(p.enemy));
@@ -98,21 +87,25 @@ public class SpawnTests
     [Fact]
     public void WavesAndReplacementsSpawnAgain()
     {
+        // The first stage's arena sends two waves: both points, then the arena enemy left.
         Play.Stage();
-        SpawnGroup waves = Zone(SpawnType.Wave, 2);
-        Spawn.Manager.StartCoroutine(Spawn.Manager.ActivateZone(waves.zoneID));
-        Host.Run(3f);
-        Assert.Equal(2, waves.spawnPoints[0].ctr);
+        SpawnGroup waves = Zone(1);
+        Assert.Equal(SpawnType.Wave, waves.spawnType);
+        Play.EnterZone(1, 3f);
+        Assert.Equal(new[] { 2, 1 }, waves.spawnPoints.Select(p => p.ctr));
         Assert.True(Spawn.Manager.isDone);
 
-        Spawn.Manager.ClearAllSpawns();
-        SpawnGroup replace = Zone(SpawnType.Replacement, 1);
-        Spawn.Manager.StartCoroutine(Spawn.Manager.ActivateZone(replace.zoneID));
-        Host.Step(3);
+        // The second stage's arena refills a point whose enemy has fallen.
+        Play.Map(1, 1);
+        SpawnGroup replace = Zone(1);
+        Assert.Equal(SpawnType.Replacement, replace.spawnType);
+        Play.EnterZone(1, 0.5f);
         EnemyCharController first = replace.spawnPoints[0].enemy;
-        Assert.True(first);
-        first.gameObject.SetActiveRecursively(false);
-        Host.Step(3);
+        Assert.True(first && replace.spawnPoints[1].enemy);
+        first.DamageTarget(-10000);
+        first.DamageTarget(-10000);
+        Host.Run(1f);
+        Assert.False(first.gameObject.activeSelf);
         Assert.True(replace.spawnPoints[0].enemy && replace.spawnPoints[0].enemy.gameObject.activeSelf);
         Assert.Empty(Host.Errors);
     }
@@ -121,21 +114,21 @@ public class SpawnTests
     public void OccupiedPointsWaitWithoutStallingAndTheCapHolds()
     {
         Play.Stage();
-        SpawnGroup zone = Zone(SpawnType.Normal, 3);
-        foreach (SpawnPoint p in zone.spawnPoints) p.isOccupied = true;
-        Spawn.Manager.StartCoroutine(Spawn.Manager.ActivateZone(zone.zoneID));
-        Host.Run(2f);
+        SpawnGroup zone = Zone(0);
+        // Something stands on every point (any collider counts; here the ball's body).
+        foreach (SpawnPoint p in zone.spawnPoints) Host.SendTrigger("OnTriggerEnter", p.gameObject, Play.Body);
+        Play.EnterZone(0, 2f);
         Assert.All(zone.spawnPoints, p => Assert.Null(p.enemy));
-        zone.spawnPoints[2].isOccupied = false;
+        Host.SendTrigger("OnTriggerExit", zone.spawnPoints[2].gameObject, Play.Body);
         Host.Run(2f);
         Assert.True(zone.spawnPoints[2].enemy);
 
         Spawn.Manager.ClearAllSpawns();
+        foreach (SpawnPoint p in zone.spawnPoints) Host.SendTrigger("OnTriggerExit", p.gameObject, Play.Body);
         Spawn.Manager.activeEnemies = 2;
-        SpawnGroup capped = Zone(SpawnType.Normal, 3);
-        Spawn.Manager.StartCoroutine(Spawn.Manager.ActivateZone(capped.zoneID));
+        Spawn.Manager.StartCoroutine(Spawn.Manager.ActivateZone(zone.zoneID));
         Host.Run(4f);
-        Assert.Equal(1, capped.spawnPoints.Count(p => p.enemy));
+        Assert.Equal(1, zone.spawnPoints.Count(p => p.enemy));
     }
 
     [Fact]
@@ -191,7 +184,8 @@ public class SpawnTests
     public void ShieldsPassHitsToTheirEnemy()
     {
         Play.Stage();
-        var e = WeaponTests.Enemy(new Vector3(20, 1, 20), "SpiderMineSmall");
+        EnemyCharController[] spawned = Play.EnterZone(0, 2.5f);
+        EnemyCharController e = spawned.First(x => x.enemyID == EnemyID.SpiderMineSmall);
         e.shield = e.maxShield = 10;
         e.MyShield.SendMessage("SetValues");
         var shield = e.MyShield.GetComponent<ShieldInteraction>();
@@ -206,16 +200,11 @@ public class SpawnTests
         shield.DamageTarget(-8, WeaponType.MachineGun);
         Assert.False(shield.gameObject.activeSelf);
 
-        var drone = WeaponTests.Enemy(new Vector3(-20, 1, 20), "Drone");
+        EnemyCharController drone = spawned.First(x => x is DroneController);
         drone.shield = 0;
         drone.MyShield.GetComponent<ShieldInteractionDrone>().DamageTarget(-5);
         Assert.True(drone.MyShield.activeSelf);
         Assert.True(drone.health < drone.maxHealth);
-
-        var destroyer = WeaponTests.Enemy(new Vector3(0, 1, 30), "Destroyer");
-        var barrier = ((DestroyerController)destroyer).barrierImpact;
-        Host.SendTrigger("OnTriggerEnter", barrier, PlayerBody);
-        Assert.True(((DestroyerController)destroyer).hasFallBack || Host.Errors.Count == 0);
     }
 
     [Fact]
@@ -294,15 +283,19 @@ public class PickupTests
     [Fact]
     public void WeaponDropsGoToTheInventoryAndCountForTheStage()
     {
-        Play.Stage();
+        Play.Stage(0);
         Mission.Manager.missions[0].stages[0].type = StageType.GetItem;
         Mission.Manager.missions[0].stages[0].numberofItem = 5;
+        // The start area's drop has rolled its item and shows its model where it lies.
+        WeaponDrop drop = Play.Areas[0].GetComponentInChildren<WeaponDrop>();
+        Assert.Equal(Item.Manager.item[drop.weapID].modelName, drop.go.name);
+        Assert.Equal(drop.transform.position, drop.go.transform.position);
+        Assert.Contains(drop.gameObject, G.IntactComp.nguiRadar.itemBlipTarget);
         G.epicRate = 0; G.rareRate = 100;
-        WeaponDrop drop = NewDrop();
-        Host.Step(1);
+        drop.RandomizeItemDrop();
         Assert.Equal(WeaponRarity.Rare, Item.Manager.item[drop.weapID].rarity);
         // The picked gun goes to the inventory; the robot keeps the gun in its hands.
-        WeaponTests.Equip(0);
+        Play.Arm();
         Host.SendTrigger("OnTriggerEnter", drop.gameObject, PlayerBody);
         Host.Step(2);
         Assert.Equal(drop.weapID, Item.Manager.InvSlot[0].index);
@@ -320,8 +313,8 @@ public class PickupTests
         while (Item.Manager.StoreItem(1, 1)) { }
         Game.Manager.LoadScene(1);
         Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
-        WeaponDrop second = NewDrop();
-        Host.Step(1);
+        Host.Step(2);
+        WeaponDrop second = Play.Areas[0].GetComponentInChildren<WeaponDrop>();
         Host.SendTrigger("OnTriggerEnter", second.gameObject, PlayerBody);
         Host.Step(2);
         Assert.True(second.gameObject.activeSelf);
@@ -331,18 +324,6 @@ public class PickupTests
         Host.Step(2);
         Assert.False(second.gameObject.activeSelf);
         Assert.Equal(second.weapID, Item.Manager.InvSlot[9].index);
-    }
-
-    static WeaponDrop NewDrop()
-    {
-        WeaponDrop drop = null;
-        Host.Batch(() =>
-        {
-            GameObject go = new GameObject("WeaponDrop", typeof(ParticleSystem), typeof(SphereCollider));
-            Host.Child(go, "Icon", typeof(UISprite));
-            drop = go.AddComponent<WeaponDrop>();
-        });
-        return drop;
     }
 }
 
@@ -371,7 +352,7 @@ public class SimpleEnemyTests
         Assert.True(walker.transform.position.x > 3);
         Assert.True(nav.transform.position.x > 2);
 
-        var e = WeaponTests.Enemy(new Vector3(-10, 1, -10));
+        var e = Play.EnterZone(0, 1f)[0];
         e.enabled = false;
         GameObject detector = null;
         Host.Batch(() => { detector = Host.Child(e.gameObject, "Detector", typeof(SphereCollider)); detector.AddComponent<Detector>(); });

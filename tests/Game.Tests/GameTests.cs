@@ -66,8 +66,8 @@ public class GameTests
         Assert.Equal(3, areas.Length);
         Assert.Equal(new Vector3(50, 0, 0), ((AreaManager)areas[2]).transform.position);
         Assert.Equal("RespawnPoint", Game.Manager.playerSpawnPoint.name);
-        Assert.Equal(4, Mission.Manager.Enemies);
-        Assert.Equal("Enemies: 4", Mission.Manager.enemyCount.text);
+        Assert.Equal(7, Mission.Manager.Enemies);
+        Assert.Equal("Enemies: 7", Mission.Manager.enemyCount.text);
         Assert.NotNull(Resource.Manager.weaponList.RequestItem("Lazer"));
         Assert.NotNull(Resource.Manager.resourceList.RequestItem("ItemDrop"));
         Assert.Equal(Game.Manager.playerSpawnPoint.position.ToString(), InGame.Manager.BallComp.BallTransform.position.ToString());

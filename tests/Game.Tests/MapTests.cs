@@ -58,13 +58,14 @@ public class MapTests
         SecurePrefs.SetInt("Mission2", (int)MissionState.Done);
         var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
         ui.AccessGalaxyMap();
-        MissionObject m0 = Marker(0), m1 = Marker(1), m2 = Marker(2);
-        Assert.False(m0.lockSprite.gameObject.activeSelf);
-        Assert.True(m1.lockSprite.gameObject.activeSelf);
+        MissionObject m0 = Marker(0), m1 = Marker(1), m2 = Marker(2), m3 = Marker(3);
+        // Missions 0 to 2 are free; the others wait for a bundle or the mission before them.
+        Assert.False(m0.lockSprite.gameObject.activeSelf || m1.lockSprite.gameObject.activeSelf);
+        Assert.True(m3.lockSprite.gameObject.activeSelf);
         Assert.True(m2.doneSprite.gameObject.activeSelf);
         Assert.Equal(Color.green, m2.arrowSprite.color);
 
-        m1.OnMission();
+        m3.OnMission();
         Assert.False(M.MissionList.activeSelf);
         m0.OnMission();
         Assert.True(M.MissionList.activeSelf);
@@ -94,6 +95,8 @@ public class MapTests
         M.missions[1].stages[0].Status = StageStatus.completed;
         M.missions[1].stages[0].stars = 2;
         M.SetMission(1);
+        M.OnMissionDialog(0);
+        Assert.Equal("Secure the Level by Defeating 7 Enemies.", M.DetailsLabel.text);
         Assert.Equal(Color.white, M.stars[0].stars[1].color);
         Assert.Equal(Color.gray, M.stars[0].stars[2].color);
         M.SetStage(1);

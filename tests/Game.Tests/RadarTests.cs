@@ -26,14 +26,8 @@ public class RadarTests
         G.ViewMiniMap();
         Assert.Equal(map.camDefSize, cam.orthographicSize);
 
-        GameObject tile = null;
-        Host.Batch(() =>
-        {
-            var parent = new GameObject("MapTiles", typeof(MiniMapColorChanger));
-            tile = Host.Child(parent, "Tile", typeof(UISprite), typeof(MeshRenderer), typeof(BoxCollider), typeof(FogOfWar));
-        });
-        Host.Step(1);
-        Assert.Equal(Color.red, tile.GetComponent<UISprite>().color);
+        // The areas' fog tiles are coloured for the minimap.
+        Assert.All(Play.Areas[0].GetComponentsInChildren<FogOfWar>(), t => Assert.Equal(Color.red, t.GetComponent<UISprite>().color));
     }
 
     [Fact]
@@ -41,25 +35,26 @@ public class RadarTests
     {
         Play.Stage();
         NGUIRadar radar = G.IntactComp.nguiRadar;
-        Vector3 ball = G.BallComp.BallTransform.position;
-        var near = WeaponTests.Enemy(ball + new Vector3(10, 0, 0));
-        var far = WeaponTests.Enemy(ball + new Vector3(0, 0, 90));
+        EnemyCharController near = Play.EnterZone(0, 2.5f)[0];
         GameObject drop = Resource.Manager.resourceList.RequestItem("ItemDrop");
-        drop.transform.position = ball + new Vector3(0, 0, 5);
+        drop.transform.position = new Vector3(0, 1, 5);
         drop.GetComponent<ItemDrop>().GenerateRegen(2, 0);
         Host.Step(2);
 
-        Assert.Contains(near.gameObject, radar.enemyBlipTarget);
-        int n = System.Array.IndexOf(radar.enemyBlipTarget, near.gameObject), f = System.Array.IndexOf(radar.enemyBlipTarget, far.gameObject);
+        int n = System.Array.IndexOf(radar.enemyBlipTarget, near.gameObject);
         Assert.True(radar.enemyBlipPool[n].activeSelf);
-        Assert.False(radar.enemyBlipPool[f].activeSelf);
-        Assert.Equal(10f, radar.enemyBlipPool[n].transform.localPosition.x, 2);
-        Assert.Single(radar.itemBlipTarget);
-        Assert.True(radar.itemBlipPool[0].activeSelf);
+        Assert.Equal(near.transform.position.x, radar.enemyBlipPool[n].transform.localPosition.x, 0.1f);
+        // The item drop and the start area's weapon drop; the end area's exit.
+        Assert.Equal(2, radar.itemBlipTarget.Length);
+        Assert.True(radar.itemBlipPool[0].activeSelf && radar.itemBlipPool[1].activeSelf);
         Assert.Single(radar.endPointTarget);
         Assert.Single(radar.endPointPool);
 
-        G.GameComp.isBallRadar = true;
+        // Rolled on to the end area, the start area's enemies are out of the radar's range.
+        G.BallComp.BallTransform.position = Play.Areas[2].respawnPoint.position;
+        Host.Step(1);
+        Assert.False(radar.enemyBlipPool[n].activeSelf);
+
         G.BallComp.BallTransform.rotation = Quaternion.Euler(0, 90, 0);
         Host.Step(1);
         Assert.Equal(0f, radar.panelParent.transform.localEulerAngles.z, 1);
@@ -74,14 +69,7 @@ public class TutorialTests
 {
     static Tutorial T => Tutorial.Manager;
 
-    static void StartTutorial()
-    {
-        Play.Title();
-        Mission.Manager.SetMission(0);
-        Mission.Manager.SetStage(0);
-        Assert.True(Host.RunUntil(() => Application.loadedLevel == 2 && InGame.Manager && InGame.Manager.isReady, 600));
-        Host.Step(3);
-    }
+    static void StartTutorial() => Play.Map(0, 0);
 
     [Fact]
     public void SlidesGoInOrderAndInfoSlidesPause()
@@ -97,12 +85,14 @@ public class TutorialTests
         Assert.Equal(TutorialState.Swipe, T.State);
         Assert.False(InGame.Manager.isPaused);
 
-        var trigger = new GameObject("Trigger", typeof(TutorialTrigger)).GetComponent<TutorialTrigger>();
+        // The roll step has no slide: the game runs until the ball reaches the step's trigger.
+        var trigger = Object.FindObjectsOfType(typeof(TutorialTrigger)).Cast<TutorialTrigger>().Single(t => t.state == 2);
         T.UpdateState(2);
-        Host.SendTrigger("OnTriggerEnter", trigger.gameObject, InGame.Manager.BallComp.PlayerGO.GetComponent<Collider>());
+        Assert.False(InGame.Manager.isPaused || T.BG.activeSelf);
+        Host.SendTrigger("OnTriggerEnter", trigger.gameObject, Play.Body);
         Assert.Equal(TutorialState.TiltSuccess, T.State);
-        Assert.False(T.Slides[2].activeSelf);
-        Host.SendTrigger("OnTriggerEnter", trigger.gameObject, InGame.Manager.BallComp.PlayerGO.GetComponent<Collider>());
+        Assert.True(T.Slides[3].activeSelf && InGame.Manager.isPaused);
+        Host.SendTrigger("OnTriggerEnter", trigger.gameObject, Play.Body);
         Assert.Equal(TutorialState.TiltSuccess, T.State);
 
         T.UpdateState((int)TutorialState.BattleInteract);
@@ -129,18 +119,11 @@ public class TutorialTests
     {
         StartTutorial();
         T.UpdateState((int)TutorialState.ControlTilt);
-        TutorialAI ai = null;
-        Host.Batch(() =>
-        {
-            GameObject go = new GameObject("TrainingDrone", typeof(CharacterController), typeof(Animation)) { tag = "Enemy" };
-            go.transform.position = new Vector3(5, 1, 5);
-            ai = go.AddComponent<TutorialAI>();
-            ai.agent = go.GetComponent<CharacterController>();
-            ai.Animator = go.GetComponent<Animation>();
-            ai.health = ai.maxHealth = 10;
-        });
+        Assert.False(InGame.Manager.isPaused);
+        var ai = (TutorialAI)Object.FindObjectOfType(typeof(TutorialAI));
+        Vector3 start = ai.transform.position;
         Host.Run(1f);
-        Assert.NotEqual(new Vector3(5, 1, 5), ai.transform.position);
+        Assert.NotEqual(start, ai.transform.position);
         ai.DamageTarget(-20);
         Host.Step(3);
         Assert.Equal(TutorialState.endControl, T.State);

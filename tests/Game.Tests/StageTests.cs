@@ -77,8 +77,8 @@ public class StageTests
         Play.Stage();
         int credits = Game.Manager.credits;
         Kill(3);
-        Assert.Equal("Enemies: 1", M.enemyCount.text);
-        Kill(1);
+        Assert.Equal("Enemies: 4", M.enemyCount.text);
+        Kill(4);
         Host.Run(4f);
         Stage s = M.missions[0].stages[0];
         Assert.Equal(StageStatus.completed, s.Status);
@@ -102,7 +102,7 @@ public class StageTests
         G.RestartRun();
         Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
         Kill(1);
-        Assert.Equal("Enemies: 3", M.enemyCount.text);
+        Assert.Equal("Enemies: 6", M.enemyCount.text);
     }
 
     [Fact]
@@ -130,47 +130,49 @@ public class StageTests
         Host.Run(4f);
         Assert.Equal(credits + 200, Game.Manager.credits);
 
+        // Survival: the ball reaching an area's checkpoint starts that area's clock; one area
+        // survived per clock, the stage won when its areas are survived.
         s.type = StageType.Survival;
         s.survivalTime = 1;
-        s.areas = 1;
+        s.areas = 2;
         G.isPaused = false;
-        M.StartSurvival();
-        Host.Run(0.5f);
-        Assert.InRange(M.surviveTime, 0.01f, 0.9f);
-        Host.Run(5f);
-        Assert.Equal(credits + 300, Game.Manager.credits);
+        for (int area = 0; area < 2; area++)
+        {
+            Host.SendTrigger("OnTriggerEnter", Play.Areas[area].GetComponentInChildren<SetPlayerSpawn>().gameObject, Play.Body);
+            Assert.Same(Play.Areas[area].respawnPoint, G.GameComp.playerSpawnPoint);
+            Host.Run(0.5f);
+            Assert.InRange(M.surviveTime, 0.01f, 0.9f);
+            Host.Run(1f);
+            Assert.Equal(credits + 200 + 100 * area, Game.Manager.credits);
+        }
     }
 
     [Fact]
     public void ArenaDoorsCloseOnEntryAndOpenWhenTheLastEnemyFalls()
     {
         Play.Stage();
-        DoorActivator arena = null;
-        Host.Batch(() =>
-        {
-            arena = new GameObject("Arena", typeof(BoxCollider)).AddComponent<DoorActivator>();
-            arena.doors = new[] { Host.Child(arena.gameObject, "Door", typeof(Animation)).GetComponent<Animation>() };
-            arena.hasBoss = true;
-        });
-        arena.doors[0]["DoorOpen"].clip.length = 1;
+        DoorActivator arena = Play.Areas[1].GetComponentInChildren<DoorActivator>();
+        Animation door = arena.doors[0];
+        Assert.False(door.isPlaying || arena.hasBoss);
+        EnemyCharController[] wave = Play.EnterZone(1, 3f);
+        Host.SendTrigger("OnTriggerEnter", arena.gameObject, Play.Body);
         Host.Step(2);
-        Spawn.Manager.currCount = 2;
-        arena.ActivateDoors();
-        Assert.Equal(1f, arena.doors[0]["DoorOpen"].speed);
-        Assert.Equal(2, Enemies.Manager.EnemyCount);
+        Assert.Equal(1f, door["DoorOpen"].speed);
+        Assert.True(door.isPlaying);
         Assert.Same(Audio.Manager.audioclip[4], Audio.defaultEmitter.clip);
 
-        Spawn.Manager.ReduceActive();
-        Spawn.Manager.ReduceActive();
-        Spawn.Manager.isDone = true;
-        Host.Step(3);
-        Assert.True(arena.doors[0]["DoorOpen"].speed < 0);
-        Assert.Equal(0, Enemies.Manager.EnemyCount);
+        foreach (EnemyCharController e in wave) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
+        Host.Run(3f);
+        Assert.True(door["DoorOpen"].speed < 0);
         Assert.Same(Audio.Manager.audioclip[3], Audio.defaultEmitter.clip);
 
-        M.missions[0].stages[0].type = StageType.BeatBoss;
-        Spawn.Manager.currCount = 1;
-        arena.ActivateDoors();
+        // The end area's doors hold the boss: entering them on a boss stage shows its intro.
+        Play.Map(1, 4);
+        DoorActivator end = Play.Areas[2].GetComponentInChildren<DoorActivator>();
+        Assert.True(end.hasBoss);
+        Play.EnterZone(2, 1f);
+        Host.SendTrigger("OnTriggerEnter", end.gameObject, Play.Body);
+        Host.Step(2);
         Assert.True(M.OnBossHint.activeSelf && G.isPaused);
         M.OffBossDesc();
         Assert.False(G.isPaused);
@@ -193,11 +195,10 @@ public class StageTests
         Assert.Equal(DropType.Key, key.dropType);
         Assert.Equal(new Vector3(3, 1, 3), key.transform.position);
 
-        GameObject tile = null;
-        Host.Batch(() => { tile = new GameObject("Tile", typeof(UISprite), typeof(MeshRenderer), typeof(BoxCollider), typeof(FogOfWar)); });
+        // The ball's unveiler reveals the fog tile it meets.
+        GameObject tile = Play.Areas[0].GetComponentInChildren<FogOfWar>().gameObject;
         Assert.False(tile.GetComponent<UISprite>().enabled);
-        var unveiler = new GameObject("Unveiler", typeof(SphereCollider)) { tag = "Unveiler" };
-        Host.SendTrigger("OnTriggerEnter", tile, unveiler.GetComponent<Collider>());
+        Host.SendTrigger("OnTriggerEnter", tile, G.BallComp.PlayerScript.minimapDetector.GetComponent<Collider>());
         Assert.True(tile.GetComponent<UISprite>().enabled);
         Assert.False(tile.GetComponent<FogOfWar>().enabled);
     }
@@ -206,7 +207,7 @@ public class StageTests
     public void PauseFreezesAndTheOptionsMenuSetsVolumes()
     {
         Play.Stage();
-        var e = WeaponTests.Enemy(new Vector3(10, 1, 10));
+        var e = Play.EnterZone(0, 1f)[0];
         e.Animator.Play("Walk");
         Host.PressKey(KeyCode.Escape);
         Host.Step(1);

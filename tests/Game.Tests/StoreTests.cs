@@ -58,8 +58,8 @@ public class StoreTests
         Assert.True(U.buyButton[0].collider.enabled);
         U.UnlockWeapons();
         U.Confirm();
-        Assert.True(Item.Manager.item[4].unlocked);
-        Assert.False(Item.Manager.item[5].unlocked);
+        Assert.True(Item.Manager.item[10].unlocked);
+        Assert.False(Item.Manager.item[30].unlocked);
 
         U.AssignPackageDescription(11);
         U.BuyAmmoBundle();

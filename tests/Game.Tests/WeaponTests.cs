@@ -1,41 +1,11 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class WeaponTests
 {
     static InGame G => InGame.Manager;
-
-    /// An enemy of the stage's pool standing still at pos.
-    public static EnemyCharController Enemy(Vector3 pos, string kind = "SpiderMineTiny")
-    {
-        var go = (GameObject)Object.Instantiate(Resources.Load("Enemies/" + kind));
-        var e = go.GetComponent<EnemyCharController>();
-        e.spawnedPoint = new GameObject("Spot").transform;
-        e.spawnedPoint.position = pos;
-        e.ResetData();
-        e.idleSpeed = e.chaseSpeed = e.speed = 0;
-        e.attackRange = 0;
-        e.health = e.maxHealth = 5000;
-        CharacterController body = go.GetComponent<CharacterController>();
-        body.height = 4;
-        body.radius = 1;
-        body.center = new Vector3(0, 1, 0);
-        return e;
-    }
-
-    /// Robot form with the item in quick slot 1, selected.
-    public static void Equip(int item)
-    {
-        Game.Manager.StoreWeapon(0, item);
-        Item.Manager.Slot[0].index = item;
-        G.Xform();
-        Host.Run(2f);
-        G.UseEquip(1);
-        Host.Step(2);
-        // The stand-in rig has no bones: the camera is turned to look where the robot faces.
-        G.BallComp.MainCam.rotation = G.BallComp.BallTransform.rotation;
-    }
 
     static void FireFor(float seconds)
     {
@@ -45,49 +15,47 @@ public class WeaponTests
         Host.Run(0.3f);
     }
 
+    /// Degrees between two directions.
+    public static float Angle(Vector3 a, Vector3 b) => (float)System.Math.Acos(Mathf.Clamp(Vector3.Dot(a.normalized, b.normalized), -1f, 1f)) * 180f / Mathf.PI;
+
     [Fact]
     public void MachineGunSpendsAmmoAndHitsTheEnemyInFront()
     {
-        Play.Stage();
-        var enemy = Enemy(G.BallComp.BallTransform.position + new Vector3(0, 0, 2));
-        float health = enemy.health;
-        Equip(0);
+        Play.Stage(0);
+        Play.EnterZone(0, 2.5f);
+        Play.Arm();
+        EnemyCharController enemy = Play.Ahead();
+        float hull = enemy.health + enemy.shield;
         Assert.Equal(0, Item.Manager.selectedWeapon);
-        Assert.True(G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>());
-        Assert.Equal(-1f, G.ProjComp.R_Gun.GetComponentInChildren<MachineGun>().transform.localScale.x);
+        MachineGun[] guns = { G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>(), G.ProjComp.R_Gun.GetComponentInChildren<MachineGun>() };
+        Assert.Equal(-1f, guns[1].transform.localScale.x);
+        // The robot faces an enemy, the camera looks the same way, and both guns shoot level along it
+        // (their own 23 degree aim included).
+        Transform robot = G.BallComp.BallTransform;
+        Vector3 toEnemy = enemy.transform.position - robot.position;
+        Assert.InRange(Angle(robot.forward, new Vector3(toEnemy.x, 0, toEnemy.z)), 0f, 5f);
+        Assert.InRange(Angle(G.BallComp.MainCam.forward, robot.forward), 0f, 1f);
+        Assert.All(guns, g => Assert.InRange(Angle(g.transform.forward, robot.forward), 0f, 1.5f));
         int ammo = Game.Manager.machineGunAmmo;
 
-        var mgun = G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>();
         FireFor(2.5f);
         Assert.InRange(Game.Manager.machineGunAmmo, ammo - 6, ammo - 2);
         Assert.Equal(Game.Manager.machineGunAmmo.ToString(), G.ammoLeft.text);
         Assert.Equal(ammo - Game.Manager.machineGunAmmo, G.weaponUsedCount.machineGunAmmo);
-        Assert.True(enemy.health < health);
-        // The damage arrives negative: the label reads "-7", not "--7".
-        Assert.Contains(GameObject.FindGameObjectsWithTag("HitLabel"), l => System.Text.RegularExpressions.Regex.IsMatch(l.GetComponentInChildren<UILabel>().text, @"^-\d"));
+        Assert.True(enemy.health + enemy.shield < hull);
+        // The damage arrives negative and shows as "-7", not "--7", while its tween runs.
+        Assert.Contains(GameObject.FindGameObjectsWithTag("HitLabel"), l => Regex.IsMatch(l.GetComponentInChildren<UILabel>().text, @"^-\d"));
         Assert.Contains(Object.FindObjectsOfType(typeof(ParticleDestroyer)).Cast<ParticleDestroyer>(), p => p.name == "Sparks(Clone)");
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void BeamBurnsTheEnemyAndDoublesOnShields()
-    {
-        Play.Stage();
-        var enemy = Enemy(G.BallComp.BallTransform.position + new Vector3(0, 0, 2), "SpiderMineSmall");
-        float shield = enemy.shield;
-        Equip(2);
-        int charge = Game.Manager.lazerCharge;
-        FireFor(2f);
-        Assert.True(Game.Manager.lazerCharge < charge);
-        Assert.True(enemy.shield < shield || enemy.health < enemy.maxHealth);
+        Host.Run(1.5f);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("HitLabel"));
         Assert.Empty(Host.Errors);
     }
 
     [Fact]
     public void NoAmmoNoShotAndUnlimitedSpendsNothing()
     {
-        Play.Stage();
-        Equip(0);
+        Play.Stage(0);
+        Play.Arm();
         Game.Manager.machineGunAmmo = 0;
         FireFor(1f);
         Assert.Equal(0, Game.Manager.machineGunAmmo);
@@ -103,9 +71,9 @@ public class WeaponTests
     public void DamageDependsOnTheWeaponAndTheShield()
     {
         Play.Stage();
-        var enemy = Enemy(new Vector3(30, 0, 30), "SpiderMineSmall");
-        Item.Manager.selectedWeapon = 2;
-        Item.Manager.item[2].criticalPercent = 0;
+        EnemyCharController enemy = Play.EnterZone(0, 2.5f).First(e => e.enemyID == EnemyID.SpiderMineSmall);
+        Item.Manager.selectedWeapon = 20;
+        Item.Manager.item[20].criticalPercent = 0;
         enemy.shield = enemy.maxShield = 100; enemy.health = enemy.maxHealth = 100;
         enemy.DamageTarget(-10, WeaponType.Laser);
         Assert.Equal(80, enemy.shield);
@@ -116,8 +84,8 @@ public class WeaponTests
         Assert.Equal(92, enemy.health);
         enemy.DamageTarget(-10, WeaponType.Missile);
         Assert.Equal(82, enemy.health);
-        Item.Manager.item[2].criticalPercent = 1;
-        Item.Manager.item[2].damageMultiplyer = 3;
+        Item.Manager.item[20].criticalPercent = 1;
+        Item.Manager.item[20].damageMultiplyer = 3;
         enemy.DamageTarget(-10, WeaponType.MachineGun);
         Assert.Equal(52, enemy.health);
     }
@@ -128,37 +96,51 @@ public class MoreWeaponTests
     static InGame G => InGame.Manager;
 
     [Theory]
-    [InlineData(1, 1, 2)]
-    [InlineData(4, 0, 3)]
-    [InlineData(5, 3, 4)]
-    [InlineData(3, 2, 2)]
-    [InlineData(6, 3, 4)]
-    [InlineData(9, 3, 4)]
-    public void EveryGunFiresThroughItsOwnController(int item, int ammoType, float distance)
+    [InlineData(1, 1)]
+    [InlineData(10, 0)]
+    [InlineData(20, 2)]
+    [InlineData(21, 2)]
+    [InlineData(30, 3)]
+    [InlineData(31, 3)]
+    [InlineData(32, 3)]
+    public void EveryGunFiresThroughItsOwnController(int item, int ammoType)
     {
-        Play.Stage();
-        var enemy = WeaponTests.Enemy(G.BallComp.BallTransform.position + new Vector3(0, 0, distance));
-        float health = enemy.health;
-        WeaponTests.Equip(item);
-        Assert.Equal(Scenes.Catalogue()[item].modelName, G.ProjComp.L_Gun.GetComponentInChildren<WeaponController>().GetType().Name);
+        Play.Stage(item);
+        EnemyCharController[] enemies = Play.EnterZone(0, 2.5f);
+        Play.Arm();
+        float hull = enemies.Sum(e => e.health + e.shield);
+        WeaponController gun = G.ProjComp.L_Gun.GetComponentInChildren<WeaponController>();
+        Assert.Equal(Scenes.Catalogue()[item].modelName, gun.GetType().Name);
+        Vector3 facing = G.BallComp.BallTransform.forward;
         int ammo = Game.Manager.AmmoLeft(ammoType);
+        float highest = 0, shellTurn = 0;
         G.Fire();
-        Host.Run(3f);
+        for (int frame = 0; frame < 180; frame++)
+        {
+            Host.Step(1);
+            foreach (MissileRain rain in Object.FindObjectsOfType(typeof(MissileRain))) highest = Mathf.Max(highest, rain.transform.position.y);
+            foreach (CannonBall shell in Object.FindObjectsOfType(typeof(CannonBall))) shellTurn = Mathf.Max(shellTurn, WeaponTests.Angle(shell.transform.forward, facing));
+        }
         G.StopFire();
         Host.Run(1f);
         Assert.True(Game.Manager.AmmoLeft(ammoType) < ammo);
-        Assert.True(enemy.health < health);
+        Assert.True(enemies.Sum(e => e.health + e.shield) < hull);
+        // The guns aim level ahead (the cannon's own pitch is its muzzle's: its shells fly along the
+        // camera, level ahead); the rain of missiles climbs first.
+        if (item != 10) Assert.InRange(WeaponTests.Angle(gun.transform.forward, facing), 0f, 1.5f);
+        Assert.InRange(shellTurn, 0f, 1f);
+        if (item == 32) Assert.InRange(highest, 2.5f, 5f);
         Assert.Empty(Host.Errors);
     }
 
     [Theory]
-    [InlineData(5)]
-    [InlineData(6)]
-    [InlineData(9)]
+    [InlineData(30)]
+    [InlineData(31)]
+    [InlineData(32)]
     public void LaunchersStopWhenTheMissilesRunOut(int item)
     {
-        Play.Stage();
-        WeaponTests.Equip(item);
+        Play.Stage(item);
+        Play.Arm();
         Game.Manager.missileCount = 1;
         G.Fire();
         Host.Run(1.5f);
@@ -181,27 +163,32 @@ public class MoreWeaponTests
     public void TheSightsLockOnAndShowTheEnemyPanel()
     {
         Play.Stage();
-        var enemy = WeaponTests.Enemy(G.BallComp.BallTransform.position + new Vector3(0, 0, 3));
-        enemy.MyName = "Spider";
-        enemy.health = 2500;
+        Play.EnterZone(0, 2.5f);
+        // An empty quick slot before any weapon puts the robot's own guns away.
         G.Xform();
         Host.Run(2f);
-        G.BallComp.Aim.rotation = G.BallComp.BallTransform.rotation;
-        Host.Run(1f);
+        G.UseEquip(1);
+        Assert.False(G.BallComp.PlayerScript.L_GunAnim.gameObject.activeSelf);
+        // Locked on after a ball, robot, ball, robot cycle, as at the first change.
+        G.Ballform();
+        Host.Run(2f);
+        G.Xform();
+        Host.Run(2f);
+        EnemyCharController enemy = Play.Ahead();
         Assert.Same(enemy.transform, G.ProjComp.aimTarget);
         Assert.True(G.ProjComp.aimLock.activeSelf);
-        Assert.Equal(0.5f, G.IntactComp.enemHealth.sliderValue, 3);
-        Assert.Equal("Spider", G.IntactComp.enemName.text);
+        Assert.Equal(enemy.health / enemy.maxHealth, G.IntactComp.enemHealth.sliderValue, 3);
+        Assert.Equal(enemy.MyName, G.IntactComp.enemName.text);
 
         var ray = Scenes.Make<PerFrameRaycast>("Ray");
         ray.transform.position = enemy.transform.position + new Vector3(0, 1, -5);
         Host.Step(1);
         Assert.Same(enemy.collider, ray.GetHitInfo().collider);
 
-        G.BallComp.Aim.rotation = Quaternion.LookRotation(new Vector3(0, -1, -1));
+        // With no enemy left in the sights the lock clears.
+        foreach (EnemyCharController e in Play.Enemies()) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
         Host.Run(1f);
         Assert.Null(G.ProjComp.aimTarget);
         Assert.False(G.ProjComp.aimLock.activeSelf);
-        Assert.Equal("", G.IntactComp.enemName.text);
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,18 +33,71 @@ public static class World
 /// The game as the player meets it: the title (scene 0), then a stage.
 public static class Play
 {
+    static InGame G => InGame.Manager;
+
     public static void Title(bool firstStart = true)
     {
         if (firstStart) World.FirstStart(); else World.Restart();
         Scenes.Start();
     }
 
-    public static void Stage(int level = 1)
+    /// Scene 1 started from the title, with these items in the quick slots as the armory stores them.
+    public static void Stage(params int[] quickSlots)
     {
         Title();
-        Game.Manager.LoadScene(level);
+        for (int i = 0; i < quickSlots.Length; i++) Game.Manager.StoreWeapon(i, quickSlots[i]);
+        Game.Manager.LoadScene(1);
+        Ready();
+    }
+
+    /// A mission's stage chosen on the map, its stage unlocked as earlier play would have left it.
+    public static void Map(int mission, int stage)
+    {
+        Title();
+        Mission.Manager.missions[mission].stages[stage].Status = StageStatus.unlocked;
+        Mission.Manager.SetMission(mission);
+        Mission.Manager.SetStage(stage);
+        Ready();
+    }
+
+    static void Ready()
+    {
         Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
-        Scenes.HideHitLabels();
         Host.Step(3);
+    }
+
+    /// The stage's areas in their order along it.
+    public static AreaManager[] Areas => Object.FindObjectsOfType(typeof(AreaManager)).Cast<AreaManager>().OrderBy(a => a.transform.position.x).ToArray();
+
+    public static Collider Body => G.BallComp.PlayerGO.GetComponent<Collider>();
+
+    /// The ball reaches an area (it is put at the area's respawn point) and meets its spawn zone;
+    /// the enemies that the zone spawns within the time are returned.
+    public static EnemyCharController[] EnterZone(int area, float seconds)
+    {
+        AreaManager a = Areas[area];
+        G.BallComp.BallTransform.position = a.respawnPoint.position;
+        Host.SendTrigger("OnTriggerEnter", a.GetComponentInChildren<SpawnGroup>().gameObject, Body);
+        Host.Run(seconds);
+        return Enemies();
+    }
+
+    public static EnemyCharController[] Enemies() =>
+        Object.FindObjectsOfType(typeof(EnemyCharController)).Cast<EnemyCharController>().Where(e => e.enabled && !e.isDead).ToArray();
+
+    /// The enemy that the robot faces most nearly.
+    public static EnemyCharController Ahead()
+    {
+        Transform robot = G.BallComp.BallTransform;
+        return Enemies().OrderBy(e => Vector3.Dot(robot.forward, (e.transform.position - robot.position).normalized)).Last();
+    }
+
+    /// Robot form, then quick slot 1's weapon in the hands.
+    public static void Arm()
+    {
+        G.Xform();
+        Host.Run(1.5f);
+        G.UseEquip(1);
+        Host.Step(2);
     }
 }
