@@ -253,7 +253,7 @@ public class AssassinController : EnemyCharController {
         InGame.Manager.IntactComp.UpdateExpBar();
         Mission.Manager.UpdateStatus(0, (int)enemyID);
         // The spawn slot is freed before the object is deactivated, letting the spawner refill it.
-        if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
+        spawnPoint.ClearSpawned(spawnID);
         gameObject.SetActiveRecursively(false);
         isProcessing = false;
     }

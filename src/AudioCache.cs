@@ -32,7 +32,6 @@ public class AudioCache
 
     public AudioSource UseSource()
     {
-        if (!emitter) init();
         foreach (AudioSource s in sources)
             if (s && !s.enabled && !s.isPlaying) return s;
         return AddSource();

@@ -253,7 +253,7 @@ public class BruteController : EnemyCharController
 		Game.Manager.GainExp((int)exp);
 		InGame.Manager.IntactComp.UpdateExpBar();
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
-		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
+		spawnPoint.ClearSpawned(spawnID);
 		this.gameObject.SetActiveRecursively(false);
 		isProcessing = false;
 	}

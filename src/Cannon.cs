@@ -29,8 +29,6 @@ public class Cannon : WeaponController {
 		if (!Game.Manager.unlimitedCannon && Game.Manager.AmmoLeft(0) <= 0) return;
 		if (muzzle) muzzle.SetActiveRecursively(true);
 		passedDmg = damage;
-		// The charge builds up toward the shot's damage while the cannon fires.
-		StartCoroutine(Charge());
 		onfire = true;
 	}
 

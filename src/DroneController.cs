@@ -199,7 +199,7 @@ public class DroneController : EnemyCharController
 		Game.Manager.GainExp((int)exp);
 		InGame.Manager.IntactComp.UpdateExpBar();
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
-		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
+		spawnPoint.ClearSpawned(spawnID);
 		gameObject.SetActiveRecursively(false);
 		isProcessing = false;
 	}

@@ -85,11 +85,6 @@ public class Game : MonoBehaviour
 
     public virtual void Awake()
     {
-        if (Manager && Manager != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
         Manager = this;
         DontDestroyOnLoad(this);
         isLoading = true;
@@ -102,7 +97,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// Reads the saved progress; a first start gets the start values.
     /// </summary>
-    public virtual void LoadProgress()
+    void LoadProgress()
     {
         credits = SecurePrefs.HasKey("credits") ? SecurePrefs.GetInt("credits") : startCredits;
         cannonCharge = SecurePrefs.HasKey("cannonCharge") ? SecurePrefs.GetInt("cannonCharge") : startAmmo[0];
@@ -178,12 +173,10 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The HUD text of a type's ammo; unlimited types show "∞", an unknown type nothing.
+    /// The HUD text of a type's ammo count; an unknown type shows nothing.
     /// </summary>
     public virtual string Ammos(int weaponType)
     {
-        if ((weaponType == 0 && unlimitedCannon) || (weaponType == 1 && unlimitedMachineGun) || (weaponType == 2 && unlimitedBeam))
-            return "∞";
         if (weaponType < 0 || weaponType > 3) return string.Empty;
         return AmmoLeft(weaponType).ToString();
     }
@@ -307,7 +300,7 @@ public class Game : MonoBehaviour
     /// Loads the level; a stage then gets its pools filled and its areas laid out from the map
     /// before isLoading turns false.
     /// </summary>
-    public virtual IEnumerator Loading(int level)
+    IEnumerator Loading(int level)
     {
         isLoading = true;
         Application.LoadLevel(level);
@@ -328,7 +321,7 @@ public class Game : MonoBehaviour
     /// Places the stage's areas one after another along its orientation; the player spawns at
     /// the first area's respawn point.
     /// </summary>
-    public virtual void LayOutStage(int mID, int sID)
+    void LayOutStage(int mID, int sID)
     {
         List<string> paths = Map.Manager.GetPathList(mID, sID);
         orientation = Map.Manager.missionMaps[mID].mapList[sID].mapOrientation;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's ball and robot, and the cameras that follow them. Scene data: the scene sets the
-/// references; Init fills those left unset from the object tagged Player and the main camera.
+/// references.
 /// </summary>
 [System.Serializable]
 public class BallComponents
@@ -21,23 +21,11 @@ public class BallComponents
     public CameraSwipe CamSwipe;
     public CameraFollower ShooterControl;
 
+    /// <summary>
+    /// The scene sets every reference, so nothing is left to find.
+    /// </summary>
     public void Init()
     {
-        if (!PlayerGO) PlayerGO = GameObject.FindGameObjectWithTag("Player");
-        if (PlayerGO)
-        {
-            if (!PlayerScript) PlayerScript = PlayerGO.GetComponent<BallController>();
-            if (!Ball) Ball = PlayerGO.GetComponent<Rigidbody>();
-            if (!BallTransform) BallTransform = PlayerGO.transform;
-        }
-        if (!Cam) Cam = Camera.main;
-        if (Cam)
-        {
-            if (!MainCam) MainCam = Cam.transform;
-            if (!CameraControl) CameraControl = Cam.GetComponent<OrbitCamera>();
-            if (!CamSwipe) CamSwipe = Cam.GetComponent<CameraSwipe>();
-            if (!ShooterControl) ShooterControl = Cam.GetComponent<CameraFollower>();
-        }
     }
 }
 
@@ -82,7 +70,7 @@ public class InteractiveComponents
 
     public void Init()
     {
-        if (radarCamScript) radarCamScript.Init();
+        radarCamScript.Init();
         UpdateExpBar();
     }
 
@@ -91,8 +79,7 @@ public class InteractiveComponents
     /// </summary>
     public void UpdateExpBar()
     {
-        if (ExpBar && Game.Manager && Game.Manager.expGoal > 0)
-            ExpBar.sliderValue = (float)Game.Manager.exp / Game.Manager.expGoal;
+        ExpBar.sliderValue = (float)Game.Manager.exp / Game.Manager.expGoal;
     }
 }
 

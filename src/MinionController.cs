@@ -156,7 +156,7 @@ public class MinionController : EnemyCharController
 		InGame.Manager.IntactComp.UpdateExpBar();
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
 		
-		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
+		spawnPoint.ClearSpawned(spawnID);
 		gameObject.SetActiveRecursively(false);
 		
 		isProcessing = false;

@@ -959,7 +959,6 @@ public class Mission : MonoBehaviour
 	/// </summary>
 	public virtual void Nav(int i)
 	{
-		page += i;
 		mapDrag.MoveAbsolute(Vector3.right * i);
 		mapDrag.RestrictWithinBounds(true);
 	}

@@ -358,9 +358,8 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 					}
 					
 					//Extra Settings
-					// Both start on before any stage has stored them, as InGame.Starter defaults them.
-					extraCheckbox[0].isChecked = (!SecurePrefs.HasKey("displayDamage") || SecurePrefs.GetInt("displayDamage") == 1) ? true : false ;
-					extraCheckbox[1].isChecked = (!SecurePrefs.HasKey("displayEnemyStats") || SecurePrefs.GetInt("displayEnemyStats") == 1) ? true : false ;	
+					extraCheckbox[0].isChecked = (SecurePrefs.GetInt("displayDamage") == 1) ? true : false ;
+					extraCheckbox[1].isChecked = (SecurePrefs.GetInt("displayEnemyStats") == 1) ? true : false ;	
 					disListID = 5;
 					break;
 

@@ -791,9 +791,10 @@ public class Upgrades : MonoBehaviour {
 		
 		//unlocks all missions
 		for(int i = 0; i < Mission.Manager.missions.Count; i++){
-			if (Mission.Manager.missions[i].state != MissionState.Lock) continue;
-			Mission.Manager.missions[i].state = MissionState.Unlock;
-			SecurePrefs.SetInt("Mission" + i, (int) Mission.Manager.missions[i].state);
+			if(Mission.Manager.missions[i].state == MissionState.Lock){
+				Mission.Manager.missions[i].state = MissionState.Unlock;
+				SecurePrefs.SetInt("Mission" + i, (int) Mission.Manager.missions[i].state);
+			}
 		}
 		
 		//gives 500 missile 

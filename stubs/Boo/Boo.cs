@@ -17,7 +17,6 @@ namespace Boo.Lang.Runtime
         /// The '+' of UnityScript: concatenation when either side is a string.
         public static string op_Addition(string lhs, string rhs) => string.Concat(lhs, rhs);
         public static string op_Addition(string lhs, object rhs) => string.Concat(lhs, rhs);
-        public static string op_Addition(object lhs, string rhs) => string.Concat(lhs, rhs);
         /// A cast to the type asked, with numeric conversion where the value is a number.
         public static object Coerce(object value, Type toType)
         {

@@ -21,12 +21,7 @@ public static class Muneris
     /// Asks for a full-screen ad: the stand-in has none to show.
     public static void LoadTakeover(string zone) => Record("takeover " + zone + ": no ad");
     /// Asks the store to sell a product: the stand-in answers unpaid, nothing is granted.
-    public static void RequestPurchase(string product)
-    {
-        Record("purchase " + product + ": unpaid");
-        LastPurchaseResult = false;
-    }
-    public static bool LastPurchaseResult { get; private set; }
+    public static void RequestPurchase(string product) => Record("purchase " + product + ": unpaid");
 }
 
 /// The SDK's controller object (instantiated from "Muneris/MunerisController"): holds the store

@@ -1,8 +1,7 @@
 // Stand-in for the NGUI 2 user-interface library: widgets that hold their colour, text and sprite,
-// sliders and checkboxes that notify their receiver, tweens that move their value in real time
-// and call back when finished, grids, draggable panels, Localization and NGUITools.
+// sliders that notify their receiver, checkboxes, tweens that move their value in real time and
+// call back when finished, grids, draggable panels, Localization and NGUITools.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -25,21 +24,17 @@ public class IgnoreTimeScale : MonoBehaviour
 
 public class UIAtlas : MonoBehaviour { }
 public class UIPanel : MonoBehaviour { }
-public class UIFont : MonoBehaviour { }
 
 public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
-    public int depth;
     public float alpha { get => color.a; set => color.a = value; }
     public void MakePixelPerfect() { }
-    public void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
 {
     public string text = "";
-    public UIFont font;
 }
 
 public class UISprite : UIWidget
@@ -55,7 +50,6 @@ public class UIFilledSprite : UISprite
 
 public class UITexture : UIWidget
 {
-    public Texture mainTexture;
 }
 
 /// A slider: setting sliderValue sends functionName with the value to eventReceiver.
@@ -78,21 +72,12 @@ public class UISlider : IgnoreTimeScale
     }
 }
 
-/// A checkbox: a change of isChecked sends functionName with the state to eventReceiver.
+/// A checkbox: isChecked, also set by its Set message; a click toggles it.
 public class UICheckbox : MonoBehaviour
 {
-    public GameObject eventReceiver;
-    public string functionName = "OnActivate";
-    public bool startsChecked = true;
     bool state = true;
     public bool isChecked { get => state; set => Set(value); }
-    void Set(bool s)
-    {
-        if (state == s) return;
-        state = s;
-        if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-            eventReceiver.SendMessage(functionName, s, SendMessageOptions.DontRequireReceiver);
-    }
+    void Set(bool s) => state = s;
     void OnClick() => Set(!state);
 }
 
@@ -100,8 +85,6 @@ public class UICheckbox : MonoBehaviour
 /// on finishing sends callWhenFinished to its eventReceiver (else its own object).
 public abstract class UITweener : IgnoreTimeScale
 {
-    public enum Style { Once, Loop, PingPong }
-    public Style style = Style.Once;
     public float duration = 1f;
     public float delay;
     public GameObject eventReceiver;
@@ -109,8 +92,6 @@ public abstract class UITweener : IgnoreTimeScale
     float factor;
     float direction = 1f;
     float started = -1f;
-    public float tweenFactor => factor;
-    public int tweenDirection => direction > 0 ? 1 : -1;
 
     public void Play(bool forward)
     {
@@ -118,7 +99,6 @@ public abstract class UITweener : IgnoreTimeScale
         started = -1f;
         enabled = true;
     }
-    public void Toggle() => Play(direction < 0);
     /// Rewinds to the start of the current direction.
     public void Reset()
     {
@@ -133,9 +113,7 @@ public abstract class UITweener : IgnoreTimeScale
         if (Time.realtimeSinceStartup < started + delay) return;
         factor += (duration > 0 ? dt / duration : 1f) * direction;
         bool finished = false;
-        if (style == Style.Loop) { if (factor > 1f) factor -= 1f; if (factor < 0f) factor += 1f; }
-        else if (style == Style.PingPong) { if (factor > 1f) { factor = 2f - factor; direction = -direction; } if (factor < 0f) { factor = -factor; direction = -direction; } }
-        else if (direction > 0 ? factor >= 1f : factor <= 0f) { factor = Mathf.Clamp01(factor); finished = true; }
+        if (direction > 0 ? factor >= 1f : factor <= 0f) { factor = Mathf.Clamp01(factor); finished = true; }
         Sample(factor);
         if (finished)
         {
@@ -150,14 +128,12 @@ public abstract class UITweener : IgnoreTimeScale
 public class TweenPosition : UITweener
 {
     public Vector3 from, to;
-    public Vector3 position { get => transform.localPosition; set => transform.localPosition = value; }
     protected override void Sample(float f) => transform.localPosition = from * (1f - f) + to * f;
 }
 
 public class TweenScale : UITweener
 {
     public Vector3 from = Vector3.one, to = Vector3.one;
-    public Vector3 scale { get => transform.localScale; set => transform.localScale = value; }
     protected override void Sample(float f) => transform.localScale = from * (1f - f) + to * f;
 }
 
@@ -211,7 +187,6 @@ public class UIGrid : MonoBehaviour
 /// A panel that the player drags; moves by the offsets asked, within its bounds when set.
 public class UIDraggablePanel : IgnoreTimeScale
 {
-    public bool restrictWithinPanel = true;
     public Vector3 minBounds = new Vector3(float.MinValue, float.MinValue, float.MinValue);
     public Vector3 maxBounds = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
     public void MoveRelative(Vector3 relative) => transform.localPosition += relative;
@@ -219,13 +194,10 @@ public class UIDraggablePanel : IgnoreTimeScale
     public void RestrictWithinBounds(bool instant) => transform.localPosition = Vector3.Max(minBounds, Vector3.Min(maxBounds, transform.localPosition));
 }
 
-/// Localized strings by key: from the key/value text registered as a resource under
-/// "Localization/<language>" ("key = value" lines), else the key itself.
+/// Localized strings by key: no language file ships, so each key is its own text.
 public class Localization : MonoBehaviour
 {
     static Localization mInstance;
-    readonly Dictionary<string, string> table = new Dictionary<string, string>();
-    string language = "";
     public string startingLanguage = "English";
     public static Localization instance
     {
@@ -244,26 +216,8 @@ public class Localization : MonoBehaviour
             return mInstance;
         }
     }
-    public string currentLanguage
-    {
-        get { if (language == "") currentLanguage = startingLanguage; return language; }
-        set
-        {
-            language = value;
-            table.Clear();
-            if (Resources.Load("Localization/" + value) is TextAsset text)
-                foreach (string line in text.text.Split('\n'))
-                {
-                    int eq = line.IndexOf('=');
-                    if (eq > 0) table[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
-                }
-        }
-    }
-    public string Get(string key)
-    {
-        _ = currentLanguage;
-        return key != null && table.TryGetValue(key, out string v) ? v : key;
-    }
+    public string currentLanguage => startingLanguage;
+    public string Get(string key) => key;
 }
 
 public static class NGUITools
@@ -282,7 +236,6 @@ public static class NGUITools
         }
         return go;
     }
-    public static void SetActive(GameObject go, bool state) => go.SetActiveRecursively(state);
 }
 
 /// A button that sends each target its functionName (with its param when set) on click.
@@ -314,7 +267,6 @@ public class TypeWriter : MonoBehaviour
     public float charsPerSecond = 40f;
     string full = "";
     float shown = -1f;
-    public bool isPlaying => shown >= 0;
     public void Play()
     {
         if (label == null) label = GetComponent<UILabel>();

@@ -6,7 +6,6 @@ public static class SecurePrefs
 {
     public static bool HasKey(string key) => PlayerPrefs.HasKey(key);
     public static int GetInt(string key) => PlayerPrefs.GetInt(key, 0);
-    public static int GetInt(string key, int defaultValue) => PlayerPrefs.GetInt(key, defaultValue);
     public static float GetFloat(string key) => PlayerPrefs.GetFloat(key, 0f);
     public static float GetFloat(string key, float defaultValue) => PlayerPrefs.GetFloat(key, defaultValue);
     public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
@@ -17,5 +16,4 @@ public static class ArrayPrefs
 {
     /// A bool stored as the int 1 or 0.
     public static bool SetBool(string name, bool value) { PlayerPrefs.SetInt(name, value ? 1 : 0); return true; }
-    public static bool GetBool(string name) => PlayerPrefs.GetInt(name, 0) == 1;
 }

@@ -17,10 +17,8 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
         public bool freezeRotation;
@@ -40,8 +38,7 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: velocity += f; break;
             }
         }
-        public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public bool IsSleeping() => sleeping;
+        public void Sleep() { sleeping = true; velocity = Vector3.zero; }
         internal void Integrate(float dt)
         {
             if (isKinematic) { force = Vector3.zero; return; }
@@ -69,7 +66,6 @@ namespace UnityEngine
         bool enabledFlag = true;
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         public bool isTrigger;
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
         /// The world box around the shape.
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one));
         internal virtual bool Raycast(Vector3 origin, Vector3 dir, out float distance) => RayBox(bounds, origin, dir, out distance);
@@ -127,27 +123,13 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius)));
-    }
-
-    public class MeshCollider : Collider { }
-
     /// Moves its transform by the motion asked; grounded when it did not move up this step.
     public class CharacterController : Collider
     {
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
-        public float slopeLimit = 45f;
-        public float stepOffset = 0.3f;
-        public Vector3 velocity { get; private set; }
         public bool isGrounded { get; private set; } = true;
-        public CollisionFlags collisionFlags { get; private set; }
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius));
         /// Moves by motion; a downward move stops on the first collider below (the floor).
         public CollisionFlags Move(Vector3 motion)
@@ -163,36 +145,22 @@ namespace UnityEngine
                 if (best <= reach) { motion.y = 0.05f - best; isGrounded = true; }
             }
             transform.position = start + motion;
-            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
-            collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
-            return collisionFlags;
+            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
-        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return true; }
     }
 
     public class Collision
     {
         public Collider collider;
         public Transform transform => collider?.transform;
-        public GameObject gameObject => collider?.gameObject;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-        public Vector3 relativeVelocity;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 
     /// Shape queries over the active colliders (spheres exactly, other shapes by their bounds).
@@ -203,11 +171,7 @@ namespace UnityEngine
         static IEnumerable<Collider> Colliders(int layerMask) =>
             Host.LiveObjects().Where(g => (layerMask & (1 << g.layer)) != 0)
                 .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed);
-        public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out _, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => Raycast(origin, direction, out _, distance, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) => Raycast(origin, direction, out _, distance, layerMask);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) => Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
         {
             hitInfo = default;
@@ -218,19 +182,17 @@ namespace UnityEngine
                 if (c.Raycast(origin, d, out float t) && t <= best)
                 {
                     best = t; hit = true;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = -d };
+                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t };
                 }
             return hit;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             Vector3 d = direction.normalized;
             var hits = new List<RaycastHit>();
             foreach (Collider c in Colliders(layerMask))
                 if (c.Raycast(origin, d, out float t) && t <= distance)
-                    hits.Add(new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = -d });
+                    hits.Add(new RaycastHit { collider = c, distance = t, point = origin + d * t });
             return hits.ToArray();
         }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) =>
@@ -252,10 +214,8 @@ namespace UnityEngine
         public bool enabled;
         public float speed = 1f;
         public float time;
-        public float weight;
         public WrapMode wrapMode;
         public float length => clip != null ? clip.length : 0f;
-        public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
     }
 
     /// The legacy animation component: states by name; a played state runs for its clip's length
@@ -276,7 +236,6 @@ namespace UnityEngine
                 return s;
             }
         }
-        public void AddClip(AnimationClip c, string name) { this[name].clip = c; }
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
         public bool isPlaying => states.Any(s => s.enabled);
         public bool IsPlaying(string name) => states.Any(s => s.name == name && s.enabled);
@@ -286,14 +245,11 @@ namespace UnityEngine
             foreach (AnimationState s in states) s.enabled = false;
             // As the engine does, Play does not rewind: a state keeps the time it was given.
             AnimationState st = this[animation];
-            st.enabled = true; st.weight = 1;
+            st.enabled = true;
             return true;
         }
         public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
         public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
-        public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0; }
-        public void Sample() { }
         internal override void EngineTick(float dt)
         {
             if (!enabled || !gameObject.activeInHierarchy) return;
@@ -320,7 +276,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public float volume = 1f;
         public float pitch = 1f;
         public float minDistance = 1f;
@@ -331,9 +286,7 @@ namespace UnityEngine
         public static readonly List<AudioClip> playedAtPoint = new List<AudioClip>();
         void Awake() { if (playOnAwake && clip != null) Play(); }
         public void Play() { if (clip == null) return; isPlaying = true; time = 0; }
-        public void PlayOneShot(AudioClip c) { }
         public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() { isPlaying = false; }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { if (clip != null) playedAtPoint.Add(clip); }
         internal override void EngineTick(float dt)
         {
@@ -352,7 +305,6 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public float time;
         public bool isPlaying { get; private set; }
-        public bool isStopped => !isPlaying;
         public int particleCount { get; private set; }
         void Awake() { if (playOnAwake) Play(); }
         public void Play(bool withChildren = true)
@@ -366,8 +318,6 @@ namespace UnityEngine
             if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(false);
         }
         public void Clear(bool withChildren = true) { particleCount = 0; }
-        public void Emit(int count) { particleCount += count; }
-        public bool IsAlive() => isPlaying;
         internal override void EngineTick(float dt)
         {
             if (!isPlaying) return;
@@ -376,14 +326,9 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object { public int width, height; }
-    public class Texture2D : Texture { }
-    public class Shader : Object { }
-
     public class Material : Object
     {
         public Color color = Color.white;
-        public Texture mainTexture;
         public Vector2 mainTextureOffset;
         public Vector2 mainTextureScale = new Vector2(1, 1);
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
@@ -397,14 +342,10 @@ namespace UnityEngine
         public bool enabled { get => enabledFlag; set => enabledFlag = value; }
         public Material sharedMaterial = new Material();
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Material[] materials { get => new[] { sharedMaterial }; set => sharedMaterial = value.FirstOrDefault(); }
         /// Seen by some camera: the stand-in takes an enabled renderer on an active object as visible.
         public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class TrailRenderer : Renderer { public float time; }
 
     public class LineRenderer : Renderer
     {
@@ -416,25 +357,18 @@ namespace UnityEngine
     }
 
     public class Mesh : Object { }
-    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh { get => mesh; set => mesh = value; } }
+    public class MeshFilter : Component { public Mesh mesh; }
 
     public class Camera : Behaviour
     {
         public Rect rect = new Rect(0, 0, 1, 1);
         public float fieldOfView = 60f;
         public float orthographicSize = 5f;
-        public bool orthographic;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
         /// The first enabled camera tagged MainCamera.
         public static Camera main => Host.LiveObjects().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
     }
-
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
 
     /// Moves toward its destination at its speed, each frame.
     public class NavMeshAgent : Behaviour
@@ -443,14 +377,8 @@ namespace UnityEngine
         bool hasTarget;
         public float speed = 3.5f;
         public float stoppingDistance;
-        public float angularSpeed = 120f;
         public bool updateRotation = true;
         public Vector3 destination { get => target; set { target = value; hasTarget = true; } }
-        public bool hasPath => hasTarget;
-        public float remainingDistance => hasTarget ? Vector3.Distance(transform.position, target) : 0f;
-        public bool SetDestination(Vector3 p) { destination = p; return true; }
-        public void Stop() { hasTarget = false; }
-        public void Resume() { hasTarget = true; }
         internal override void EngineTick(float dt)
         {
             if (!enabled || !hasTarget || !gameObject.activeInHierarchy) return;
@@ -461,16 +389,5 @@ namespace UnityEngine
             transform.position += step;
             if (updateRotation && new Vector3(step.x, 0, step.z).sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(new Vector3(step.x, 0, step.z));
         }
-    }
-}
-
-namespace UnityEngine
-{
-    /// A text asset (for data files the host registers as resources).
-    public class TextAsset : Object
-    {
-        public string text = "";
-        public TextAsset() { }
-        public TextAsset(string text) { this.text = text; }
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float timeScale = 1f;
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount => Host.frame;
-        public static float fixedDeltaTime => Host.FixedStep;
         internal static void Advance(float step)
         {
             deltaTime = step * timeScale;
@@ -31,7 +29,6 @@ namespace UnityEngine
         public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public float deltaTime;
         public int tapCount;
         public TouchPhase phase;
     }
@@ -50,11 +47,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touches[index];
         /// A key pressed by the host counts as down during the next frame only.
         public static bool GetKeyDown(KeyCode key) => keysDown.TryGetValue(key, out int f) && f == Host.frame;
-        public static bool GetKey(KeyCode key) => GetKeyDown(key);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static bool GetButton(string buttonName) => buttons.Contains(buttonName);
-        public static bool GetButtonDown(string buttonName) => buttons.Contains(buttonName);
-        public static Vector3 mousePosition => Vector3.zero;
         internal static void Reset()
         {
             touches = new Touch[0]; keysDown.Clear(); axes.Clear(); buttons.Clear(); acceleration = Vector3.zero;
@@ -62,14 +56,11 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor }
 
     public static class Application
     {
         public static int loadedLevel { get; internal set; }
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isLoadingLevel => Host.pendingLevel.HasValue;
         /// The addresses the game asked to open (the stand-in has no browser).
         public static readonly List<string> openedUrls = new List<string>();
         public static bool quitRequested { get; private set; }
@@ -113,12 +104,8 @@ namespace UnityEngine
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) ? (v is float f ? f : v is int i ? i : defaultValue) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value;
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
         public static void Save()
         {
             var lines = values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
@@ -147,10 +134,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         static void Write(string line)
         {
             Host.Log.Add(line);
@@ -161,7 +146,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 960;
-        public static int height = 640;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -170,5 +154,4 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

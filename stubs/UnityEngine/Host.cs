@@ -27,7 +27,7 @@ namespace UnityEngine
         public static readonly List<string> Log = new List<string>();
         public static bool Echo = true;
 
-        internal class Invocation { public string name; public float time; public float repeat; }
+        internal class Invocation { public string name; public float time; }
 
         /// Empties the world as at a new start of the program: objects, scenes, resources, input, time;
         /// PlayerPrefs are read back from their file.
@@ -203,7 +203,7 @@ namespace UnityEngine
             foreach (Invocation inv in mb.invokes.ToList())
             {
                 if (inv.time > Time.time || !mb.invokes.Contains(inv)) continue;
-                if (inv.repeat > 0) inv.time += inv.repeat; else mb.invokes.Remove(inv);
+                mb.invokes.Remove(inv);
                 if (mb.gameObject.activeInHierarchy) Messages.Invoke(mb, inv.name);
             }
         }

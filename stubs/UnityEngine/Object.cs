@@ -51,7 +51,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Host.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Host.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -127,7 +126,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && c);
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault(c => (Object)(object)c);
-        public Component GetComponent(string typeName) => components.FirstOrDefault(c => c.GetType().Name == typeName && c);
         public T[] GetComponents<T>() where T : class => components.OfType<T>().ToArray();
         public Component GetComponentInChildren(Type t)
         {
@@ -147,7 +145,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) => Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => Messages.Send(this, methodName, null, false, options);
-        public void SendMessage(string methodName, object value) => Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Messages.Send(this, methodName, value, true, options);
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -170,11 +167,8 @@ namespace UnityEngine
         public Renderer renderer => GetComponent<Renderer>();
         public Animation animation => GetComponent<Animation>();
         public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public Camera camera => GetComponent<Camera>();
 
         public static GameObject Find(string name) => Host.LiveObjects().FirstOrDefault(g => g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Host.LiveObjects().FirstOrDefault(g => g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Host.LiveObjects().Where(g => g.tag == tag).ToArray();
     }
@@ -190,24 +184,17 @@ namespace UnityEngine
         public bool CompareTag(string t) => gameObject.tag == t;
         public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        public Component GetComponent(string typeName) => gameObject.GetComponent(typeName);
         public T[] GetComponents<T>() where T : class => gameObject.GetComponents<T>();
         public Component GetComponentInChildren(Type t) => gameObject.GetComponentInChildren(t);
         public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class => gameObject.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessageUpwards(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(methodName, parameter, options);
         public Rigidbody rigidbody => gameObject.rigidbody;
         public Collider collider => gameObject.collider;
         public Renderer renderer => gameObject.renderer;
         public Animation animation => gameObject.animation;
         public ParticleSystem particleSystem => gameObject.particleSystem;
-        public AudioSource audio => gameObject.audio;
-        public Camera camera => gameObject.camera;
 
         // Engine-side state of a script.
         internal bool awoken, started, live;
@@ -245,7 +232,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Host.Invocation> invokes = new List<Host.Invocation>();
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
         public Coroutine StartCoroutine_Auto(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
@@ -267,12 +253,8 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines) c.done = true;
             coroutines.Clear();
         }
-        public void Invoke(string methodName, float time) => invokes.Add(new Host.Invocation { name = methodName, time = Time.time + time, repeat = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add(new Host.Invocation { name = methodName, time = Time.time + time, repeat = repeatRate });
+        public void Invoke(string methodName, float time) => invokes.Add(new Host.Invocation { name = methodName, time = Time.time + time });
         public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.name == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.name == methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public enum Space { World, Self }
@@ -312,7 +294,6 @@ namespace UnityEngine
         }
         public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         internal IEnumerable<Transform> SelfAndDescendants()
         {
@@ -336,7 +317,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
@@ -346,7 +326,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
         {
@@ -383,6 +362,4 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 }

@@ -96,7 +96,7 @@ public class ArmoryTests
     public void UpgradesAddTheirBonusToTheDisplayedStats()
     {
         Play.Title();
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         Click(Element(40));
         Assert.True(I.item[40].unlocked);
         Click(Element(40));

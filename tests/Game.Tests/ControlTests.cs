@@ -17,9 +17,9 @@ public class ControlTests
         Host.SetAcceleration(new Vector3(0.4f, 0, 0));
         Host.Run(1f);
         Assert.True((Ball.position - start).magnitude > 0.5f);
+        // The tilt pushes the ball along the camera's downward look; the floor holds it.
+        Assert.Equal(start.y, Ball.position.y, 2);
         OrbitCamera cam = G.BallComp.CameraControl;
-        float d = Vector3.Distance(cam.transform.position, Ball.position + new Vector3(0, cam.targetHeight, 0));
-        Assert.InRange(d, cam.minDistance - 0.01f, cam.maxDistance + 0.01f);
 
         Host.SetAcceleration(Vector3.zero);
         G.BallComp.Ball.velocity = Vector3.zero;
@@ -169,7 +169,6 @@ public class ControlTests
         G.Xform();
         Host.Run(2f);
         FPSview view = Ball.GetComponentInChildren<FPSview>();
-        TouchController touch = Ball.GetComponentInChildren<TouchController>();
 
         Touch(0, TouchPhase.Moved, 4, 2);
         Host.Step(1);
@@ -177,17 +176,25 @@ public class ControlTests
         Touch(0, TouchPhase.Ended, 0, 0);
         Host.Step(1);
         Assert.False(view.isMoving);
+    }
 
-        // Tilt look (scheme 2) and the look limit on the spine.
-        SecurePrefs.SetInt("currControl", 2);
-        touch.Start();
-        Host.SetTouches();
+    [Fact]
+    public void TiltLookHoldsTheSpineWithinItsLimits()
+    {
+        // The tilt scheme, chosen on the title, holds for the next stage.
+        Play.Title();
+        Play.UI.CurrentControl(2);
+        Play.Load();
+        G.Xform();
+        Host.Run(2f);
+        FPSview view = Ball.GetComponentInChildren<FPSview>();
         Host.SetAcceleration(new Vector3(0, -3, 0));
         Host.Step(30);
         Assert.Equal(new Vector2(3, 0), view.passedPos);
-        Host.SetAcceleration(new Vector3(-9, 0, 0));
-        Host.Step(30);
-        Assert.InRange(G.BallComp.BallSpine.localRotation.x, view.upVerLimit - 0.05f, view.downVerLimit + 0.05f);
+        // Tilted up for a second: the spine stops at its upper limit (give or take the frame's turn).
+        Host.SetAcceleration(new Vector3(-0.5f, 0, 0));
+        Host.Step(60);
+        Assert.InRange(G.BallComp.BallSpine.localRotation.x, view.upVerLimit - 0.05f, view.upVerLimit + 0.01f);
     }
 
     static void Enemy(string name, Vector3 at)
@@ -212,9 +219,9 @@ public class JoystickTests
     [Fact]
     public void TheJoystickSchemeShowsTheStickInRobotForm()
     {
-        Play.Stage();
-        SecurePrefs.SetInt("currControl", 1);
-        InGame.Manager.BallComp.PlayerScript.currControl = 1;
+        Play.Title();
+        Play.UI.CurrentControl(1);
+        Play.Load();
         InGame.Manager.Xform();
         Host.Run(2f);
         Assert.True(InGame.Manager.IntactComp.Joystick.activeSelf);

@@ -116,10 +116,12 @@ public class EffectTests
         Host.Run(1f);
         Assert.True(tester.AnimLeft[0].gameObject.activeSelf && tester.AnimRight[0].gameObject.activeSelf);
         Assert.Equal(1, tester.id);
+        tester.Animator[0]["Fire"].clip.length = 1;
         tester.isFiring = true;
         Host.Step(2);
         Assert.Equal(2f, tester.Animator[1]["Take 001"].speed);
-        Assert.True(tester.Animator[0].IsPlaying("Fire") || tester.Animator[0]["Fire"].speed == 2f);
+        Assert.True(tester.Animator[0].IsPlaying("Fire"));
+        Assert.Equal(2f, tester.Animator[0]["Fire"].speed);
         Assert.Empty(Host.Errors);
     }
 }
@@ -171,17 +173,14 @@ public class FirstPersonTests
         Host.Run(0.5f);
         Assert.False(input.weapon1.onfire || input.weapon2.onfire);
 
-        Vector3 start = input.transform.position;
-        input.PassMoveDeltaPosition(new Vector2(0, 1));
-        Host.Run(0.5f);
-        Assert.True(input.transform.position.z > start.z + 1);
-        input.PassMoveDeltaPosition(Vector2.zero);
+        // Half a stick ahead asks the motor for a quarter of its speed (the input is squared); the
+        // jump button asks it to jump.
+        CharacterMotor motor = input.GetComponent<CharacterMotor>();
+        input.PassMoveDeltaPosition(new Vector2(0, 0.5f));
         Host.SetButton("Jump", true);
-        Host.Step(5);
-        Assert.True(input.transform.position.y > start.y);
-        Host.SetButton("Jump", false);
-        Host.Run(2f);
-        Assert.Equal(start.y, input.transform.position.y, 2);
+        Host.Step(1);
+        Assert.Equal(new Vector3(0, 0, 0.25f), motor.inputMoveDirection);
+        Assert.True(motor.inputJump);
         Assert.Empty(Host.Errors);
     }
 

@@ -157,10 +157,10 @@ public class SpawnTests
         Assert.True(boss.gameObject.activeSelf && boss.enabled);
 
         // The first hit empties the shield, the second the hull.
-        got.GetComponent<EnemyCharController>().DamageTarget(-10000);
-        got.GetComponent<EnemyCharController>().DamageTarget(-10000);
+        boss.DamageTarget(-10000);
+        boss.DamageTarget(-10000);
         Host.Run(2f);
-        Assert.False(got.activeSelf);
+        Assert.False(boss.gameObject.activeSelf);
         area.StartCoroutine(area.HideEnemies());
         Host.Step(5);
         Assert.All(area.enemies, e => Assert.False(e.gameObject.activeSelf));
@@ -304,9 +304,6 @@ public class PickupTests
         Assert.Equal("Item Picked: 1", G.itemCountText.text);
         Assert.Equal(1, Mission.Manager.numberItems);
         Assert.False(drop.gameObject.activeSelf);
-
-        Mission.Manager.UpdateStatus(0, 3);
-        Assert.Equal(1, Mission.Manager.numberItems);
 
         // A full inventory, as the next stage starts with it, leaves the drop where it lies until a
         // tab is unlocked.

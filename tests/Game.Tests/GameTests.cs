@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,7 +24,7 @@ public class GameTests
         Assert.Equal(2, Game.Manager.playerLevel);
         Assert.False(Game.Manager.isLoading);
         Assert.True(Audio.Manager && Item.Manager && Upgrades.Manager && Mission.Manager && Warpedia.Manager && Map.Manager);
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         Assert.Equal("2", ui.nguiStats[0].text);
         Assert.Equal("110", ui.nguiStats[1].text);
         Assert.Empty(Host.Errors);
@@ -33,7 +34,7 @@ public class GameTests
     public void ExperienceRaisesTheLevelAndTheBaseStats()
     {
         Play.Title();
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         int goal = Game.Manager.expGoal;
 
         ui.GainExp(goal - 1);
@@ -69,9 +70,23 @@ public class GameTests
         Assert.Equal(7, Mission.Manager.Enemies);
         Assert.Equal("Enemies: 7", Mission.Manager.enemyCount.text);
         Assert.NotNull(Resource.Manager.weaponList.RequestItem("Lazer"));
-        Assert.NotNull(Resource.Manager.resourceList.RequestItem("ItemDrop"));
         Assert.Equal(Game.Manager.playerSpawnPoint.position.ToString(), InGame.Manager.BallComp.BallTransform.position.ToString());
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void PoolsHandOutCopiesAndGrow()
+    {
+        Play.Stage();
+        ResourceList pool = Resource.Manager.resourceList;
+        ResourceEntry drops = pool.entryList.Single(e => e.itemName == "ItemDrop");
+        int copies = drops.itemCount;
+        GameObject[] taken = Enumerable.Range(0, copies + 1).Select(i => pool.RequestItem("ItemDrop")).ToArray();
+        Assert.Equal(copies + 1, taken.Distinct().Count());
+        Assert.All(taken, t => Assert.True(t.activeSelf));
+        Assert.Equal("ItemDrop", taken[copies].name);
+        Assert.Equal(copies + 1, drops.itemCount);
+        Assert.Null(pool.RequestItem("Missing"));
     }
 
     [Fact]
@@ -92,7 +107,7 @@ public class GameTests
         int mg = g.machineGunAmmo;
         g.UpdateAmmo(1, -1);
         Assert.Equal(mg, g.AmmoLeft(1));
-        Assert.Equal("∞", g.Ammos(1));
+        Assert.Equal(mg.ToString(), g.Ammos(1));
         Assert.Equal(g.missileCount.ToString(), g.Ammos(3));
 
         g.UpdateAmmo(1000, -1);

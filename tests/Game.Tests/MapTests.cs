@@ -13,7 +13,7 @@ public class MapTests
     public void WarpediaShowsWeaponStatsAndStepsBack()
     {
         Play.Title();
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         ui.OnWarpedia();
         W.OnPage(5);
         Assert.True(W.pages[5].activeSelf && !W.pages[0].activeSelf);
@@ -56,7 +56,7 @@ public class MapTests
     {
         Play.Title();
         SecurePrefs.SetInt("Mission2", (int)MissionState.Done);
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         ui.AccessGalaxyMap();
         MissionObject m0 = Marker(0), m1 = Marker(1), m2 = Marker(2), m3 = Marker(3);
         // Missions 0 to 2 are free; the others wait for a bundle or the mission before them.
@@ -111,7 +111,7 @@ public class MapTests
     public void AStageFromTheMapLeavesTheMapBehindAndTheTitleStillAnswersEscape()
     {
         Play.Title();
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         ui.AccessGalaxyMap();
         Host.Run(1f);
         M.missions[1].stages[0].Status = StageStatus.unlocked;
@@ -127,7 +127,7 @@ public class MapTests
         InGame.Manager.ReturnTitle();
         Assert.True(Host.RunUntil(() => Application.loadedLevel == 0 && !Game.Manager.isLoading, 600));
         Host.Step(2);
-        ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        ui = Play.UI;
         ui.AccessGalaxyMap();
         Host.Run(1f);
         Escape(0.3f);
@@ -140,7 +140,7 @@ public class MapTests
     public void MapScrollsAndEscapeCloses()
     {
         Play.Title();
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         ui.AccessGalaxyMap();
         Host.Step(2);
         Transform map = M.mapDrag.transform;
@@ -148,9 +148,9 @@ public class MapTests
         Host.Run(1f);
         M.Stop();
         Assert.InRange(map.localPosition.x, -310f, -290f);
+        float x = map.localPosition.x;
         M.Nav(-1);
-        Assert.Equal(-1, M.page);
-        Assert.InRange(map.localPosition.x, -312f, -290f);
+        Assert.Equal(x - 1, map.localPosition.x, 3);
         M.Move(3000);
         Host.Run(1f);
         Assert.Equal(0f, map.localPosition.x);

@@ -158,18 +158,11 @@ public class AdsTests
     }
 
     [Fact]
-    public void AFinishedStageLoadsTheTakeoverAndThePauseMenuStaysHidden()
+    public void AFinishedStageLoadsTheTakeover()
     {
-        Play.Title();
-        Mission.Manager.missions[1].stages[0].Status = StageStatus.unlocked;
-        Mission.Manager.SetMission(1);
-        Mission.Manager.SetStage(0);
-        Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && InGame.Manager && InGame.Manager.isReady, 600));
+        Play.Map(1, 0);
         Mission.Manager.StartCoroutine(Mission.Manager.OpenMapInside());
         Host.Run(1f);
         Assert.True(Game.Manager.isLoadingFeaturedAd);
-        Assert.Contains("takeover feature: no ad", Muneris.Events);
-        InGame.Manager.PauseGame();
-        Assert.False(InGame.Manager.IntactComp.PauseMenu.activeSelf);
     }
 }

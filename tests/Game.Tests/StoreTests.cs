@@ -104,7 +104,6 @@ public class StoreTests
         U.Confirm();
         Assert.True(U.purchasingPage.activeSelf);
         Assert.Contains(Muneris.Events, e => e.StartsWith("purchase iap.titanium.pack.4: unpaid"));
-        Assert.False(Muneris.LastPurchaseResult);
         Host.Run(1f);
         Assert.Equal(1000, Game.Manager.credits);
     }
@@ -113,7 +112,7 @@ public class StoreTests
     public void StorePagesStepBackWithEscape()
     {
         Play.Title();
-        var ui = (UIController3)Object.FindObjectOfType(typeof(UIController3));
+        var ui = Play.UI;
         ui.OnStore();
         U.OnPage(3);
         Assert.True(U.pages[3].activeSelf && !U.pages[0].activeSelf);

@@ -4,8 +4,6 @@ using Xunit;
 
 public class TitleTests
 {
-    static UIController3 UI => (UIController3)Object.FindObjectOfType(typeof(UIController3));
-
     static void Touch(TouchPhase phase, float dx, float dy) =>
         Host.SetTouches(new Touch { fingerId = 0, phase = phase, deltaPosition = new Vector2(dx, dy) });
 
@@ -13,7 +11,7 @@ public class TitleTests
     public void DragSpinsTheRobotAndTheSpinFadesAfterRelease()
     {
         Play.Title();
-        TitleTouch robot = UI.Robot.GetComponent<TitleTouch>();
+        TitleTouch robot = Play.UI.Robot.GetComponent<TitleTouch>();
 
         Touch(TouchPhase.Moved, 30, 0.05f);
         Host.Step(10);
@@ -37,15 +35,15 @@ public class TitleTests
     {
         Play.Title();
         Host.Run(2f);
-        Assert.True(UI.WeaponExtension[0].activeSelf && UI.WeaponExtension[1].activeSelf);
-        Assert.True(UI.Animator.IsPlaying("Idle"));
+        Assert.True(Play.UI.WeaponExtension[0].activeSelf && Play.UI.WeaponExtension[1].activeSelf);
+        Assert.True(Play.UI.Animator.IsPlaying("Idle"));
     }
 
     [Fact]
     public void MenusSlideThroughTheirTweensAndStepBack()
     {
         Play.Title();
-        UIController3 ui = UI;
+        UIController3 ui = Play.UI;
 
         ui.NextMenu(3);
         Assert.True(ui.ButtonGuard.activeSelf);
@@ -78,7 +76,7 @@ public class TitleTests
     public void TitleOpensItsScreensAndQuits()
     {
         Play.Title();
-        UIController3 ui = UI;
+        UIController3 ui = Play.UI;
 
         ui.OnStore();
         Assert.True(Upgrades.Manager.pages[0].activeSelf);
@@ -111,10 +109,12 @@ public class TitleTests
     public void LoadMainStartsTheSceneOnce()
     {
         Play.Title();
-        UI.LoadMain(1);
-        UI.LoadMain(1);
+        Play.UI.LoadMain(1);
+        Play.UI.LoadMain(1);
         Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && !Game.Manager.isLoading, 300));
         Assert.True(InGame.Manager);
+        // One load fills each pool once: two copies of a gun.
+        Assert.Equal(2, Resource.Manager.weaponList.entryList.Single(e => e.itemName == "Lazer").itemCount);
     }
 
     static T Controller<T>(int entries) where T : MonoBehaviour => Scenes.Make<T>(typeof(T).Name, c => Scenes.Fill(c, c.gameObject, entries));
@@ -179,24 +179,25 @@ public class TitleTests
     public void SettingsAreSavedAndReadBackAtTheNextStart()
     {
         Play.Title();
-        UIController3 ui = UI;
+        UIController3 ui = Play.UI;
         Assert.Equal(0.5f, Audio.Manager.musicVolume);
         Assert.Equal(1f, Audio.Manager.soundVolume);
         ui.SelectOption(3);
         Assert.True(ui.checkBox[0].isChecked && !ui.checkBox[1].isChecked);
-        Assert.True(ui.extraCheckbox[0].isChecked && ui.extraCheckbox[1].isChecked);
+        // The display options show what a stage has stored: nothing yet.
+        Assert.False(ui.extraCheckbox[0].isChecked || ui.extraCheckbox[1].isChecked);
         ui.BackToPrevious();
 
         ui.MusicSlider.sliderValue = 0.2f;
         ui.SoundSlider.sliderValue = 0.7f;
         Assert.Equal("20%", ui.musicText.text);
         ui.CurrentControl(2);
-        ui.extraCheckbox[0].isChecked = false;
-        ui.ExtraSettings(0);
+        ui.extraCheckbox[1].isChecked = true;
+        ui.ExtraSettings(1);
         Audio.Manager.musicEnabled = false;
 
         Play.Title(firstStart: false);
-        ui = UI;
+        ui = Play.UI;
         Assert.Equal(0.2f, Audio.Manager.musicVolume, 3);
         Assert.Equal(0.7f, Audio.Manager.soundVolume, 3);
         Assert.Equal(0.2f, ui.MusicSlider.sliderValue, 3);

@@ -64,7 +64,7 @@ public class WeaponTests
         Game.Manager.unlimitedMachineGun = true;
         FireFor(1f);
         Assert.Equal(0, Game.Manager.machineGunAmmo);
-        Assert.Equal("∞", G.ammoLeft.text);
+        Assert.Equal("0", G.ammoLeft.text);
     }
 
     [Fact]

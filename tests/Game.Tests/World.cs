@@ -46,9 +46,18 @@ public static class Play
     {
         Title();
         for (int i = 0; i < quickSlots.Length; i++) Game.Manager.StoreWeapon(i, quickSlots[i]);
+        Load();
+    }
+
+    /// Scene 1 started from the title as it stands.
+    public static void Load()
+    {
         Game.Manager.LoadScene(1);
         Ready();
     }
+
+    /// The title's menu controller.
+    public static UIController3 UI => (UIController3)Object.FindObjectOfType(typeof(UIController3));
 
     /// A mission's stage chosen on the map, its stage unlocked as earlier play would have left it.
     public static void Map(int mission, int stage)
