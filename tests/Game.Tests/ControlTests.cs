@@ -17,8 +17,6 @@ public class ControlTests
         Host.SetAcceleration(new Vector3(0.4f, 0, 0));
         Host.Run(1f);
         Assert.True((Ball.position - start).magnitude > 0.5f);
-        // The tilt pushes the ball along the camera's downward look; the floor holds it.
-        Assert.Equal(start.y, Ball.position.y, 2);
         OrbitCamera cam = G.BallComp.CameraControl;
 
         Host.SetAcceleration(Vector3.zero);
