@@ -108,8 +108,8 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void Save()
         {
-            var lines = values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
-                (kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : Escape(kv.Value.ToString())));
+            var lines = values.Select(kv => (kv.Value is int ? "i" : "f") + "\t" + Escape(kv.Key) + "\t" +
+                (kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString()));
             File.WriteAllLines(FilePath, lines);
         }
         /// Reads the saved values back (the start of the program).
@@ -121,8 +121,8 @@ namespace UnityEngine
             {
                 string[] p = line.Split('\t');
                 if (p.Length != 3) continue;
-                string key = Unescape(p[1]), v = Unescape(p[2]);
-                values[key] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : v;
+                string key = Unescape(p[1]), v = p[2];
+                values[key] = p[0] == "i" ? int.Parse(v) : (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         /// Forgets every value, in memory and in the file.

@@ -229,7 +229,6 @@ public class SpawnTests
 public class PickupTests
 {
     static InGame G => InGame.Manager;
-    static Collider PlayerBody => G.BallComp.PlayerGO.GetComponent<Collider>();
 
     static ItemDrop Drop(int type, float credits = 0)
     {
@@ -246,7 +245,7 @@ public class PickupTests
         Player p = G.BallComp.PlayerScript;
         p.health = p.maxHealth / 2;
         ItemDrop hull = Drop(0);
-        Host.SendTrigger("OnTriggerEnter", hull.gameObject, PlayerBody);
+        Host.SendTrigger("OnTriggerEnter", hull.gameObject, Play.Body);
         Host.Step(2);
         Assert.Equal(p.maxHealth * 0.75f, p.health, 2);
         Assert.False(hull.gameObject.activeSelf);
@@ -254,11 +253,11 @@ public class PickupTests
         Assert.Equal("Replenished Hull", Mission.Manager.notificationLabel.text);
 
         int mg = Game.Manager.machineGunAmmo;
-        Host.SendTrigger("OnTriggerEnter", Drop(3).gameObject, PlayerBody);
+        Host.SendTrigger("OnTriggerEnter", Drop(3).gameObject, Play.Body);
         Assert.InRange(Game.Manager.machineGunAmmo - mg, 10, 49);
 
         int credits = Game.Manager.credits;
-        Host.SendTrigger("OnTriggerEnter", Drop(7, 40).gameObject, PlayerBody);
+        Host.SendTrigger("OnTriggerEnter", Drop(7, 40).gameObject, Play.Body);
         Assert.InRange(Game.Manager.credits - credits, 20, 39);
         Assert.Contains(Muneris.Events, e => e.Contains("Picked up item drop [item, credits]"));
 
@@ -296,7 +295,7 @@ public class PickupTests
         Assert.Equal(WeaponRarity.Rare, Item.Manager.item[drop.weapID].rarity);
         // The picked gun goes to the inventory; the robot keeps the gun in its hands.
         Play.Arm();
-        Host.SendTrigger("OnTriggerEnter", drop.gameObject, PlayerBody);
+        Host.SendTrigger("OnTriggerEnter", drop.gameObject, Play.Body);
         Host.Step(2);
         Assert.Equal(drop.weapID, Item.Manager.InvSlot[0].index);
         Assert.Equal(0, Game.Manager.selectedweapon);
@@ -312,12 +311,12 @@ public class PickupTests
         Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
         Host.Step(2);
         WeaponDrop second = Play.Areas[0].GetComponentInChildren<WeaponDrop>();
-        Host.SendTrigger("OnTriggerEnter", second.gameObject, PlayerBody);
+        Host.SendTrigger("OnTriggerEnter", second.gameObject, Play.Body);
         Host.Step(2);
         Assert.True(second.gameObject.activeSelf);
         Assert.Equal(0, G.pickCtr);
         Item.Manager.UnlockTab(1);
-        Host.SendTrigger("OnTriggerEnter", second.gameObject, PlayerBody);
+        Host.SendTrigger("OnTriggerEnter", second.gameObject, Play.Body);
         Host.Step(2);
         Assert.False(second.gameObject.activeSelf);
         Assert.Equal(second.weapID, Item.Manager.InvSlot[9].index);
@@ -354,10 +353,10 @@ public class SimpleEnemyTests
         GameObject detector = null;
         Host.Batch(() => { detector = Host.Child(e.gameObject, "Detector", typeof(SphereCollider)); detector.AddComponent<Detector>(); });
         Assert.Equal(0.05f * e.chaseRange, detector.GetComponent<SphereCollider>().radius, 3);
-        Host.SendTrigger("OnTriggerEnter", detector, InGame.Manager.BallComp.PlayerGO.GetComponent<Collider>());
+        Host.SendTrigger("OnTriggerEnter", detector, Play.Body);
         Assert.True(e.enabled);
         Assert.Same(InGame.Manager.BallComp.PlayerGO.transform, e.target);
-        Host.SendTrigger("OnTriggerExit", detector, InGame.Manager.BallComp.PlayerGO.GetComponent<Collider>());
+        Host.SendTrigger("OnTriggerExit", detector, Play.Body);
         Assert.Equal(e.idleSpeed, e.speed);
     }
 }
