@@ -45,7 +45,11 @@ public static class Scenes
         {
             list.AddRange(named);
             for (int i = list.Count; i % 10 != 0; i = list.Count)
-                list.Add(Rarity(Sheet("Model " + i, models[i % models.Length], type, 1 + i % 25, 100 * i, 5 + i % 10, false), (WeaponRarity)(i % 3)));
+            {
+                ItemSheet s = Sheet("Model " + i, models[i % models.Length], type, 1 + i % 25, 100 * i, 5 + i % 10, false);
+                s.rarity = (WeaponRarity)(i % 3);
+                list.Add(s);
+            }
         }
         Class(WeaponType.MachineGun, new[] { "MachineGun", "DoubleBarrelMGun" },
             Sheet("Vulcan", "MachineGun", WeaponType.MachineGun, 1, 0, 5, true),
@@ -63,8 +67,6 @@ public static class Scenes
         list.Add(Sheet("Shield Booster", "ShieldBooster", WeaponType.None, 2, 200, 0, false, maxShield: 20));
         return list;
     }
-
-    static ItemSheet Rarity(ItemSheet s, WeaponRarity r) { s.rarity = r; return s; }
 
     static ItemSheet Sheet(string name, string model, WeaponType type, int level, float price, float damage, bool unlocked, float maxHealth = 0, float maxShield = 0) =>
         new ItemSheet
@@ -356,7 +358,6 @@ public static class Scenes
         ui.Animator["Ball"].clip.length = 1f;
         ui.Animator["GunCock"].clip.length = 0.5f;
         ui.Animator["Idle"].clip.wrapMode = WrapMode.Loop;
-        ui.list = ui.MenuList;
         for (int i = 0; i < ui.movePositions.Length; i++) ui.movePositions[i].localPosition = new Vector3(0, -40 * i, 0);
         foreach (TweenPosition t in ui.MenuList.Concat(ui.OptionsList).Concat(ui.ArmoryList)) t.gameObject.AddComponent<TweenScale>().enabled = false;
         ui.MusicSlider.eventReceiver = ui.gameObject; ui.MusicSlider.functionName = "OnMusicChange";

@@ -33,7 +33,7 @@ public class AudioCache
     public AudioSource UseSource()
     {
         foreach (AudioSource s in sources)
-            if (s && !s.enabled && !s.isPlaying) return s;
+            if (!s.enabled && !s.isPlaying) return s;
         return AddSource();
     }
 }

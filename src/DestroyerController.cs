@@ -486,7 +486,7 @@ public class DestroyerController : EnemyCharController {
 		
 		Mission.Manager.UpdateStatus(0,(int)this.enemyID);
 		
-		if (this.spawnPoint) this.spawnPoint.ClearSpawned(this.spawnID);
+		this.spawnPoint.ClearSpawned(this.spawnID);
 
 		gameObject.SetActiveRecursively(false);
 		isProcessing = false;

@@ -73,7 +73,7 @@ public class EnemyCharController : GameCharacter
 		}
 		controller = GetComponent(typeof(CharacterController)) as CharacterController;
 		// Registered so that pausing the stage freezes this enemy's animations.
-		if (InGame.Manager && Animator) InGame.Manager.AddAnimation(Animator);
+		InGame.Manager.AddAnimation(Animator);
 		if (Mission.Manager)
 		{
 			mID = Mission.mission();
@@ -117,8 +117,7 @@ public class EnemyCharController : GameCharacter
 			MyShield.SendMessage("SetValues", SendMessageOptions.DontRequireReceiver);
 		}
 		// A spawned enemy shows on the radar, as item drops do.
-		if (InGame.Manager && InGame.Manager.isReady)
-			InGame.Manager.IntactComp.nguiRadar.RequestBlip(gameObject);
+		InGame.Manager.IntactComp.nguiRadar.RequestBlip(gameObject);
 	}
 
 	/// <summary>
@@ -361,7 +360,7 @@ public class EnemyCharController : GameCharacter
 		Game.Manager.GainExp((int)exp);
 		InGame.Manager.IntactComp.UpdateExpBar();
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
-		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
+		spawnPoint.ClearSpawned(spawnID);
 		gameObject.SetActiveRecursively(false);
 		isProcessing = false;
 	}

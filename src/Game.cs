@@ -31,7 +31,7 @@ public class Game : MonoBehaviour
     /// <summary>
     /// One item index per slot (the three quick slots, then the inventory's); -1 is an empty slot.
     /// </summary>
-    public int[] slots = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(-1, 30));
+    public int[] slots = new int[30];
     public int selectedweapon = -1;
     public int exp;
     public int expGoal;
@@ -108,7 +108,7 @@ public class Game : MonoBehaviour
         unlimitedMachineGun = SecurePrefs.GetInt("unlimitedMachineGun") == 1;
         unlimitedBeam = SecurePrefs.GetInt("unlimitedBeam") == 1;
         for (int i = 0; i < slots.Length; i++)
-            if (SecurePrefs.HasKey("slot" + i)) slots[i] = SecurePrefs.GetInt("slot" + i);
+            slots[i] = SecurePrefs.HasKey("slot" + i) ? SecurePrefs.GetInt("slot" + i) : -1;
         if (SecurePrefs.HasKey("selectedweapon")) selectedweapon = SecurePrefs.GetInt("selectedweapon");
         exp = SecurePrefs.GetInt("exp");
         if (SecurePrefs.HasKey("playerLevel")) playerLevel = SecurePrefs.GetInt("playerLevel");
@@ -167,8 +167,7 @@ public class Game : MonoBehaviour
             default: return;
         }
         //the HUD shows the selected weapon's ammo
-        if (InGame.Manager && InGame.Manager.ammoLeft && Item.Manager && selectedweapon > -1 && selectedweapon < Item.Manager.item.Count
-            && (int)Item.Manager.item[selectedweapon].type == weaponType)
+        if (InGame.Manager && selectedweapon > -1 && (int)Item.Manager.item[selectedweapon].type == weaponType)
             InGame.Manager.ammoLeft.text = Ammos(weaponType);
     }
 
@@ -247,7 +246,7 @@ public class Game : MonoBehaviour
 
     public virtual void ComputeExpGoal()
     {
-        expGoal = Mathf.Max(1, Mathf.RoundToInt(baseExpGoal * Mathf.Pow(expGoalGrowth, playerLevel - 1)));
+        expGoal = Mathf.RoundToInt(baseExpGoal * Mathf.Pow(expGoalGrowth, playerLevel - 1));
     }
 
     /// <summary>
@@ -268,13 +267,12 @@ public class Game : MonoBehaviour
     {
         maxHealthDisplay = maxHealth;
         maxShieldDisplay = maxShield;
-        if (Item.Manager && Item.Manager.Upgrades != null)
-            foreach (ItemPlacement slot in Item.Manager.Upgrades)
-                if (slot && slot.index > -1 && slot.index < Item.Manager.item.Count)
-                {
-                    maxHealthDisplay += Item.Manager.item[slot.index].maxHealth * mul;
-                    maxShieldDisplay += Item.Manager.item[slot.index].maxShield * mul;
-                }
+        foreach (ItemPlacement slot in Item.Manager.Upgrades)
+            if (slot.index > -1)
+            {
+                maxHealthDisplay += Item.Manager.item[slot.index].maxHealth * mul;
+                maxShieldDisplay += Item.Manager.item[slot.index].maxShield * mul;
+            }
         DisplayPlayerStats();
     }
 
@@ -283,11 +281,10 @@ public class Game : MonoBehaviour
     /// </summary>
     public virtual void DisplayPlayerStats()
     {
-        if (nguiStats == null) return;
         string[] values = { playerLevel.ToString(), maxHealthDisplay.ToString(), maxShieldDisplay.ToString(),
                             healthRegen.ToString("0.#"), shieldRegen.ToString("0.#"), exp + "/" + expGoal };
         for (int i = 0; i < nguiStats.Length && i < values.Length; i++)
-            if (nguiStats[i]) nguiStats[i].text = values[i];
+            nguiStats[i].text = values[i];
     }
 
     //scenes
@@ -305,14 +302,14 @@ public class Game : MonoBehaviour
         isLoading = true;
         Application.LoadLevel(level);
         yield return null;
-        if (level != 0 && Resource.Manager)
+        if (level != 0)
         {
             Resource.Manager.resourceList.ResourceFolderLoader(resourceFolders, resourceCounts);
             Resource.Manager.explosionList.ResourceFolderLoader(explosionFolders, explosionCounts);
             Resource.Manager.projectileList.ResourceFolderLoader(projectileFolders, projectileCounts);
             Resource.Manager.weaponList.ResourceFolderLoader(weaponFolders, weaponCounts);
         }
-        if (level != 0 && Map.Manager && Mission.Manager)
+        if (level != 0)
             LayOutStage(Mission.mission(), Mission.stage());
         isLoading = false;
     }
@@ -333,12 +330,9 @@ public class Game : MonoBehaviour
             GameObject prefab = (GameObject)Resources.Load(paths[i], typeof(GameObject));
             if (!prefab) { Debug.Log(paths[i] + " does not exist in Resource folder"); continue; }
             GameObject area = (GameObject)Instantiate(prefab, step * (areaLength * i), Quaternion.identity);
-            if (InGame.Manager && InGame.Manager.areaParent) area.transform.parent = InGame.Manager.areaParent.transform;
+            area.transform.parent = InGame.Manager.areaParent.transform;
             if (!playerSpawnPoint)
-            {
-                AreaManager am = area.GetComponent<AreaManager>();
-                playerSpawnPoint = am && am.respawnPoint ? am.respawnPoint : area.transform;
-            }
+                playerSpawnPoint = area.GetComponent<AreaManager>().respawnPoint;
         }
         totalAreas = paths.Count;
         Mission.Manager.missions[mID].stages[sID].InitializeStage();

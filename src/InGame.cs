@@ -695,7 +695,7 @@ public class InGame : MonoBehaviour
         }
     }
 
-    void HideHitLabel(TweenPosition tween)
+    public void HideHitLabel(TweenPosition tween)
     {
         hitPoints[System.Array.IndexOf(hitPointsTweenPos, tween)].SetActiveRecursively(false);
     }

@@ -379,7 +379,7 @@ public class MechBossController : EnemyCharController
 		Mission.Manager.UpdateStatus(0, (int)enemyID);
 		
 		// The spawn slot is released before the object is deactivated.
-		if (spawnPoint) spawnPoint.ClearSpawned(spawnID);
+		spawnPoint.ClearSpawned(spawnID);
 		gameObject.SetActiveRecursively(false);
 		
 		isProcessing = false;

@@ -160,27 +160,14 @@ public class TweenAlpha : UITweener
     }
 }
 
-/// Lays out its active children in cells, in name order when sorted.
+/// Lays out its active children in a row of 200-unit cells.
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public bool sorted;
-    public bool hideInactive = true;
     public void Reposition()
     {
-        var list = transform.children.Where(t => !hideInactive || t.gameObject.activeInHierarchy).ToList();
-        if (sorted) list = list.OrderBy(t => t.gameObject.name, StringComparer.Ordinal).ToList();
-        int x = 0, y = 0;
-        foreach (Transform t in list)
-        {
-            float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-        }
+        int x = 0;
+        foreach (Transform t in transform.children.Where(t => t.gameObject.activeInHierarchy).ToList())
+            t.localPosition = new Vector3(200f * x++, 0, t.localPosition.z);
     }
 }
 

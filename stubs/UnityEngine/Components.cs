@@ -282,12 +282,10 @@ namespace UnityEngine
         public float maxDistance = 500f;
         public float time;
         public bool isPlaying { get; private set; }
-        /// Every clip started at a point in the world through PlayClipAtPoint.
-        public static readonly List<AudioClip> playedAtPoint = new List<AudioClip>();
         void Awake() { if (playOnAwake && clip != null) Play(); }
         public void Play() { if (clip == null) return; isPlaying = true; time = 0; }
         public void Stop() { isPlaying = false; time = 0; }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { if (clip != null) playedAtPoint.Add(clip); }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         internal override void EngineTick(float dt)
         {
             if (!isPlaying) return;
@@ -305,7 +303,6 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public float time;
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
         void Awake() { if (playOnAwake) Play(); }
         public void Play(bool withChildren = true)
         {
@@ -317,7 +314,7 @@ namespace UnityEngine
             isPlaying = false;
             if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(false);
         }
-        public void Clear(bool withChildren = true) { particleCount = 0; }
+        public void Clear(bool withChildren = true) { }
         internal override void EngineTick(float dt)
         {
             if (!isPlaying) return;
@@ -331,9 +328,7 @@ namespace UnityEngine
         public Color color = Color.white;
         public Vector2 mainTextureOffset;
         public Vector2 mainTextureScale = new Vector2(1, 1);
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public void SetColor(string propertyName, Color c) { colors[propertyName] = c; if (propertyName == "_Color") color = c; }
-        public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out var c) ? c : color;
+        public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; }
     }
 
     public class Renderer : Component
@@ -376,18 +371,16 @@ namespace UnityEngine
         Vector3 target;
         bool hasTarget;
         public float speed = 3.5f;
-        public float stoppingDistance;
-        public bool updateRotation = true;
         public Vector3 destination { get => target; set { target = value; hasTarget = true; } }
         internal override void EngineTick(float dt)
         {
             if (!enabled || !hasTarget || !gameObject.activeInHierarchy) return;
             Vector3 to = target - transform.position;
             float dist = to.magnitude;
-            if (dist <= Math.Max(stoppingDistance, 1e-3f)) return;
-            Vector3 step = to / dist * Math.Min(speed * dt, dist - stoppingDistance);
+            if (dist <= 1e-3f) return;
+            Vector3 step = to / dist * Math.Min(speed * dt, dist);
             transform.position += step;
-            if (updateRotation && new Vector3(step.x, 0, step.z).sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(new Vector3(step.x, 0, step.z));
+            if (new Vector3(step.x, 0, step.z).sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(new Vector3(step.x, 0, step.z));
         }
     }
 }

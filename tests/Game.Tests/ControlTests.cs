@@ -146,7 +146,7 @@ public class ControlTests
         Assert.False(G.GameComp.BattleMode);
         Assert.True(G.BallComp.CameraControl.enabled);
         Assert.True(Ball.GetComponent<RollABall>().enabled);
-        Assert.Same(G.BallComp.ballTarget(), G.BallComp.CameraControl.target);
+        Assert.Same(G.BallComp.PlayerScript.ballTarget, G.BallComp.CameraControl.target);
         Assert.Empty(Host.Errors);
     }
 
@@ -154,7 +154,7 @@ public class ControlTests
     public void NoFormSwitchWhilePaused()
     {
         Play.Stage();
-        G.isPaused = true;
+        G.PauseGame();
         G.Xform();
         Host.Run(2f);
         Assert.False(G.GameComp.BattleMode);
@@ -205,11 +205,6 @@ public class ControlTests
         });
         e.transform.position = at;
     }
-}
-
-static class BallExtensions
-{
-    public static Transform ballTarget(this BallComponents b) => b.PlayerScript.ballTarget;
 }
 
 public class JoystickTests

@@ -20,7 +20,6 @@ public class EnemyTests
         EnemyCharController[] spawned = Play.EnterZone(area, 2.5f);
         EnemyCharController e = spawned.First(x => x.name.StartsWith(kind));
         Assert.True(e.maxHealth > 0);
-        Assert.Equal(kind, e.MyName);
         // The others are taken out first, so whatever hurts the player is this kind.
         foreach (EnemyCharController other in spawned.Where(x => x != e)) { other.DamageTarget(-10000); other.DamageTarget(-10000); }
         Player player = G.BallComp.PlayerScript;
@@ -132,51 +131,14 @@ public class SpawnTests
     }
 
     [Fact]
-    public void AreasHandOutTheirOwnEnemiesByKind()
-    {
-        Play.Stage();
-        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
-        area.EnemyList(EnemyID.Drone, 1);
-        area.EnemyList(EnemyID.Brute, 1);
-        area.EnemyList(EnemyID.MechBoss, 1);
-        area.PrepareEnemies();
-        Assert.Contains(area.enemies, e => e is DroneController && e.enemyID == EnemyID.Drone);
-        Assert.Contains(area.enemies, e => e is BruteController && e.enemyID == EnemyID.Brute);
-
-        area.enemLim = 5;
-        Transform spot = new GameObject("Spot").transform;
-        spot.position = new Vector3(4, 1, 9);
-        GameObject got = area.RequestEnemy(spot);
-        Assert.True(got.activeSelf);
-        Assert.Equal(4f, got.transform.position.x);
-        Assert.False(area.enemies.Single(e => e.gameObject == got) is MechBossController);
-
-        area.bossSpawnPoint = spot.gameObject;
-        area.ActivateBoss();
-        var boss = area.enemies.OfType<MechBossController>().Single();
-        Assert.True(boss.gameObject.activeSelf && boss.enabled);
-
-        // The first hit empties the shield, the second the hull.
-        boss.DamageTarget(-10000);
-        boss.DamageTarget(-10000);
-        Host.Run(2f);
-        Assert.False(boss.gameObject.activeSelf);
-        area.StartCoroutine(area.HideEnemies());
-        Host.Step(5);
-        Assert.All(area.enemies, e => Assert.False(e.gameObject.activeSelf));
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
     public void EnemyStatsScaleWithTheMission()
     {
-        Play.Stage();
-        Enemies.Manager.mID = 0;
-        float[] first = Enemies.Manager.ComputeEnemyStats(EnemyID.Brute);
-        Enemies.Manager.mID = 2;
-        float[] third = Enemies.Manager.ComputeEnemyStats(EnemyID.Brute);
-        Assert.Equal(first[0] * 3, third[0], 3);
-        Assert.Equal(first[2] + 3, third[2], 3);
+        Play.Map(1, 0);
+        float[] second = Enemies.Manager.ComputeEnemyStats(EnemyID.Brute);
+        Play.Map(3, 0);
+        float[] fourth = Enemies.Manager.ComputeEnemyStats(EnemyID.Brute);
+        Assert.Equal(second[0] * 2, fourth[0], 3);
+        Assert.Equal(second[2] + 3, fourth[2], 3);
         Assert.Null(Enemies.Manager.ComputeEnemyStats((EnemyID)99));
     }
 

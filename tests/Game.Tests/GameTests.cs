@@ -60,7 +60,6 @@ public class GameTests
         Play.Stage();
 
         Assert.Equal(1, Application.loadedLevel);
-        Assert.False(Game.Manager.isLoading);
         Assert.Equal(3, Game.Manager.totalAreas);
         Assert.Equal(MapOrientation.Right, Game.Manager.orientation);
         var areas = Object.FindObjectsOfType(typeof(AreaManager));

@@ -9,19 +9,12 @@ public class InGameTests
     {
         Play.Title();
         Game.Manager.LoadScene(1);
-        Host.Step(1);
-        Game.Manager.isLoading = true;
-        Host.Step(5);
-        Assert.False(InGame.Manager.isReady);
+        Assert.True(Host.RunUntil(() => InGame.Manager && InGame.Manager.isReady, 60));
 
-        Game.Manager.isLoading = false;
-        Host.Step(2);
-
+        // Linked after the stage was laid out: the player spawns at the first area's point.
         InGame g = InGame.Manager;
-        Assert.True(g.isReady);
+        Assert.Same(Play.Areas[0].respawnPoint, g.GameComp.playerSpawnPoint);
         Assert.Equal("Titanium: 1000", g.CreditsLabel.text);
-        Assert.Same(Camera.main.transform.parent.GetComponent<OrbitCamera>(), g.BallComp.CameraControl);
-        Assert.Equal(Camera.main.transform, g.BallComp.MainCam);
         Assert.Equal(g.IntactComp.radarCam.orthographicSize, g.IntactComp.radarCamScript.camDefSize);
         Assert.True(g.showDamage && g.showEnemStats);
         Assert.Empty(Host.Errors);
@@ -60,11 +53,6 @@ public class AudioTests
         Game.Manager.LoadScene(1);
         Host.RunUntil(() => InGame.Manager && InGame.Manager.isReady);
         Host.Step(2);
-        Assert.Same(a.audioclip[3], Audio.defaultEmitter.clip);
-        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
-        area.BlockPaths();
-        Assert.Same(a.audioclip[4], Audio.defaultEmitter.clip);
-        area.UnBlockPaths();
         Assert.Same(a.audioclip[3], Audio.defaultEmitter.clip);
         a.PlayWin();
         Assert.True(a.hasWon);

@@ -91,20 +91,23 @@ public class MapTests
     [Fact]
     public void StagesBeyondTheTutorialLoadTheStageScene()
     {
-        Play.Title();
-        M.missions[1].stages[0].Status = StageStatus.completed;
-        M.missions[1].stages[0].stars = 2;
-        M.SetMission(1);
+        Play.Map(1, 0);
+        Assert.Equal(1, Application.loadedLevel);
+        // The stage won, the map opens on its mission with the stars earned.
+        for (int i = 0; i < 7; i++) M.UpdateStatus(0, 0);
+        Host.Run(4f);
+        M.StartCoroutine(M.OpenMapInside());
+        Host.Run(1f);
         M.OnMissionDialog(0);
         Assert.Equal("Secure the Level by Defeating 7 Enemies.", M.DetailsLabel.text);
-        Assert.Equal(Color.white, M.stars[0].stars[1].color);
-        Assert.Equal(Color.gray, M.stars[0].stars[2].color);
-        M.SetStage(1);
+        Assert.Equal(Color.white, M.stars[0].stars[0].color);
+        Assert.Equal(Color.gray, M.stars[0].stars[1].color);
+        M.SetStage(2);
         Host.Run(0.5f);
-        Assert.Equal(0, Application.loadedLevel);
-        M.SetStage(0);
-        Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && !Game.Manager.isLoading, 300));
-        Assert.Equal(1, Mission.mission());
+        Assert.Equal(0, Mission.stage());
+        M.SetStage(1);
+        Assert.True(Host.RunUntil(() => Mission.stage() == 1 && !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 300));
+        Assert.Equal(1, Application.loadedLevel);
     }
 
     [Fact]

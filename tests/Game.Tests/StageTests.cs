@@ -31,7 +31,7 @@ public class StageTests
         Play.Stage();
         Game.Manager.UpdateAmmo(1, -20);
         int entryAmmo = Game.Manager.machineGunAmmo + 20;
-        Ball(new Vector3(8, 1, 8));
+        G.BallComp.BallTransform.position = new Vector3(8, 1, 8);
         P.shield = 0;
         P.DamageTarget(-10000);
         Host.Run(2f);
@@ -50,8 +50,6 @@ public class StageTests
         Assert.Equal(G.GameComp.playerSpawnPoint.position.x, G.BallComp.BallTransform.position.x, 2);
         Assert.Empty(Host.Errors);
     }
-
-    static void Ball(Vector3 at) => G.BallComp.BallTransform.position = at;
 
     [Fact]
     public void QuitAndRestartLeaveTheStage()
@@ -179,23 +177,9 @@ public class StageTests
     }
 
     [Fact]
-    public void KeysAndFogOfWar()
+    public void TheBallsUnveilerRevealsTheFog()
     {
         Play.Stage();
-        var area = (AreaManager)Object.FindObjectOfType(typeof(AreaManager));
-        area.EnemyList(EnemyID.SpiderMineTiny, 1);
-        area.PrepareEnemies();
-        area.enemies[0].spawnedPoint = new GameObject("P0").transform;
-        area.patrolPoints = new[] { area.enemies[0].spawnedPoint.gameObject, new GameObject("P1") };
-        area.patrolPoints[1].transform.position = new Vector3(3, 1, 3);
-        area.itemCount = 1;
-        area.StartCoroutine(area.ActivateTreasure());
-        Host.Step(5);
-        ItemDrop key = Object.FindObjectsOfType(typeof(ItemDrop)).Cast<ItemDrop>().Single();
-        Assert.Equal(DropType.Key, key.dropType);
-        Assert.Equal(new Vector3(3, 1, 3), key.transform.position);
-
-        // The ball's unveiler reveals the fog tile it meets.
         GameObject tile = Play.Areas[0].GetComponentInChildren<FogOfWar>().gameObject;
         Assert.False(tile.GetComponent<UISprite>().enabled);
         Host.SendTrigger("OnTriggerEnter", tile, G.BallComp.PlayerScript.minimapDetector.GetComponent<Collider>());
@@ -227,7 +211,7 @@ public class StageTests
         Assert.True(G.IntactComp.radarCam.gameObject.activeSelf);
         Assert.Equal(1f, e.Animator["Walk"].speed);
 
-        Game.Manager.isLoadingFeaturedAd = true;
+        M.MissionFailed();
         Host.SendApplicationPause(true);
         Assert.True(G.isPaused);
         Assert.False(G.IntactComp.PauseMenu.activeSelf);

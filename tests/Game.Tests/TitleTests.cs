@@ -182,6 +182,8 @@ public class TitleTests
         UIController3 ui = Play.UI;
         Assert.Equal(0.5f, Audio.Manager.musicVolume);
         Assert.Equal(1f, Audio.Manager.soundVolume);
+        ui.NextMenu(3);
+        Host.Run(3f);
         ui.SelectOption(3);
         Assert.True(ui.checkBox[0].isChecked && !ui.checkBox[1].isChecked);
         // The display options show what a stage has stored: nothing yet.
@@ -203,6 +205,8 @@ public class TitleTests
         Assert.Equal(0.2f, ui.MusicSlider.sliderValue, 3);
         Assert.False(Audio.Manager.musicEnabled);
         Assert.False(Audio.defaultEmitter.isPlaying);
+        ui.NextMenu(3);
+        Host.Run(3f);
         ui.SelectOption(3);
         Assert.True(ui.checkBox[2].isChecked && !ui.checkBox[0].isChecked);
         Assert.False(ui.extraCheckbox[0].isChecked);

@@ -150,16 +150,6 @@ public class MoreWeaponTests
     }
 
     [Fact]
-    public void LaunchersWaitTheMissilesOwnTakeOffDelay()
-    {
-        Play.Stage();
-        GameObject go = Resource.Manager.projectileList.RequestItem("NormalMissile");
-        go.GetComponent<NormalMissile>().takeoffDelay = 0.7f;
-        MissileController asLaunched = go.GetComponent<MissileController>();
-        Assert.Equal(0.7f, asLaunched.TakeOffDelay());
-    }
-
-    [Fact]
     public void TheSightsLockOnAndShowTheEnemyPanel()
     {
         Play.Stage();

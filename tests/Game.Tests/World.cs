@@ -59,11 +59,12 @@ public static class Play
     /// The title's menu controller.
     public static UIController3 UI => (UIController3)Object.FindObjectOfType(typeof(UIController3));
 
-    /// A mission's stage chosen on the map, its stage unlocked as earlier play would have left it.
+    /// A mission's stage chosen on the map, its stage unlocked in the save as earlier play would have left it.
     public static void Map(int mission, int stage)
     {
-        Title();
-        Mission.Manager.missions[mission].stages[stage].Status = StageStatus.unlocked;
+        World.FirstStart();
+        SecurePrefs.SetInt("m" + mission + "s" + stage, (int)StageStatus.unlocked);
+        Scenes.Start();
         Mission.Manager.SetMission(mission);
         Mission.Manager.SetStage(stage);
         Ready();
