@@ -13,4 +13,10 @@ if (args.Length > 0 && args[0] == "stage")
     Host.Run(2f);
     System.Console.WriteLine("Stage: areas " + Game.Manager.totalAreas + ", enemies " + Mission.Manager.Enemies + ", errors: " + Host.Errors.Count);
 }
+if (args.Length > 0 && args[0] == "rig")
+{
+    Application.LoadLevel(3);
+    Host.Run(2f);
+    System.Console.WriteLine("Test scene: objects " + Object.FindObjectsOfType(typeof(GameObject)).Length + ", errors: " + Host.Errors.Count);
+}
 PlayerPrefs.Save();

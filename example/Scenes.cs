@@ -12,13 +12,15 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-    /// Registers the prefabs and the scene builders: 0 title, 1 a stage, 2 the tutorial stage.
+    /// Registers the prefabs and the scene builders: 0 title, 1 a stage, 2 the tutorial stage, 3 the
+    /// test scene.
     public static void Install()
     {
         RegisterAssets();
         Host.RegisterScene(0, Title);
         Host.RegisterScene(1, Stage);
         Host.RegisterScene(2, Stage);
+        Host.RegisterScene(3, TestScene);
     }
 
     /// Starts the game as the engine does: loads scene 0 and runs frames until Game has loaded.
@@ -76,11 +78,14 @@ public static class Scenes
             slotType = type == WeaponType.None ? SlotType.Upgrade : SlotType.Weapon, description = name, rarity = WeaponRarity.Normal,
         };
 
-    /// Twenty missions of five stages; missions 0-2 are free. Each stage holds four maze enemies and
-    /// three arena enemies (seven in all); the fifth stage of a mission is a boss stage, its boss
-    /// by mission: spider boss, mech boss, turret boss, destroyer in turn.
+    /// Twenty missions of five stages; missions 0-2 are free. The stages in turn: destroy the
+    /// enemies, find the weapon drop, survive each area's clock, destroy the enemies, beat the boss
+    /// (by mission: spider boss, mech boss, turret boss, destroyer in turn). Each stage holds four
+    /// maze enemies and three arena enemies; the fourth also a spider boss in its end area, as its
+    /// arena refills (odd stages) only while more enemies are left than its limit of three.
     public static List<MissionSheet> Missions()
     {
+        StageType[] types = { StageType.DestroyEnemies, StageType.GetItem, StageType.Survival, StageType.DestroyEnemies, StageType.BeatBoss };
         var list = new List<MissionSheet>();
         for (int m = 0; m < 20; m++)
         {
@@ -90,10 +95,10 @@ public static class Scenes
                 bool boss = s == 4;
                 sheet.stages.Add(new Stage
                 {
-                    description = "Stage " + (s + 1), type = boss ? StageType.BeatBoss : StageType.DestroyEnemies, areas = 3,
-                    Status = m == 0 && s == 0 ? StageStatus.unlocked : StageStatus.locked, enemyCount = 7,
+                    description = "Stage " + (s + 1), type = types[s], areas = 3, numberofItem = 1, survivalTime = 5,
+                    Status = m == 0 && s == 0 ? StageStatus.unlocked : StageStatus.locked, enemyCount = s == 3 ? 8 : 7,
                     spiderTiny = 2, spiderSmall = 1, drone = 1, minion = 1, assassin = 1, brute = 1, baseReward = 100,
-                    spiderBoss = boss && m % 4 == 0 ? 1 : 0, boss2 = boss && m % 4 == 1 ? 1 : 0, boss3 = boss && m % 4 == 2 ? 1 : 0, boss4 = boss && m % 4 == 3 ? 1 : 0,
+                    spiderBoss = s == 3 || boss && m % 4 == 0 ? 1 : 0, boss2 = boss && m % 4 == 1 ? 1 : 0, boss3 = boss && m % 4 == 2 ? 1 : 0, boss4 = boss && m % 4 == 3 ? 1 : 0,
                 });
             }
             list.Add(sheet);
@@ -107,9 +112,12 @@ public static class Scenes
         for (int m = 0; m < 20; m++)
         {
             var mm = new MissionMaps { mapName = "Sector " + (m + 1) };
-            // The even stages' arena sends waves, the odd stages' refills its fallen.
+            // The even stages' arena sends waves, the odd stages' refills its fallen; the first
+            // mission's first stage is the tutorial's two areas.
             for (int s = 0; s < 5; s++)
-                mm.mapList.Add(new MapList { stageName = "Stage " + (s + 1), mapOrientation = MapOrientation.Right, mapSequence = new MapSequence { ArenaMap = new[] { s % 2 == 0 ? "AreaManager-Arena" : "AreaManager-Arena2" } } });
+                mm.mapList.Add(new MapList { stageName = "Stage " + (s + 1), mapOrientation = MapOrientation.Right, mapSequence = m == 0 && s == 0
+                    ? new MapSequence { StartMap = "Tutorial-Start", ArenaMap = new string[0], EndMap = "Tutorial-End" }
+                    : new MapSequence { ArenaMap = new[] { s % 2 == 0 ? "AreaManager-Arena" : "AreaManager-Arena2" } } });
             list.Add(mm);
         }
         return list;
@@ -121,7 +129,7 @@ public static class Scenes
     public static List<EnemyData> EnemyTable() =>
         Enumerable.Range(0, EnemyNames.Length).Select(i => new EnemyData
         {
-            enemyID = (EnemyID)i, baseHealth = 10 + 5 * i, baseShield = 5 * i, baseDamage = 2 + i, baseExp = 10 + i, baseCredits = 5 + i, statMultiplier = 1,
+            enemyID = (EnemyID)i, baseHealth = 10 + 5 * i, baseShield = 5 * (i + 1), baseDamage = 2 + i, baseExp = 10 + i, baseCredits = 5 + i, statMultiplier = 1,
         }).ToList();
 
     // ---------------------------------------------------------------- assets
@@ -145,6 +153,7 @@ public static class Scenes
         GameObject drop = Host.Prefab("ItemDrop", typeof(ItemDrop), typeof(SphereCollider), typeof(ParticleSystem), typeof(MeshFilter), typeof(MeshRenderer));
         drop.tag = "Item";
         drop.layer = IgnoreRaycast;
+        drop.GetComponent<SphereCollider>().isTrigger = true;
         drop.GetComponent<ItemDrop>().iconList = Enumerable.Range(0, 8).Select(i => new Mesh { name = "icon" + i }).ToArray();
         drop.GetComponent<ItemDrop>().mat = new[] { new Material { name = "regen" }, new Material { name = "ammo" } };
         Host.Batch(() => Fill(drop.GetComponent<ItemDrop>(), drop));
@@ -158,7 +167,7 @@ public static class Scenes
             wc.HitEffect = "Sparks";
             wc.BulletName = model == "Cannon" ? "CannonBall" : model == "MissileLauncher1" ? "MissileRain" : model.Contains("Missile") ? "NormalMissile" : "Bullet-Normal";
             t.GetField("ignoreLayer")?.SetValue(wc, (LayerMask)(1 << IgnoreRaycast));
-            Host.Batch(() => Fill(wc, w));
+            Host.Batch(() => { Fill(wc, w); wc.muzzle.AddComponent<MuzzleFlashAnimate>(); });
             if (wc is MultipleLazer ml) { ml.laserColor = new[] { Color.red, Color.green, Color.blue }; ml.textureScale = new[] { new Vector2(1, 2), new Vector2(1, 2), new Vector2(1, 2) }; }
             Host.RegisterResource("Weapons/" + model, w);
         }
@@ -192,6 +201,8 @@ public static class Scenes
         Host.RegisterResource("Map/ArenaArea/AreaManager-Arena", Area("AreaManager-Arena", SpawnType.Wave, CheckPointTrigger.ArenaSpawn, 2));
         Host.RegisterResource("Map/ArenaArea/AreaManager-Arena2", Area("AreaManager-Arena2", SpawnType.Replacement, CheckPointTrigger.ArenaSpawn, 2));
         Host.RegisterResource("Map/EndArea/AreaManager-End", Area("AreaManager-End", SpawnType.Normal, CheckPointTrigger.BossSpawn, 1));
+        Host.RegisterResource("Map/StartArea/Tutorial-Start", Area("Tutorial-Start", SpawnType.Normal, CheckPointTrigger.MazeSpawn, 0));
+        Host.RegisterResource("Map/EndArea/Tutorial-End", Area("Tutorial-End", SpawnType.Normal, CheckPointTrigger.BossSpawn, 0));
         foreach (string clip in new[] { "Gun", "MachineGun", "Lazer", "Cannon", "Missile" })
             Host.RegisterResource("WeaponSounds/" + clip, new AudioClip(clip, 0.5f));
     }
@@ -232,7 +243,11 @@ public static class Scenes
                 break;
             case AssassinController a:
                 c.attackRange = 9; a.attackRangeAlt = 100;
-                a.animator = Sequencer(e, Sheet("Slash", Effect(0.1f, "FireProjectile", 1f, "AttackCallback")));
+                // The blade leaves its trail through the slash.
+                SpecialEffect slash = Effect(0.1f, "FireProjectile", 1f, "AttackCallback");
+                slash.trailEffect = Host.Child(e, "Blade", typeof(WeaponTrail)).GetComponent<WeaponTrail>();
+                a.animator = Sequencer(e, Sheet("Slash", slash));
+                a.animator.animationController = e.AddComponent<AnimationController>();
                 break;
             case BruteController b:
                 c.attackRange = 9; b.attackRangeAlt = 100;
@@ -245,7 +260,8 @@ public static class Scenes
                     Sheet("Special", Effect(0.1f, "Fire2MachineGun", 1f, "OffFire2MachineGun"), Effect(0.2f, "FireBall", 0.3f, "SpecialEnd")));
                 break;
             case DestroyerController d:
-                d.battleDuration = 3; d.ballDuration = 3; d.chargeDuration = 2;
+                // Its chase moves speed units a frame: 0.1 is six a second.
+                d.battleDuration = 3; d.ballDuration = 3; d.chargeDuration = 2; d.chaseSpeed = 0.1f;
                 d.destroyerModel = Host.Child(e, "Model").transform;
                 d.weapons = new[] { Host.Child(e, "WeaponL"), Host.Child(e, "WeaponR") };
                 d.barrierImpact = Host.Child(e, "Barrier", typeof(BarrierImpact), typeof(SphereCollider));
@@ -284,12 +300,21 @@ public static class Scenes
     /// player enters at x -12 and leaves at x +12): the respawn point and the checkpoint trigger
     /// that moves it there, one spawn zone with its points ahead of the entry, a trigger that
     /// clears the spawns at the exit, fog tiles over the floor, and by kind the arena's doors,
-    /// the end's boss doors and exit, the start's weapon drop.
+    /// the end's boss doors, the start's weapon drop. A tutorial area (no points) holds its
+    /// respawn point and fog tiles alone, its manager, which runs a stage's spawns, switched off.
     static GameObject Area(string name, SpawnType spawnType, CheckPointTrigger enemies, int points)
     {
         GameObject a = Host.Prefab(name, typeof(AreaManager));
         AreaManager area = a.GetComponent<AreaManager>();
         area.respawnPoint = Point(a, "RespawnPoint", new Vector3(0, 1, 0));
+        GameObject tiles = Host.Child(a, "MapTiles", typeof(MiniMapColorChanger));
+        for (int x = 0; x < 3; x++)
+            Trigger(tiles, "Tile" + x, new Vector3(8 * x - 8, 0, 0), new Vector3(8, 1, 24), typeof(UISprite), typeof(MeshRenderer), typeof(FogOfWar));
+        if (points == 0)
+        {
+            area.enabled = false;
+            return a;
+        }
         Trigger(a, "Checkpoint", Vector3.zero, new Vector3(4, 4, 4), typeof(SetPlayerSpawn)).GetComponent<SetPlayerSpawn>().respawnPoint = area.respawnPoint;
 
         GameObject zone = Trigger(a, "SpawnZone", new Vector3(0, 2, 6), new Vector3(24, 4, 20), typeof(SpawnGroup));
@@ -300,17 +325,12 @@ public static class Scenes
             Trigger(zone, "SpawnPoint" + i, new Vector3(4 * i - 2 * (points - 1), -1, 4), Vector3.one, typeof(SpawnPoint)).GetComponent<SpawnPoint>()).ToArray();
         Trigger(a, "SpawnClear", new Vector3(12, 2, 0), new Vector3(1, 4, 24), typeof(SpawnGroupClear));
 
-        GameObject tiles = Host.Child(a, "MapTiles", typeof(MiniMapColorChanger));
-        for (int x = 0; x < 3; x++)
-            Trigger(tiles, "Tile" + x, new Vector3(8 * x - 8, 0, 0), new Vector3(8, 1, 24), typeof(UISprite), typeof(MeshRenderer), typeof(FogOfWar));
-
         if (enemies != CheckPointTrigger.MazeSpawn)
         {
             var doors = Trigger(a, "Doors", new Vector3(-10, 2, 0), new Vector3(2, 4, 24), typeof(DoorActivator)).GetComponent<DoorActivator>();
             doors.hasBoss = enemies == CheckPointTrigger.BossSpawn;
             doors.doors = new[] { Door(a, "DoorIn", -12), Door(a, "DoorOut", 12) };
         }
-        if (enemies == CheckPointTrigger.BossSpawn) Trigger(a, "Exit", new Vector3(11, 2, 0), new Vector3(2, 4, 4)).tag = "EndPoint";
         if (enemies == CheckPointTrigger.MazeSpawn)
         {
             GameObject weaponDrop = Trigger(a, "WeaponDrop", new Vector3(6, 1, -6), Vector3.one, typeof(ParticleSystem));
@@ -365,6 +385,8 @@ public static class Scenes
         ui.Robot.SetActive(true);
         TitleTouch touch = ui.Robot.AddComponent<TitleTouch>();
         touch.vertBody = Host.Child(ui.Robot, "Body").transform;
+        // The guard shown while a scene loads holds the loading dots.
+        Host.Batch(() => ui.ButtonGuard.AddComponent<LoadingRotation>().display = Enumerable.Range(0, 3).Select(i => Host.Child(ui.ButtonGuard, "Dot" + i)).ToArray());
         ui.ButtonGuard.SetActive(false);
         ui.ExitPanel.SetActive(false);
         ui.Store.SetActive(false);
@@ -452,6 +474,13 @@ public static class Scenes
         var floor = new GameObject("Floor", typeof(BoxCollider)) { tag = "Stage" };
         floor.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
         floor.transform.position = new Vector3(0, -0.5f, 0);
+        // Below the areas, the border that returns a fallen ball to its checkpoint.
+        var border = new GameObject("Border", typeof(BoxCollider), typeof(BorderCollider));
+        border.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
+        border.transform.position = new Vector3(0, -30, 0);
+        // The exit past the end area (the maps lay three areas 25 units apart along +x), in the
+        // root space where the radar compares it with the ball.
+        new GameObject("Exit") { tag = "EndPoint" }.transform.position = new Vector3(61, 2, 0);
         for (int i = 0; i < 5; i++)
         {
             GameObject hit = new GameObject("HitLabel" + i) { tag = "HitLabel" };
@@ -473,12 +502,7 @@ public static class Scenes
             g.ProjComp.L_Gun = lGun; g.ProjComp.R_Gun = rGun;
             g.GameComp.isBallRadar = true;
             g.GameComp.ignoreLayer = 1 << IgnoreRaycast;
-            GameObject radar = new GameObject("RadarCam", typeof(Camera));
-            g.IntactComp.radarCam = radar.GetComponent<Camera>();
-            g.IntactComp.radarCamScript = radar.AddComponent<MinimapController>();
-            g.IntactComp.radarCamScript.centerTargetBlip = new GameObject("RadarCenter").transform;
-            Fill(g.IntactComp.radarCamScript, radar);
-            g.IntactComp.radarCamScript.centerTarget = player.transform;
+            Minimap(g, player.transform);
             g.IntactComp.nguiRadar = Make<NGUIRadar>("Radar", r => { Fill(r, r.gameObject); r.center = player; r.radarWidth = 30; r.radarZoom = 1; });
             g.IntactComp.TransLook = look;
             Fill(g, g.gameObject);
@@ -488,12 +512,111 @@ public static class Scenes
             g.overlayTweener.duration = 0.2f;
             g.overlayTweener.eventReceiver = g.gameObject;
             g.overlayTweener.callWhenFinished = "PlayBack";
+            g.IntactComp.MusicSlider.eventReceiver = g.gameObject; g.IntactComp.MusicSlider.functionName = "OnMusicChange";
+            g.IntactComp.SoundSlider.eventReceiver = g.gameObject; g.IntactComp.SoundSlider.functionName = "OnSoundChange";
             g.IntactComp.PauseMenu.SetActive(false);
             g.IntactComp.OptionsMenu.SetActive(false);
             g.IntactComp.GameOver.SetActive(false);
         });
         InventoryManager();
         if (Application.loadedLevel == 2) Tutorial();
+    }
+
+    /// The minimap's camera, following target.
+    static void Minimap(InGame g, Transform target)
+    {
+        GameObject radar = new GameObject("RadarCam", typeof(Camera));
+        g.IntactComp.radarCam = radar.GetComponent<Camera>();
+        g.IntactComp.radarCamScript = radar.AddComponent<MinimapController>();
+        g.IntactComp.radarCamScript.centerTargetBlip = new GameObject("RadarCenter").transform;
+        Fill(g.IntactComp.radarCamScript, radar);
+        g.IntactComp.radarCamScript.centerTarget = target;
+    }
+
+    /// Scene 3, the test scene: the scripts that no scene of the game holds, each with what it
+    /// reads: the first-person rig with its slot buttons, weapon slots and look, the counters, the
+    /// weapon animation tester, a door, the walkers and the navigator with their goal, the roller
+    /// ball, a ray, an enemy with its detector, a music player and the two earlier menus; beside
+    /// them the managers they use (a stage's InGame with no ball of its own, its minimap
+    /// following the roller ball).
+    public static void TestScene()
+    {
+        Persistent();
+        Camera();
+        InventoryManager();
+        var floor = new GameObject("Floor", typeof(BoxCollider));
+        floor.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+        floor.transform.position = new Vector3(0, -0.5f, 0);
+
+        var ball = new GameObject("RollerBall", typeof(CharacterController), typeof(SphereCollider)) { tag = "Player" };
+        ball.transform.position = new Vector3(0, 1, 0);
+        Make<InGame>("InGame", g => { Minimap(g, ball.transform); Fill(g, g.gameObject); });
+        BallMove move = null;
+        Host.Batch(() => { move = ball.AddComponent<BallMove>(); move.target = Host.Child(ball, "BallMesh", typeof(MeshRenderer)).transform; });
+        Make<BallRoller>("Roller", r => r.target = move);
+
+        GameObject body = new GameObject("FPSBody", typeof(CharacterController), typeof(CharacterMotor), typeof(Animation));
+        body.transform.position = new Vector3(30, 1, 30);
+        Make<FPSMain>("FPSMain", main =>
+        {
+            main.fpsController = body.AddComponent<FPSInputController>();
+            main.fpsController.animator = body.GetComponent<Animation>();
+            main.weaponSlot = new[] { Host.Child(body, "SlotL").transform, Host.Child(body, "SlotR").transform };
+            main.currentWeapon = new GameObject[2];
+            main.weaponName = Catalogue().Select(s => s.modelName).ToArray();
+            main.uiWeaponSlot = Enumerable.Range(0, 2).Select(i =>
+            {
+                GameObject slot = Host.Child(main.gameObject, "Slot" + i);
+                Button(slot, main.gameObject, "ChangeWeapon");
+                return slot.GetComponent<UIButtonEvent>();
+            }).ToArray();
+            Host.Child(body, "Look", typeof(AimLook));
+        });
+        Make<FPS>("FPS", f => f.fpsLabel = Host.Child(f.gameObject, "Label", typeof(UILabel)).GetComponent<UILabel>());
+        Make<DrawCallsJS>("DrawCalls");
+
+        Make<AnimationTester>("AnimationTester", t =>
+        {
+            t.AnimLeftParent = Host.Child(t.gameObject, "Left").transform;
+            t.AnimRightParent = Host.Child(t.gameObject, "Right").transform;
+            foreach (string model in new[] { "MachineGun", "Lazer" })
+            {
+                Host.Child(t.AnimLeftParent.gameObject, model, typeof(Animation));
+                Host.Child(t.AnimRightParent.gameObject, model, typeof(Animation));
+            }
+            t.Animator = new[] { t.gameObject.AddComponent<Animation>(), null, null };
+            t.Animator[0]["Fire"].clip.length = 1;
+        });
+        Make<DoorTest>("Door", d => { d.anim = d.gameObject.AddComponent<Animation>(); d.anim.clip = d.anim["DoorOpen"].clip; d.anim.clip.length = 1; });
+
+        Transform goal = new GameObject("Goal").transform;
+        goal.position = new Vector3(10, 1, -20);
+        new GameObject("Walker", typeof(CharacterController), typeof(Move)).transform.position = new Vector3(-20, 1, 0);
+        Make<SimpleMoveEnemy>("WalkingEnemy", w => { w.gameObject.AddComponent<CharacterController>(); w.transform.position = new Vector3(0, 1, -20); w.target = goal; });
+        Make<NavMeshEnemy>("Navigator", n => { n.gameObject.AddComponent<NavMeshAgent>(); n.transform.position = new Vector3(0, 1, -15); n.target = goal; });
+
+        // An enemy waiting for the player to come within its detector's reach, and a ray cast at it.
+        var enemy = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Enemies/SpiderMineSmall"));
+        enemy.transform.position = new Vector3(-10, 0, 20);
+        enemy.GetComponent<EnemyCharController>().enabled = false;
+        Host.Batch(() =>
+        {
+            GameObject detector = Host.Child(enemy, "Detector", typeof(SphereCollider));
+            detector.layer = IgnoreRaycast;
+            detector.GetComponent<SphereCollider>().isTrigger = true;
+            detector.AddComponent<Detector>();
+        });
+        Make<PerFrameRaycast>("Ray").transform.position = new Vector3(-10, 1, 15);
+
+        Make<MusicComponent>("Music", m => m.clip = new AudioClip("theme", 2f));
+        Make<UIController>("UIController", c => Fill(c, c.gameObject, 5));
+        Make<UIController2>("UIController2", c =>
+        {
+            Fill(c, c.gameObject, 10);
+            c.guidePos = Enumerable.Range(0, 5).Select(i => new Vector3(0, -50 * i, 0)).ToArray();
+            c.horBool = new bool[5]; c.verBool = new bool[5];
+            c.delay = 0.05f;
+        });
     }
 
     /// A hand on the spine holding the robot's own gun model.
@@ -555,6 +678,22 @@ public static class Scenes
             m.missions = Missions();
             m.stars = Enumerable.Range(0, 5).Select(i => new Star { stars = Enumerable.Range(0, 3).Select(j => Host.Child(m.gameObject, "Star" + i + j, typeof(UISprite)).GetComponent<UISprite>()).ToArray() }).ToArray();
             Fill(m, m.gameObject, 5);
+            // One marker a mission on the map, and the stage list's buttons.
+            for (int i = 0; i < m.missions.Count; i++)
+            {
+                GameObject marker = Host.Child(m.Map, "Mission" + i, typeof(MissionObject));
+                MissionObject o = marker.GetComponent<MissionObject>();
+                o.parent = m.Map; o.missionIndex = i;
+                Fill(o, marker);
+                Button(marker, marker, "OnMission");
+            }
+            for (int i = 0; i < m.MissionsGO.Length; i++)
+            {
+                m.MissionsGO[i].transform.parent = m.MissionList.transform;
+                m.MissionsGO[i].AddComponent<MissionSelect>().stageIndex = i;
+                m.MissionsGO[i].AddComponent<BoxCollider>();
+                m.MissionsGO[i].SetActive(true);
+            }
             m.Boss.AddComponent<UISprite>();
             m.mapDrag.minBounds = new Vector3(-2000, 0, 0); m.mapDrag.maxBounds = new Vector3(0, 0, 0);
         });

@@ -859,6 +859,7 @@ public class Mission : MonoBehaviour
 	
 	public virtual IEnumerator CloseMission()
 	{
+		Audio.Manager.PlayMainBGM();
 		Map.SetActiveRecursively(false);
 		MissionList.SetActiveRecursively(false);
 		MapBG.SetActiveRecursively(false);

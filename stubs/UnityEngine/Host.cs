@@ -283,8 +283,12 @@ namespace UnityEngine
             foreach (GameObject go in LiveObjects()) Messages.Send(go, "OnApplicationPause", paused, true, SendMessageOptions.DontRequireReceiver);
         }
         /// Contacts are the physics engine's: the host sends them (OnTriggerEnter, OnCollisionEnter, ...).
-        public static void SendTrigger(string message, GameObject receiver, Collider other) =>
-            Messages.Send(receiver, message, other, true, SendMessageOptions.DontRequireReceiver);
+        /// As the engine, only where one of the two colliders is a trigger.
+        public static void SendTrigger(string message, GameObject receiver, Collider other)
+        {
+            if (other.isTrigger || receiver.GetComponents<Collider>().Any(c => c.isTrigger))
+                Messages.Send(receiver, message, other, true, SendMessageOptions.DontRequireReceiver);
+        }
         public static void SendCollision(string message, GameObject receiver, Collider other) =>
             Messages.Send(receiver, message, new Collision { collider = other }, true, SendMessageOptions.DontRequireReceiver);
     }

@@ -55,54 +55,38 @@ public class ControlTests
 
         Ball.position = new Vector3(3, -50, 3);
         G.BallComp.Ball.velocity = new Vector3(0, -20, 0);
-        var border = new GameObject("Border", typeof(BorderCollider), typeof(BoxCollider));
-        Host.SendCollision("OnCollisionEnter", border, Ball.GetComponent<Collider>());
+        var border = (BorderCollider)Object.FindObjectOfType(typeof(BorderCollider));
+        Host.SendCollision("OnCollisionEnter", border.gameObject, Ball.GetComponent<Collider>());
         Assert.Equal(arena.respawnPoint.position, Ball.position);
         Assert.Equal(Vector3.zero, G.BallComp.Ball.velocity);
     }
 
     [Fact]
-    public void TouchRollerDrivesTheRollingRig()
+    public void TouchRollerDrivesTheRollingBallAndTheWalkerWalks()
     {
-        Play.Stage();
-        GameObject rig = new GameObject("Rig", typeof(CharacterController), typeof(SphereCollider));
-        rig.transform.position = new Vector3(0, 1, 0);
-        BallMove move = null;
-        Host.Batch(() =>
-        {
-            move = rig.AddComponent<BallMove>();
-            move.target = Host.Child(rig, "BallMesh").transform;
-            var roller = new GameObject("Roller").AddComponent<BallRoller>();
-            roller.target = move;
-        });
+        Play.Rig();
+        BallMove move = Play.Find<BallMove>();
+        Vector3 start = move.transform.position;
         Host.SetAcceleration(new Vector3(0, -0.5f, 0));
         Touch(0, TouchPhase.Moved, 0.5f, 0);
         Host.Run(0.5f);
         Assert.Equal(new Vector2(0.5f, 0), move.deltaPos);
         Assert.Equal(new Vector2(0.5f, 0), move.deltaRot);
-        Assert.NotEqual(0f, rig.transform.eulerAngles.y);
-        Assert.True(new Vector3(rig.transform.position.x, 0, rig.transform.position.z).magnitude > 0.5f);
+        Assert.NotEqual(0f, move.transform.eulerAngles.y);
+        Assert.True(new Vector3(move.transform.position.x - start.x, 0, move.transform.position.z - start.z).magnitude > 0.5f);
 
-        var walker = new GameObject("Walker", typeof(CharacterController), typeof(Move));
-        walker.transform.position = new Vector3(0, 1, 0);
+        Transform walker = Play.Find<Move>().transform;
         Host.SetAxis("Vertical", 1);
         Host.Run(0.5f);
-        Assert.True(walker.transform.position.z > 1f);
+        Assert.True(walker.position.z > 1f);
     }
 
     [Fact]
     public void FingerSlotsFollowTheirFingers()
     {
-        Play.Stage();
-        var rig = new GameObject("Rig", typeof(CharacterController), typeof(SphereCollider));
-        BallMove move = null;
-        Host.Batch(() =>
-        {
-            move = rig.AddComponent<BallMove>();
-            move.target = rig.transform;
-            new GameObject("Roller").AddComponent<BallRoller>().target = move;
-        });
-        var aim = new GameObject("Aim").AddComponent<AimLook>();
+        Play.Rig();
+        BallMove move = Play.Find<BallMove>();
+        AimLook aim = Play.Find<AimLook>();
         Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, deltaPosition = new Vector2(5, 0), position = new Vector2(800, 0) },
                         new Touch { fingerId = 1, phase = TouchPhase.Moved, deltaPosition = new Vector2(5, 0), position = new Vector2(800, 0) });
         Host.Step(2);

@@ -4,119 +4,76 @@ using Xunit;
 
 public class EffectTests
 {
+    static InGame G => InGame.Manager;
+
     [Fact]
-    public void SequencesPlayTheirEffectsAndTrails()
+    public void TheAssassinsSlashLeavesATrail()
     {
-        Play.Title();
-        Animator seq = null;
-        GameObject sparks = null, other = null;
-        WeaponTrail trail = null;
-        Host.Batch(() =>
-        {
-            var go = new GameObject("Robot", typeof(Animation), typeof(AnimationController));
-            seq = go.AddComponent<Animator>();
-            seq.animator = go.GetComponent<Animation>();
-            seq.animator.clip = new AnimationClip { name = "Slash" };
-            seq.animationController = go.GetComponent<AnimationController>();
-            sparks = Host.Child(go, "Sparks", typeof(ParticleSystem));
-            other = Host.Child(go, "Glow");
-            trail = Host.Child(go, "Trail", typeof(WeaponTrail)).GetComponent<WeaponTrail>();
-            seq.sequence = new[]
-            {
-                new AnimationSheet { animation = "Slash", speed = 2, effects = new[] { new SpecialEffect { particles = sparks.GetComponent<ParticleSystem>(), otherEffects = other, delayIn = 0.1f, delayOut = 0.3f, callbackIn = "", callbackOut = "" } } },
-                new AnimationSheet { animation = "Swing", speed = 1, effects = new[] { new SpecialEffect { trailEffect = trail, delayIn = 0.1f, delayOut = 0.2f, callbackIn = "", callbackOut = "" } } },
-            };
-        });
-        Host.Step(1);
-        Assert.Contains(trail, seq.animationController.trails);
-        Assert.False(sparks.activeSelf);
-
-        seq.StartCoroutine(seq.PlaySequences(0, 0));
-        Host.Run(0.2f);
-        Assert.True(seq.isPlaying && sparks.activeSelf && other.activeSelf);
-        Assert.Equal(2f, seq.animator["Slash"].speed);
-        Host.Run(0.5f);
-        Assert.False(seq.isPlaying || sparks.activeSelf);
-
-        seq.StartCoroutine(seq.Attack(1));
-        Host.Run(0.15f);
-        Assert.True(trail.isEmitting);
-        Assert.Equal("Swing", seq.animationController.playing.name);
-        Host.Run(0.3f);
-        Assert.False(trail.isEmitting);
+        Play.Map(1, 0);
+        EnemyCharController[] spawned = Play.EnterZone(1, 2.5f);
+        var assassin = (AssassinController)spawned.First(e => e is AssassinController);
+        foreach (EnemyCharController other in spawned.Where(x => x != assassin)) { other.DamageTarget(-10000); other.DamageTarget(-10000); }
+        WeaponTrail trail = assassin.animator.sequence[0].effects[0].trailEffect;
+        Assert.Contains(trail, assassin.animator.animationController.trails);
+        // It closes in and slashes by itself: the blade's trail shows through the slash.
+        Assert.True(Host.RunUntil(() => trail.isEmitting, 600));
+        Assert.Equal("Slash", assassin.animator.animationController.playing.name);
+        Assert.True(Host.RunUntil(() => !trail.isEmitting, 120));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
-    public void FlashesParticlesLoadingAndDoors()
+    public void MuzzleFlashesAndSparks()
+    {
+        Play.Stage(0);
+        Play.Arm();
+        GameObject muzzle = G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>().muzzle;
+        Assert.False(muzzle.activeSelf);
+        // The gun turns it on each frame it fires; it then flickers in size.
+        G.Fire();
+        Assert.True(Host.RunUntil(() => muzzle.activeSelf, 60));
+        Host.Step(1);
+        Assert.InRange(muzzle.transform.localScale.x, 0.1f, 0.5f);
+        G.StopFire();
+        Host.Run(0.3f);
+        Assert.False(muzzle.activeSelf);
+
+        // A hit's sparks go out after their particles' duration.
+        GameObject spark = Resource.Manager.explosionList.RequestItem("Sparks");
+        var sparks = spark.GetComponent<ParticleDestroyer>();
+        sparks.StartCoroutine(sparks.ActivateSpark());
+        Host.Run(0.9f);
+        Assert.True(spark.activeSelf);
+        Host.Run(0.2f);
+        Assert.False(spark.activeSelf);
+    }
+
+    [Fact]
+    public void TheLoadingGuardShowsItsDotsInTurn()
     {
         Play.Title();
-        var flash = new GameObject("Flash");
-        flash.AddComponent<MuzzleFlashAnimate>();
-        Assert.False(flash.activeSelf);
-        flash.SetActiveRecursively(true);
-        Host.Step(1);
-        Assert.False(flash.activeSelf);
-        // The muzzle turns it on each frame it fires; it then flickers in size.
-        flash.SetActiveRecursively(true);
-        Host.Step(1);
-        Assert.InRange(flash.transform.localScale.x, 0.1f, 0.5f);
-
-        GameObject spark = null;
-        Host.Batch(() =>
-        {
-            spark = new GameObject("Spark", typeof(ParticleSystem));
-            spark.GetComponent<ParticleSystem>().duration = 0.5f;
-            var d = spark.AddComponent<ParticleDestroyer>();
-            d.autodestruct = true;
-            d.delay = 0.2f;
-        });
-        Host.Run(0.5f);
-        Assert.True(spark.activeSelf);
-        Host.Run(0.3f);
-        Assert.False(spark.activeSelf);
-
-        LoadingRotation loading = null;
-        Host.Batch(() =>
-        {
-            loading = new GameObject("Loading").AddComponent<LoadingRotation>();
-            loading.display = Enumerable.Range(0, 3).Select(i => Host.Child(loading.gameObject, "Dot" + i)).ToArray();
-        });
+        Play.UI.NextMenu(3);
+        LoadingRotation loading = Play.UI.ButtonGuard.GetComponent<LoadingRotation>();
         Host.Run(0.4f);
         Assert.Equal(1, loading.display.Count(d => d.activeSelf));
         Assert.True(loading.display[0].activeSelf);
         Host.Run(0.35f);
         Assert.True(loading.display[1].activeSelf);
-
-        var door = Scenes.Make<DoorTest>("Door", d => { d.anim = d.gameObject.AddComponent<Animation>(); d.anim.clip = d.anim["DoorOpen"].clip; });
-        door.Start();
-        Assert.Equal(-0.2f, door.anim["DoorOpen"].speed);
-        Assert.True(door.anim.IsPlaying("DoorOpen"));
     }
 
     [Fact]
-    public void AnimationTesterCyclesWeaponsAndFires()
+    public void TheTestDoorPlaysBackwardsAndTheTesterCyclesWeaponsAndFires()
     {
-        Play.Title();
-        AnimationTester tester = null;
-        Host.Batch(() =>
-        {
-            tester = new GameObject("Tester").AddComponent<AnimationTester>();
-            tester.AnimLeftParent = Host.Child(tester.gameObject, "Left").transform;
-            tester.AnimRightParent = Host.Child(tester.gameObject, "Right").transform;
-            for (int i = 0; i < 2; i++)
-            {
-                Host.Child(tester.AnimLeftParent.gameObject, "L" + i, typeof(Animation));
-                Host.Child(tester.AnimRightParent.gameObject, "R" + i, typeof(Animation));
-            }
-            tester.Animator = new[] { tester.gameObject.AddComponent<Animation>(), null, null };
-        });
-        Host.Step(2);
+        Play.Rig();
+        DoorTest door = Play.Find<DoorTest>();
+        Assert.Equal(-0.2f, door.anim["DoorOpen"].speed);
+
+        AnimationTester tester = Play.Find<AnimationTester>();
         Assert.All(tester.AnimLeft, a => Assert.False(a.gameObject.activeSelf));
         tester.isChanged = true;
         Host.Run(1f);
         Assert.True(tester.AnimLeft[0].gameObject.activeSelf && tester.AnimRight[0].gameObject.activeSelf);
         Assert.Equal(1, tester.id);
-        tester.Animator[0]["Fire"].clip.length = 1;
         tester.isFiring = true;
         Host.Step(2);
         Assert.Equal(2f, tester.Animator[1]["Take 001"].speed);
@@ -131,34 +88,15 @@ public class FirstPersonTests
     [Fact]
     public void SlotButtonsEquipMirroredWeaponsThatFireAndTheMotorMoves()
     {
-        Play.Stage();
-        FPSMain main = null;
-        FPSInputController input = null;
-        Host.Batch(() =>
-        {
-            var body = new GameObject("FPSBody", typeof(CharacterController), typeof(CharacterMotor), typeof(Animation));
-            body.transform.position = new Vector3(30, 1, 30);
-            input = body.AddComponent<FPSInputController>();
-            input.animator = body.GetComponent<Animation>();
-            main = new GameObject("FPSMain").AddComponent<FPSMain>();
-            main.fpsController = input;
-            main.weaponSlot = new[] { Host.Child(body, "SlotL").transform, Host.Child(body, "SlotR").transform };
-            main.currentWeapon = new GameObject[2];
-            main.uiWeaponSlot = Enumerable.Range(0, 2).Select(i =>
-            {
-                var b = new GameObject("Slot" + i).AddComponent<UIButtonEvent>();
-                b.targets = new[] { new UIButtonEvent.Target { target = main.gameObject, functionName = "ChangeWeapon" } };
-                return b;
-            }).ToArray();
-        });
-        Host.Step(1);
-        Item.Manager.selectedWeapon = 0;
+        Play.Rig();
+        FPSMain main = Play.Find<FPSMain>();
+        FPSInputController input = main.fpsController;
         main.AssignWeapon(0, 0);
         Assert.Equal(0, main.uiWeaponSlot[0].targets[0].param);
         int ammo = Game.Manager.machineGunAmmo;
         main.uiWeaponSlot[0].SendMessage("OnClick");
         Assert.True(input.weapon1 && input.weapon2);
-        // The pooled copies come back for the next equip: left mirrored, right not, each time.
+        // Each equip: the left copy mirrored, the right not.
         main.StopFire();
         main.AssignWeapon(1, 2);
         main.uiWeaponSlot[1].SendMessage("OnClick");
@@ -187,13 +125,9 @@ public class FirstPersonTests
     [Fact]
     public void CountersShowFramesAndDrawCalls()
     {
-        Play.Title();
-        var fps = Scenes.Make<FPS>("FPS", f => f.fpsLabel = f.gameObject.AddComponent<UILabel>());
+        Play.Rig();
         Host.Run(0.6f);
-        Assert.Equal("60.00", fps.fpsLabel.text);
-
-        new GameObject("Visible", typeof(MeshRenderer));
-        Scenes.Make<DrawCallsJS>("DrawCalls");
+        Assert.Equal("60.00", Play.Find<FPS>().fpsLabel.text);
         Host.Log.Clear();
         Host.Step(1);
         Assert.Contains(Host.Log, l => int.TryParse(l, out int n) && n >= 1);

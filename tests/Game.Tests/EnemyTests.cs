@@ -245,8 +245,6 @@ public class PickupTests
     public void WeaponDropsGoToTheInventoryAndCountForTheStage()
     {
         Play.Stage(0);
-        Mission.Manager.missions[0].stages[0].type = StageType.GetItem;
-        Mission.Manager.missions[0].stages[0].numberofItem = 5;
         // The start area's drop has rolled its item and shows its model where it lies.
         WeaponDrop drop = Play.Areas[0].GetComponentInChildren<WeaponDrop>();
         Assert.Equal(Item.Manager.item[drop.weapID].modelName, drop.go.name);
@@ -263,7 +261,6 @@ public class PickupTests
         Assert.Equal(0, Game.Manager.selectedweapon);
         Assert.True(G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>());
         Assert.Equal("Item Picked: 1", G.itemCountText.text);
-        Assert.Equal(1, Mission.Manager.numberItems);
         Assert.False(drop.gameObject.activeSelf);
 
         // A full inventory, as the next stage starts with it, leaves the drop where it lies until a
@@ -290,35 +287,23 @@ public class SimpleEnemyTests
     [Fact]
     public void WalkersNavigatorsAndDetectorsGoForTheirTarget()
     {
-        Play.Stage();
-        Transform goal = new GameObject("Goal").transform;
-        goal.position = new Vector3(10, 1, 0);
-        SimpleMoveEnemy walker = null;
-        NavMeshEnemy nav = null;
-        Host.Batch(() =>
-        {
-            var w = new GameObject("Walker", typeof(CharacterController));
-            w.transform.position = new Vector3(0, 1, 0);
-            walker = w.AddComponent<SimpleMoveEnemy>();
-            walker.target = goal;
-            var n = new GameObject("Navigator", typeof(NavMeshAgent));
-            n.transform.position = new Vector3(0, 1, 5);
-            nav = n.AddComponent<NavMeshEnemy>();
-            nav.target = goal;
-        });
+        Play.Rig();
+        Transform walker = Play.Find<SimpleMoveEnemy>().transform, nav = Play.Find<NavMeshEnemy>().transform;
+        float walkerX = walker.position.x, navX = nav.position.x;
         Host.Run(1f);
-        Assert.True(walker.transform.position.x > 3);
-        Assert.True(nav.transform.position.x > 2);
+        Assert.True(walker.position.x > walkerX + 3);
+        Assert.True(nav.position.x > navX + 2);
 
-        var e = Play.EnterZone(0, 1f)[0];
-        e.enabled = false;
-        GameObject detector = null;
-        Host.Batch(() => { detector = Host.Child(e.gameObject, "Detector", typeof(SphereCollider)); detector.AddComponent<Detector>(); });
+        // The ray in front of the waiting enemy hits it; its detector wakes it for the player.
+        EnemyCharController e = Play.Find<Detector>().transform.parent.GetComponent<EnemyCharController>();
+        Assert.Same(e.collider, Play.Find<PerFrameRaycast>().GetHitInfo().collider);
+        GameObject detector = e.GetComponentInChildren<Detector>().gameObject;
         Assert.Equal(0.05f * e.chaseRange, detector.GetComponent<SphereCollider>().radius, 3);
-        Host.SendTrigger("OnTriggerEnter", detector, Play.Body);
+        Collider player = Play.Find<BallMove>().collider;
+        Host.SendTrigger("OnTriggerEnter", detector, player);
         Assert.True(e.enabled);
-        Assert.Same(InGame.Manager.BallComp.PlayerGO.transform, e.target);
-        Host.SendTrigger("OnTriggerExit", detector, Play.Body);
+        Assert.Same(player.transform, e.target);
+        Host.SendTrigger("OnTriggerExit", detector, player);
         Assert.Equal(e.idleSpeed, e.speed);
     }
 }

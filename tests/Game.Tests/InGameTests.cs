@@ -61,22 +61,10 @@ public class AudioTests
     }
 
     [Fact]
-    public void MusicComponentAndRobotSoundsPlayTheirClips()
+    public void TheMusicComponentPlaysItsClip()
     {
-        Play.Title();
-        var clip = new AudioClip("theme", 2f);
-        Scenes.Make<MusicComponent>("Music", m => m.clip = clip);
-        Host.Step(1);
-        Assert.Same(clip, Audio.defaultEmitter.clip);
-        Assert.True(Audio.defaultEmitter.loop);
-
-        Host.RegisterResource("Sounds/Gun", new AudioClip("Gun", 0.3f));
-        var robot = Scenes.Make<RobotSoundBehavior>("Robot", r => r.audioclip = Audio.Manager.audioclip);
-        robot.ChangeGun("Sounds/Gun");
-        robot.GunFireSound();
-        AudioSource shared = Audio.Manager.GetComponents<AudioSource>().First(s => s.clip != null && s.clip.name == "Gun");
-        Assert.True(shared.isPlaying);
-        robot.LevelUp();
-        Assert.Same(Audio.Manager.audioclip[4], shared.clip);
+        Play.Rig();
+        Assert.Same(Play.Find<MusicComponent>().clip, Audio.defaultEmitter.clip);
+        Assert.True(Audio.defaultEmitter.loop && Audio.defaultEmitter.isPlaying);
     }
 }

@@ -37,48 +37,37 @@ public class MapTests
         Assert.Empty(Host.Errors);
     }
 
-    static MissionObject Marker(int index)
-    {
-        MissionObject o = null;
-        Host.Batch(() =>
-        {
-            GameObject go = Host.Child(M.Map, "Mission" + index, typeof(MissionObject));
-            o = go.GetComponent<MissionObject>();
-            Scenes.Fill(o, go);
-            o.parent = M.Map;
-            o.missionIndex = index;
-        });
-        return o;
-    }
-
     [Fact]
     public void MapShowsMissionStatesAndOpensUnlockedStages()
     {
+        // As earlier play saved them: mission 0 done, mission 1 the current one.
         Play.Title();
-        SecurePrefs.SetInt("Mission2", (int)MissionState.Done);
-        var ui = Play.UI;
-        ui.AccessGalaxyMap();
-        MissionObject m0 = Marker(0), m1 = Marker(1), m2 = Marker(2), m3 = Marker(3);
+        SecurePrefs.SetInt("Mission0", (int)MissionState.Done);
+        SecurePrefs.SetInt("Mission1", (int)MissionState.Current);
+        Play.Title(firstStart: false);
+        Play.UI.AccessGalaxyMap();
+        Host.Run(1f);
+        MissionObject[] markers = M.Map.GetComponentsInChildren<MissionObject>();
+        Assert.Equal(M.missions.Count, markers.Length);
         // Missions 0 to 2 are free; the others wait for a bundle or the mission before them.
-        Assert.False(m0.lockSprite.gameObject.activeSelf || m1.lockSprite.gameObject.activeSelf);
-        Assert.True(m3.lockSprite.gameObject.activeSelf);
-        Assert.True(m2.doneSprite.gameObject.activeSelf);
-        Assert.Equal(Color.green, m2.arrowSprite.color);
+        Assert.Equal(new[] { MissionState.Done, MissionState.Current, MissionState.Unlock, MissionState.Lock }, markers.Take(4).Select(o => o.state));
+        Assert.True(markers[0].doneSprite.gameObject.activeSelf);
+        Assert.Equal(Color.green, markers[0].arrowSprite.color);
+        Assert.False(markers[1].lockSprite.gameObject.activeSelf || markers[1].doneSprite.gameObject.activeSelf);
+        Assert.True(markers[3].lockSprite.gameObject.activeSelf);
 
-        m3.OnMission();
+        markers[3].SendMessage("OnClick");
         Assert.False(M.MissionList.activeSelf);
-        m0.OnMission();
+        markers[0].SendMessage("OnClick");
         Assert.True(M.MissionList.activeSelf);
         Assert.Equal("01", M.missionNo.text);
         Assert.Equal("unlocked", M.MStatSprite[0].spriteName);
         Assert.Equal("locked", M.MStatSprite[1].spriteName);
 
-        var select = Scenes.Make<MissionSelect>("Stage1", s => s.stageIndex = 1);
-        select.OnClick();
+        M.MissionsGO[1].SendMessage("OnClick");
         Host.Run(0.5f);
         Assert.False(M.MissionDialog.activeSelf);
-        select.stageIndex = 0;
-        select.OnClick();
+        M.MissionsGO[0].SendMessage("OnClick");
         Host.Run(0.5f);
         Assert.True(M.MissionDialog.activeSelf);
         Assert.Equal("Play Tutorial.", M.DetailsLabel.text);
@@ -135,6 +124,7 @@ public class MapTests
         Host.Run(1f);
         Escape(0.3f);
         Assert.Equal(UIState.title, ui.uiState);
+        Assert.Same(Audio.Manager.audioclip[0], Audio.defaultEmitter.clip);
         Escape();
         Assert.True(ui.ExitPanel.activeSelf);
     }

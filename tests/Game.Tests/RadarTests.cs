@@ -48,12 +48,14 @@ public class RadarTests
         Assert.Equal(2, radar.itemBlipTarget.Length);
         Assert.True(radar.itemBlipPool[0].activeSelf && radar.itemBlipPool[1].activeSelf);
         Assert.Single(radar.endPointTarget);
-        Assert.Single(radar.endPointPool);
+        Assert.False(radar.endPointPool.Single().activeSelf);
 
-        // Rolled on to the end area, the start area's enemies are out of the radar's range.
+        // Rolled on to the end area, the start area's enemies are out of the radar's range and the
+        // exit is in it.
         G.BallComp.BallTransform.position = Play.Areas[2].respawnPoint.position;
         Host.Step(1);
         Assert.False(radar.enemyBlipPool[n].activeSelf);
+        Assert.True(radar.endPointPool[0].activeSelf);
 
         G.BallComp.BallTransform.rotation = Quaternion.Euler(0, 90, 0);
         Host.Step(1);
@@ -76,10 +78,12 @@ public class TutorialTests
     {
         StartTutorial();
         Assert.Equal(2, Game.Manager.totalAreas);
-        T.UpdateState(0);
+        // It opens on the intro slide alone, paused, with no enemy about.
         Assert.Equal(TutorialState.Intro, T.State);
-        Assert.True(T.Slides[0].activeSelf && T.BG.activeSelf);
-        Assert.True(InGame.Manager.isPaused);
+        Assert.Equal(new[] { T.Slides[0] }, T.Slides.Where(s => s && s.activeSelf));
+        Assert.True(T.BG.activeSelf && InGame.Manager.isPaused);
+        Host.Run(3f);
+        Assert.Empty(Play.Enemies());
 
         T.UpdateState(4);
         Assert.Equal(TutorialState.Swipe, T.State);

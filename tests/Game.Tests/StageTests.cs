@@ -58,12 +58,12 @@ public class StageTests
         G.ReturnTitle();
         Assert.True(Host.RunUntil(() => Application.loadedLevel == 0, 300));
 
-        Play.Stage();
+        // The first mission's first stage is the tutorial, which restarts as itself.
+        Play.Map(0, 0);
         M.StartCoroutine(M.Restart());
         Host.Run(1.5f);
         Assert.True(Game.Manager.isRestart);
         Assert.True(Host.RunUntil(() => InGame.Manager && InGame.Manager.isReady, 600));
-        // Mission 1 stage 1 is the tutorial.
         Assert.Equal(2, Application.loadedLevel);
     }
 
@@ -78,10 +78,10 @@ public class StageTests
         Assert.Equal("Enemies: 4", M.enemyCount.text);
         Kill(4);
         Host.Run(4f);
-        Stage s = M.missions[0].stages[0];
+        Stage s = M.missions[1].stages[0];
         Assert.Equal(StageStatus.completed, s.Status);
         Assert.Equal(1, s.stars);
-        Assert.Equal(StageStatus.unlocked, M.missions[0].stages[1].Status);
+        Assert.Equal(StageStatus.unlocked, M.missions[1].stages[1].Status);
         Assert.Equal(credits + 100, Game.Manager.credits);
         Assert.Equal("COMPLETED", M.StageStat.text);
         Assert.True(Audio.Manager.hasWon);
@@ -106,43 +106,55 @@ public class StageTests
     [Fact]
     public void EachStageTypeHasItsGoal()
     {
-        Play.Stage();
-        Stage s = M.missions[0].stages[0];
-        int credits = Game.Manager.credits;
-
-        s.type = StageType.BeatBoss;
+        // A boss stage: other kills count, the boss's wins it.
+        Play.Map(1, 4);
         Kill(3, 2);
         Host.Run(4f);
-        Assert.Equal(StageStatus.unlocked, s.Status);
+        Assert.Equal(StageStatus.unlocked, M.missions[1].stages[4].Status);
         Kill(1, 9);
         Host.Run(4f);
-        Assert.Equal(StageStatus.completed, s.Status);
+        Assert.Equal(StageStatus.completed, M.missions[1].stages[4].Status);
 
-        s.type = StageType.GetItem;
-        s.numberofItem = 2;
-        M.UpdateStatus(1, 0);
-        Kill(5);
+        // An item stage: kills do not count; the start area's weapon drop wins it.
+        Play.Map(1, 1);
+        int credits = Game.Manager.credits;
+        Kill(7);
+        Host.Run(4f);
+        Assert.Equal(credits, Game.Manager.credits);
+        Host.SendTrigger("OnTriggerEnter", Play.Areas[0].GetComponentInChildren<WeaponDrop>().gameObject, Play.Body);
         Host.Run(4f);
         Assert.Equal(credits + 100, Game.Manager.credits);
-        M.UpdateStatus(Mission.MissionType.EquipmentRetrieval, 4);
-        Host.Run(4f);
-        Assert.Equal(credits + 200, Game.Manager.credits);
 
         // Survival: the ball reaching an area's checkpoint starts that area's clock; one area
-        // survived per clock, the stage won when its areas are survived.
-        s.type = StageType.Survival;
-        s.survivalTime = 1;
-        s.areas = 2;
-        G.isPaused = false;
-        for (int area = 0; area < 2; area++)
+        // survived per clock, the stage won when its three areas are survived.
+        Play.Map(1, 2);
+        credits = Game.Manager.credits;
+        for (int area = 0; area < 3; area++)
         {
+            Assert.Equal(credits, Game.Manager.credits);
             Host.SendTrigger("OnTriggerEnter", Play.Areas[area].GetComponentInChildren<SetPlayerSpawn>().gameObject, Play.Body);
             Assert.Same(Play.Areas[area].respawnPoint, G.GameComp.playerSpawnPoint);
             Host.Run(0.5f);
-            Assert.InRange(M.surviveTime, 0.01f, 0.9f);
-            Host.Run(1f);
-            Assert.Equal(credits + 200 + 100 * area, Game.Manager.credits);
+            Assert.InRange(M.surviveTime, 4f, 4.9f);
+            Host.Run(5f);
         }
+        Assert.Equal(credits + 100, Game.Manager.credits);
+    }
+
+    [Fact]
+    public void AStageWithARefillingArenaIsWonWithTheStartAreaClearedFirst()
+    {
+        Play.Map(1, 3);
+        for (int area = 0; area < 3; area++)
+        {
+            Play.EnterZone(area, 3f);
+            for (int round = 0; round < 4; round++)
+            {
+                foreach (EnemyCharController e in Play.Enemies()) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
+                Host.Run(2f);
+            }
+        }
+        Assert.Equal(StageStatus.completed, M.missions[1].stages[3].Status);
     }
 
     [Fact]

@@ -117,13 +117,11 @@ public class TitleTests
         Assert.Equal(2, Resource.Manager.weaponList.entryList.Single(e => e.itemName == "Lazer").itemCount);
     }
 
-    static T Controller<T>(int entries) where T : MonoBehaviour => Scenes.Make<T>(typeof(T).Name, c => Scenes.Fill(c, c.gameObject, entries));
-
     [Fact]
     public void FirstMenuControllerSlidesToAListAndBack()
     {
-        Play.Title();
-        UIController ui = Controller<UIController>(5);
+        Play.Rig();
+        UIController ui = Play.Find<UIController>();
 
         ui.NextMenu(3);
         Host.Run(3f);
@@ -147,16 +145,8 @@ public class TitleTests
     [Fact]
     public void SecondMenuControllerSlidesToAListAndBack()
     {
-        Play.Title();
-        UIController2 ui = null;
-        Host.Batch(() =>
-        {
-            ui = Controller<UIController2>(10);
-            ui.guidePos = Enumerable.Range(0, 5).Select(i => new Vector3(0, -50 * i, 0)).ToArray();
-            ui.horBool = new bool[5]; ui.verBool = new bool[5];
-            ui.delay = 0.05f;
-        });
-        Host.Step(1);
+        Play.Rig();
+        UIController2 ui = Play.Find<UIController2>();
 
         ui.NextMenu(3);
         Host.Run(3f);
@@ -220,8 +210,7 @@ public class TitleTests
         InGame g = InGame.Manager;
         g.OpenOptionsMenu();
         g.IntactComp.MusicSlider.sliderValue = 0.3f;
-        g.OnMusicChange(0.3f);
-        g.OnSoundChange(0.4f);
+        g.IntactComp.SoundSlider.sliderValue = 0.4f;
         g.IntactComp.extraCheckbox[1].isChecked = false;
         g.ExtraSettings(1);
         Assert.False(g.showEnemStats);

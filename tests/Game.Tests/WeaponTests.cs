@@ -168,12 +168,8 @@ public class MoreWeaponTests
         Assert.Same(enemy.transform, G.ProjComp.aimTarget);
         Assert.True(G.ProjComp.aimLock.activeSelf);
         Assert.Equal(enemy.health / enemy.maxHealth, G.IntactComp.enemHealth.sliderValue, 3);
+        Assert.Equal(enemy.shield / enemy.maxShield, G.IntactComp.enemShield.sliderValue, 3);
         Assert.Equal(enemy.MyName, G.IntactComp.enemName.text);
-
-        var ray = Scenes.Make<PerFrameRaycast>("Ray");
-        ray.transform.position = enemy.transform.position + new Vector3(0, 1, -5);
-        Host.Step(1);
-        Assert.Same(enemy.collider, ray.GetHitInfo().collider);
 
         // With no enemy left in the sights the lock clears.
         foreach (EnemyCharController e in Play.Enemies()) { e.DamageTarget(-10000); e.DamageTarget(-10000); }

@@ -41,13 +41,9 @@ public static class Play
         Scenes.Start();
     }
 
-    /// Scene 1 started from the title, with these items in the quick slots as the armory stores them.
-    public static void Stage(params int[] quickSlots)
-    {
-        Title();
-        for (int i = 0; i < quickSlots.Length; i++) Game.Manager.StoreWeapon(i, quickSlots[i]);
-        Load();
-    }
+    /// The second mission's first stage (scene 1) chosen on the map, with these items in the quick
+    /// slots as the armory stores them.
+    public static void Stage(params int[] quickSlots) => Map(1, 0, quickSlots);
 
     /// Scene 1 started from the title as it stands.
     public static void Load()
@@ -56,15 +52,28 @@ public static class Play
         Ready();
     }
 
-    /// The title's menu controller.
-    public static UIController3 UI => (UIController3)Object.FindObjectOfType(typeof(UIController3));
+    /// The test scene (3), loaded after the title as the start's `rig` does.
+    public static void Rig()
+    {
+        Title();
+        Application.LoadLevel(3);
+        Host.Step(3);
+    }
 
-    /// A mission's stage chosen on the map, its stage unlocked in the save as earlier play would have left it.
-    public static void Map(int mission, int stage)
+    /// The scene's one object of this kind.
+    public static T Find<T>() where T : Component => (T)Object.FindObjectOfType(typeof(T));
+
+    /// The title's menu controller.
+    public static UIController3 UI => Find<UIController3>();
+
+    /// A mission's stage chosen on the map, its stage unlocked in the save as earlier play would
+    /// have left it.
+    public static void Map(int mission, int stage, params int[] quickSlots)
     {
         World.FirstStart();
         SecurePrefs.SetInt("m" + mission + "s" + stage, (int)StageStatus.unlocked);
         Scenes.Start();
+        for (int i = 0; i < quickSlots.Length; i++) Game.Manager.StoreWeapon(i, quickSlots[i]);
         Mission.Manager.SetMission(mission);
         Mission.Manager.SetStage(stage);
         Ready();
