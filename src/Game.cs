@@ -87,7 +87,6 @@ public class Game : MonoBehaviour
     {
         Manager = this;
         DontDestroyOnLoad(this);
-        isLoading = true;
         LoadProgress();
         ComputeExpGoal();
         ComputePlayerStats();

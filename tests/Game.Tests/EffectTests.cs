@@ -12,7 +12,7 @@ public class EffectTests
         Play.Map(1, 0);
         EnemyCharController[] spawned = Play.EnterZone(1, 2.5f);
         var assassin = (AssassinController)spawned.First(e => e is AssassinController);
-        foreach (EnemyCharController other in spawned.Where(x => x != assassin)) { other.DamageTarget(-10000); other.DamageTarget(-10000); }
+        Play.Defeat(spawned.Where(x => x != assassin).ToArray());
         WeaponTrail trail = assassin.animator.sequence[0].effects[0].trailEffect;
         Assert.Contains(trail, assassin.animator.animationController.trails);
         // It closes in and slashes by itself: the blade's trail shows through the slash.

@@ -21,7 +21,7 @@ public class EnemyTests
         EnemyCharController e = spawned.First(x => x.name.StartsWith(kind));
         Assert.True(e.maxHealth > 0);
         // The others are taken out first, so whatever hurts the player is this kind.
-        foreach (EnemyCharController other in spawned.Where(x => x != e)) { other.DamageTarget(-10000); other.DamageTarget(-10000); }
+        Play.Defeat(spawned.Where(x => x != e).ToArray());
         Player player = G.BallComp.PlayerScript;
         float start = Vector3.Distance(e.transform.position, player.transform.position), least = player.health + player.shield;
         for (int frame = 0; frame < 600; frame++)
@@ -68,8 +68,7 @@ public class SpawnTests
         Assert.Equal(4, Spawn.Manager.currCount);
 
         EnemyCharController e = zone.spawnPoints[0].enemy;
-        e.DamageTarget(-10000);
-        e.DamageTarget(-10000);
+        Play.Defeat(e);
         Host.Run(2f);
         Assert.Null(zone.spawnPoints[0].enemy);
         Assert.Equal(3, Spawn.Manager.currCount);
@@ -101,8 +100,7 @@ public class SpawnTests
         Play.EnterZone(1, 0.5f);
         EnemyCharController first = replace.spawnPoints[0].enemy;
         Assert.True(first && replace.spawnPoints[1].enemy);
-        first.DamageTarget(-10000);
-        first.DamageTarget(-10000);
+        Play.Defeat(first);
         Host.Run(1f);
         Assert.False(first.gameObject.activeSelf);
         Assert.True(replace.spawnPoints[0].enemy && replace.spawnPoints[0].enemy.gameObject.activeSelf);

@@ -150,7 +150,7 @@ public class StageTests
             Play.EnterZone(area, 3f);
             for (int round = 0; round < 4; round++)
             {
-                foreach (EnemyCharController e in Play.Enemies()) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
+                Play.Defeat(Play.Enemies());
                 Host.Run(2f);
             }
         }
@@ -171,7 +171,7 @@ public class StageTests
         Assert.True(door.isPlaying);
         Assert.Same(Audio.Manager.audioclip[4], Audio.defaultEmitter.clip);
 
-        foreach (EnemyCharController e in wave) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
+        Play.Defeat(wave);
         Host.Run(3f);
         Assert.True(door["DoorOpen"].speed < 0);
         Assert.Same(Audio.Manager.audioclip[3], Audio.defaultEmitter.clip);

@@ -172,7 +172,7 @@ public class MoreWeaponTests
         Assert.Equal(enemy.MyName, G.IntactComp.enemName.text);
 
         // With no enemy left in the sights the lock clears.
-        foreach (EnemyCharController e in Play.Enemies()) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
+        Play.Defeat(Play.Enemies());
         Host.Run(1f);
         Assert.Null(G.ProjComp.aimTarget);
         Assert.False(G.ProjComp.aimLock.activeSelf);

@@ -104,6 +104,12 @@ public static class Play
     public static EnemyCharController[] Enemies() =>
         Object.FindObjectsOfType(typeof(EnemyCharController)).Cast<EnemyCharController>().Where(e => e.enabled && !e.isDead).ToArray();
 
+    /// Takes these enemies out: the first hit empties the shield, the second the hull.
+    public static void Defeat(params EnemyCharController[] enemies)
+    {
+        foreach (EnemyCharController e in enemies) { e.DamageTarget(-10000); e.DamageTarget(-10000); }
+    }
+
     /// The enemy that the robot faces most nearly.
     public static EnemyCharController Ahead()
     {
