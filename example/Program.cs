@@ -8,10 +8,11 @@ System.Console.WriteLine("Titanium: " + Game.Manager.credits + ", level " + Game
     + ", errors: " + Host.Errors.Count);
 if (args.Length > 0 && args[0] == "stage")
 {
-    Game.Manager.LoadScene(1);
-    Host.RunUntil(() => !Game.Manager.isLoading, 600);
+    // As the map's Start: the stage chosen last (the tutorial, scene 2, at a first start).
+    Mission.Manager.SetStage(Mission.stage());
+    Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600);
     Host.Run(2f);
-    System.Console.WriteLine("Stage: areas " + Game.Manager.totalAreas + ", enemies " + Mission.Manager.Enemies + ", errors: " + Host.Errors.Count);
+    System.Console.WriteLine("Stage: scene " + Application.loadedLevel + ", areas " + Game.Manager.totalAreas + ", enemies " + Mission.Manager.Enemies + ", errors: " + Host.Errors.Count);
 }
 if (args.Length > 0 && args[0] == "rig")
 {

@@ -82,7 +82,8 @@ public static class Scenes
     /// enemies, find the weapon drop, survive each area's clock, destroy the enemies, beat the boss
     /// (by mission: spider boss, mech boss, turret boss, destroyer in turn). Each stage holds four
     /// maze enemies and three arena enemies; the fourth also a spider boss in its end area, as its
-    /// arena refills (odd stages) only while more enemies are left than its limit of three.
+    /// arena refills (odd stages) only while more enemies are left than its limit of three. The
+    /// tutorial (mission 0, stage 0) holds none.
     public static List<MissionSheet> Missions()
     {
         StageType[] types = { StageType.DestroyEnemies, StageType.GetItem, StageType.Survival, StageType.DestroyEnemies, StageType.BeatBoss };
@@ -93,13 +94,16 @@ public static class Scenes
             for (int s = 0; s < 5; s++)
             {
                 bool boss = s == 4;
-                sheet.stages.Add(new Stage
+                Stage stage = new Stage
                 {
                     description = "Stage " + (s + 1), type = types[s], areas = 3, numberofItem = 1, survivalTime = 5,
                     Status = m == 0 && s == 0 ? StageStatus.unlocked : StageStatus.locked, enemyCount = s == 3 ? 8 : 7,
                     spiderTiny = 2, spiderSmall = 1, drone = 1, minion = 1, assassin = 1, brute = 1, baseReward = 100,
                     spiderBoss = s == 3 || boss && m % 4 == 0 ? 1 : 0, boss2 = boss && m % 4 == 1 ? 1 : 0, boss3 = boss && m % 4 == 2 ? 1 : 0, boss4 = boss && m % 4 == 3 ? 1 : 0,
-                });
+                };
+                // The tutorial's map holds no stage enemies: its sheet lists none.
+                if (m == 0 && s == 0) stage.enemyCount = stage.spiderTiny = stage.spiderSmall = stage.drone = stage.minion = stage.assassin = stage.brute = 0;
+                sheet.stages.Add(stage);
             }
             list.Add(sheet);
         }
@@ -145,7 +149,8 @@ public static class Scenes
 
         GameObject element = Host.Prefab("Item", typeof(ItemElement));
         Host.Batch(() => Fill(element.GetComponent<ItemElement>(), element));
-        var button = Host.Child(element, "Button", typeof(UIButtonEvent), typeof(BoxCollider)).GetComponent<UIButtonEvent>();
+        // The Buy button stands under UnLockedGO: a rank-locked entry (LockedGO) offers none.
+        var button = Host.Child(element.GetComponent<ItemElement>().UnLockedGO, "Button", typeof(UIButtonEvent), typeof(BoxCollider)).GetComponent<UIButtonEvent>();
         button.targets = new[] { new UIButtonEvent.Target { target = element, functionName = "Buy" } };
         element.GetComponent<ItemElement>().button = button;
         Host.RegisterResource("ItemElements/Item", element);
@@ -178,6 +183,7 @@ public static class Scenes
             GameObject m = Host.Prefab(p, t);
             m.layer = IgnoreRaycast;
             t.GetField("Explosion").SetValue(m.GetComponent(t), "Explosion");
+            if (p == "NormalMissile") m.GetComponent<NormalMissile>().takeoffDelay = 0.2f;
             Host.Batch(() => Fill(m.GetComponent(t), m));
             Host.Child(m, "missile", typeof(MeshRenderer));
             Host.RegisterResource("Projectiles/" + p, m);
@@ -301,7 +307,8 @@ public static class Scenes
     /// that moves it there, one spawn zone with its points ahead of the entry, a trigger that
     /// clears the spawns at the exit, fog tiles over the floor, and by kind the arena's doors,
     /// the end's boss doors, the start's weapon drop. A tutorial area (no points) holds its
-    /// respawn point and fog tiles alone, its manager, which runs a stage's spawns, switched off.
+    /// respawn point and fog tiles alone, its manager switched off: in scene 2 its Start spawns
+    /// nothing and marks the tutorial's roll step done (UpdateState(3)) as soon as the stage loads.
     static GameObject Area(string name, SpawnType spawnType, CheckPointTrigger enemies, int points)
     {
         GameObject a = Host.Prefab(name, typeof(AreaManager));
@@ -613,7 +620,7 @@ public static class Scenes
         Make<UIController2>("UIController2", c =>
         {
             Fill(c, c.gameObject, 10);
-            c.guidePos = Enumerable.Range(0, 5).Select(i => new Vector3(0, -50 * i, 0)).ToArray();
+            c.guidePos = new Vector3[5];
             c.horBool = new bool[5]; c.verBool = new bool[5];
             c.delay = 0.05f;
         });

@@ -307,9 +307,8 @@ public class Game : MonoBehaviour
             Resource.Manager.explosionList.ResourceFolderLoader(explosionFolders, explosionCounts);
             Resource.Manager.projectileList.ResourceFolderLoader(projectileFolders, projectileCounts);
             Resource.Manager.weaponList.ResourceFolderLoader(weaponFolders, weaponCounts);
-        }
-        if (level != 0)
             LayOutStage(Mission.mission(), Mission.stage());
+        }
         isLoading = false;
     }
 

@@ -254,6 +254,8 @@ public class Mission : MonoBehaviour
 	public virtual void StartSurvival()
 	{
 		surviveTime = missions[mID].stages[sID].survivalTime;
+		// Each of the ball's colliders entering the checkpoint calls this; one clock runs.
+		StopCoroutine("OnSurvival");
 		StartCoroutine("OnSurvival");
 	}
 

@@ -328,7 +328,7 @@ namespace UnityEngine
         public Color color = Color.white;
         public Vector2 mainTextureOffset;
         public Vector2 mainTextureScale = new Vector2(1, 1);
-        public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; }
+        public void SetColor(string propertyName, Color c) => color = c;
     }
 
     public class Renderer : Component

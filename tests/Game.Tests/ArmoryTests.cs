@@ -37,10 +37,10 @@ public class ArmoryTests
         Assert.Equal("Successful transaction", I.PopUpMessage.text);
         Assert.Equal("Equip", Element(10).Price.text);
 
-        Click(Element(31));
+        Click(Element(25));
         Assert.Equal("NOT ENOUGH TITANIUM.", I.PopUpMessage.text);
         Assert.Equal(700, Game.Manager.credits);
-        Assert.False(I.item[31].unlocked);
+        Assert.False(I.item[25].unlocked);
 
         Play.Title(firstStart: false);
         Assert.True(I.item[10].unlocked);
@@ -50,15 +50,16 @@ public class ArmoryTests
     [Fact]
     public void RankLocksItemsAboveThePlayerLevel()
     {
+        // At level 1 the rank 2 entry shows its rank and offers no Buy button to tap.
         Play.Title();
-        ItemElement e = Element(21);
+        ItemElement e = Element(1);
         Assert.True(e.LockedGO.activeSelf);
-        Assert.False(e.UnLockedGO.activeSelf);
-        Assert.Equal("Rank 3", e.Rank.text);
+        Assert.False(e.UnLockedGO.activeSelf || e.button.gameObject.activeSelf);
+        Assert.Equal("Rank 2", e.Rank.text);
         Game.Manager.GainExp(Game.Manager.expGoal);
-        Game.Manager.GainExp(Game.Manager.expGoal);
-        e.SetInfo(21);
-        Assert.False(e.LockedGO.activeSelf);
+        Click(Element(1));
+        Assert.True(I.item[1].unlocked);
+        Assert.Equal(500, Game.Manager.credits);
     }
 
     [Fact]

@@ -26,23 +26,24 @@ public class EffectTests
     public void MuzzleFlashesAndSparks()
     {
         Play.Stage(0);
+        Play.EnterZone(0, 2.5f);
         Play.Arm();
         GameObject muzzle = G.ProjComp.L_Gun.GetComponentInChildren<MachineGun>().muzzle;
         Assert.False(muzzle.activeSelf);
-        // The gun turns it on each frame it fires; it then flickers in size.
+        // The gun turns it on each frame it fires; it then flickers in size. Its first shot hits
+        // the enemy ahead, and the sparks show at the hit.
+        float fired = Time.time;
         G.Fire();
         Assert.True(Host.RunUntil(() => muzzle.activeSelf, 60));
+        GameObject spark = Object.FindObjectsOfType(typeof(ParticleDestroyer)).Cast<ParticleDestroyer>().First(p => p.name == "Sparks(Clone)").gameObject;
         Host.Step(1);
         Assert.InRange(muzzle.transform.localScale.x, 0.1f, 0.5f);
         G.StopFire();
         Host.Run(0.3f);
         Assert.False(muzzle.activeSelf);
 
-        // A hit's sparks go out after their particles' duration.
-        GameObject spark = Resource.Manager.explosionList.RequestItem("Sparks");
-        var sparks = spark.GetComponent<ParticleDestroyer>();
-        sparks.StartCoroutine(sparks.ActivateSpark());
-        Host.Run(0.9f);
+        // The sparks go out after their particles' duration.
+        Host.Run(fired + 0.9f - Time.time);
         Assert.True(spark.activeSelf);
         Host.Run(0.2f);
         Assert.False(spark.activeSelf);

@@ -102,11 +102,13 @@ public class MapTests
     [Fact]
     public void AStageFromTheMapLeavesTheMapBehindAndTheTitleStillAnswersEscape()
     {
-        Play.Title();
+        // Mission 1's first stage unlocked in the save, as earlier play leaves it.
+        World.FirstStart();
+        SecurePrefs.SetInt("m1s0", (int)StageStatus.unlocked);
+        Scenes.Start();
         var ui = Play.UI;
         ui.AccessGalaxyMap();
         Host.Run(1f);
-        M.missions[1].stages[0].Status = StageStatus.unlocked;
         M.SetMission(1);
         M.SetStage(0);
         Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && InGame.Manager && InGame.Manager.isReady, 600));
@@ -156,12 +158,16 @@ public class MapTests
     [Fact]
     public void StageStatesAreSavedAndComeBack()
     {
-        Play.Title();
-        M.missions[0].stages[1].Status = StageStatus.completed;
-        M.missions[3].unlocked = true;
-        M.SaveMissionState();
+        // A won stage is completed and the next unlocked; both come back at the next start, as
+        // does a mission that the save holds unlocked.
+        Play.Map(1, 0);
+        for (int i = 0; i < 7; i++) M.UpdateStatus(0, 0);
+        Host.Run(4f);
+        Host.Shutdown();
+        SecurePrefs.SetInt("m3", 1);
         Play.Title(firstStart: false);
-        Assert.Equal(StageStatus.completed, M.missions[0].stages[1].Status);
+        Assert.Equal(StageStatus.completed, M.missions[1].stages[0].Status);
+        Assert.Equal(StageStatus.unlocked, M.missions[1].stages[1].Status);
         Assert.True(M.missions[3].unlocked);
         Assert.False(M.missions[4].unlocked);
     }

@@ -78,12 +78,12 @@ public class TutorialTests
     {
         StartTutorial();
         Assert.Equal(2, Game.Manager.totalAreas);
-        // It opens on the intro slide alone, paused, with no enemy about.
+        // It opens on the intro slide alone, paused; its sheet counts and pools no enemy.
         Assert.Equal(TutorialState.Intro, T.State);
         Assert.Equal(new[] { T.Slides[0] }, T.Slides.Where(s => s && s.activeSelf));
         Assert.True(T.BG.activeSelf && InGame.Manager.isPaused);
-        Host.Run(3f);
-        Assert.Empty(Play.Enemies());
+        Assert.Equal("Enemies: 0", Mission.Manager.enemyCount.text);
+        Assert.Equal(0, Enemies.Manager.mazeCtr + Enemies.Manager.arenaCtr + Enemies.Manager.bossCtr);
 
         T.UpdateState(4);
         Assert.Equal(TutorialState.Swipe, T.State);

@@ -125,18 +125,22 @@ public class StageTests
         Host.Run(4f);
         Assert.Equal(credits + 100, Game.Manager.credits);
 
-        // Survival: the ball reaching an area's checkpoint starts that area's clock; one area
-        // survived per clock, the stage won when its three areas are survived.
+        // Survival: the ball reaching an area's checkpoint (its body and its minimap detector
+        // both enter) starts that area's one clock at real time; one area survived per clock,
+        // the stage won when its three areas are survived.
         Play.Map(1, 2);
         credits = Game.Manager.credits;
+        Collider detector = G.BallComp.PlayerScript.minimapDetector.GetComponent<Collider>();
         for (int area = 0; area < 3; area++)
         {
             Assert.Equal(credits, Game.Manager.credits);
-            Host.SendTrigger("OnTriggerEnter", Play.Areas[area].GetComponentInChildren<SetPlayerSpawn>().gameObject, Play.Body);
+            GameObject checkpoint = Play.Areas[area].GetComponentInChildren<SetPlayerSpawn>().gameObject;
+            Host.SendTrigger("OnTriggerEnter", checkpoint, Play.Body);
+            Host.SendTrigger("OnTriggerEnter", checkpoint, detector);
             Assert.Same(Play.Areas[area].respawnPoint, G.GameComp.playerSpawnPoint);
-            Host.Run(0.5f);
-            Assert.InRange(M.surviveTime, 4f, 4.9f);
-            Host.Run(5f);
+            Host.Run(1f);
+            Assert.InRange(M.surviveTime, 3.8f, 4.2f);
+            Host.Run(4.5f);
         }
         Assert.Equal(credits + 100, Game.Manager.credits);
     }

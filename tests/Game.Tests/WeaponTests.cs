@@ -150,6 +150,23 @@ public class MoreWeaponTests
     }
 
     [Fact]
+    public void TheMultipleLauncherWaitsOutEachMissilesTakeOff()
+    {
+        Play.Stage(31);
+        Play.Arm();
+        int missiles = Game.Manager.missileCount;
+        G.Fire();
+        NormalMissile missile = null;
+        Assert.True(Host.RunUntil(() => (missile = Play.Find<NormalMissile>()) != null, 60));
+        G.StopFire();
+        // The salvo is charged once its missile's take-off delay has passed.
+        Host.Run(missile.takeoffDelay / 2);
+        Assert.Equal(missiles, Game.Manager.missileCount);
+        Host.Run(missile.takeoffDelay);
+        Assert.True(Game.Manager.missileCount < missiles);
+    }
+
+    [Fact]
     public void TheSightsLockOnAndShowTheEnemyPanel()
     {
         Play.Stage();
