@@ -103,9 +103,7 @@ public class MapTests
     public void AStageFromTheMapLeavesTheMapBehindAndTheTitleStillAnswersEscape()
     {
         // Mission 1's first stage unlocked in the save, as earlier play leaves it.
-        World.FirstStart();
-        SecurePrefs.SetInt("m1s0", (int)StageStatus.unlocked);
-        Scenes.Start();
+        Play.TitleWithUnlocked(1, 0);
         var ui = Play.UI;
         ui.AccessGalaxyMap();
         Host.Run(1f);

@@ -70,13 +70,19 @@ public static class Play
     /// have left it.
     public static void Map(int mission, int stage, params int[] quickSlots)
     {
-        World.FirstStart();
-        SecurePrefs.SetInt("m" + mission + "s" + stage, (int)StageStatus.unlocked);
-        Scenes.Start();
+        TitleWithUnlocked(mission, stage);
         for (int i = 0; i < quickSlots.Length; i++) Game.Manager.StoreWeapon(i, quickSlots[i]);
         Mission.Manager.SetMission(mission);
         Mission.Manager.SetStage(stage);
         Ready();
+    }
+
+    /// The title at a first start whose save holds this stage unlocked.
+    public static void TitleWithUnlocked(int mission, int stage)
+    {
+        World.FirstStart();
+        SecurePrefs.SetInt("m" + mission + "s" + stage, (int)StageStatus.unlocked);
+        Scenes.Start();
     }
 
     static void Ready()
