@@ -140,6 +140,12 @@ public class StageTests
             Assert.Same(Play.Areas[area].respawnPoint, G.GameComp.playerSpawnPoint);
             Host.Run(1f);
             Assert.InRange(M.surviveTime, 3.8f, 4.2f);
+            if (area == 0)
+            {
+                // An enemy of the start area walking onto the checkpoint leaves the clock running.
+                Host.SendTrigger("OnTriggerEnter", checkpoint, Play.EnterZone(0, 1f)[0].GetComponent<CharacterController>());
+                Assert.InRange(M.surviveTime, 2.8f, 3.2f);
+            }
             Host.Run(4.5f);
         }
         Assert.Equal(credits + 100, Game.Manager.credits);
