@@ -83,7 +83,7 @@ public class MapTests
         Play.Map(1, 0);
         Assert.Equal(1, Application.loadedLevel);
         // The stage won, the map opens on its mission with the stars earned.
-        for (int i = 0; i < 7; i++) M.UpdateStatus(0, 0);
+        Play.Kill(7);
         Host.Run(4f);
         M.StartCoroutine(M.OpenMapInside());
         Host.Run(1f);
@@ -159,7 +159,7 @@ public class MapTests
         // A won stage is completed and the next unlocked; both come back at the next start, as
         // does a mission that the save holds unlocked.
         Play.Map(1, 0);
-        for (int i = 0; i < 7; i++) M.UpdateStatus(0, 0);
+        Play.Kill(7);
         Host.Run(4f);
         Host.Shutdown();
         SecurePrefs.SetInt("m3", 1);

@@ -67,16 +67,14 @@ public class StageTests
         Assert.Equal(2, Application.loadedLevel);
     }
 
-    static void Kill(int times, int id = 0) { for (int i = 0; i < times; i++) M.UpdateStatus(0, id); }
-
     [Fact]
     public void DestroyingAllEnemiesCompletesOnceAndUnlocksTheNextStage()
     {
         Play.Stage();
         int credits = Game.Manager.credits;
-        Kill(3);
+        Play.Kill(3);
         Assert.Equal("Enemies: 4", M.enemyCount.text);
-        Kill(4);
+        Play.Kill(4);
         Host.Run(4f);
         Stage s = M.missions[1].stages[0];
         Assert.Equal(StageStatus.completed, s.Status);
@@ -86,7 +84,7 @@ public class StageTests
         Assert.Equal("COMPLETED", M.StageStat.text);
         Assert.True(Audio.Manager.hasWon);
 
-        Kill(2);
+        Play.Kill(2);
         Host.Run(4f);
         Assert.Equal(credits + 100, Game.Manager.credits);
         Assert.Equal(1, s.stars);
@@ -96,10 +94,10 @@ public class StageTests
     public void ARestartedRunCountsItsKillsFromZero()
     {
         Play.Stage();
-        Kill(1);
+        Play.Kill(1);
         G.RestartRun();
         Assert.True(Host.RunUntil(() => !Game.Manager.isLoading && InGame.Manager && InGame.Manager.isReady, 600));
-        Kill(1);
+        Play.Kill(1);
         Assert.Equal("Enemies: 6", M.enemyCount.text);
     }
 
@@ -108,17 +106,17 @@ public class StageTests
     {
         // A boss stage: other kills count, the boss's wins it.
         Play.Map(1, 4);
-        Kill(3, 2);
+        Play.Kill(3, 2);
         Host.Run(4f);
         Assert.Equal(StageStatus.unlocked, M.missions[1].stages[4].Status);
-        Kill(1, 9);
+        Play.Kill(1, 9);
         Host.Run(4f);
         Assert.Equal(StageStatus.completed, M.missions[1].stages[4].Status);
 
         // An item stage: kills do not count; the start area's weapon drop wins it.
         Play.Map(1, 1);
         int credits = Game.Manager.credits;
-        Kill(7);
+        Play.Kill(7);
         Host.Run(4f);
         Assert.Equal(credits, Game.Manager.credits);
         Host.SendTrigger("OnTriggerEnter", Play.Areas[0].GetComponentInChildren<WeaponDrop>().gameObject, Play.Body);

@@ -110,6 +110,9 @@ public static class Play
     public static EnemyCharController[] Enemies() =>
         Object.FindObjectsOfType(typeof(EnemyCharController)).Cast<EnemyCharController>().Where(e => e.enabled && !e.isDead).ToArray();
 
+    /// Counts this many kills of the enemy type with this id on the stage's sheet.
+    public static void Kill(int times, int id = 0) { for (int i = 0; i < times; i++) Mission.Manager.UpdateStatus(0, id); }
+
     /// Takes these enemies out: the first hit empties the shield, the second the hull.
     public static void Defeat(params EnemyCharController[] enemies)
     {
