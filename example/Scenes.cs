@@ -322,7 +322,8 @@ public static class Scenes
             area.enabled = false;
             return a;
         }
-        Trigger(a, "Checkpoint", Vector3.zero, new Vector3(4, 4, 4), typeof(SetPlayerSpawn)).GetComponent<SetPlayerSpawn>().respawnPoint = area.respawnPoint;
+        // The checkpoint reaches back past the entry, so a ball rolling in meets it before the zone and doors.
+        Trigger(a, "Checkpoint", new Vector3(-5.5f, 0, 0), new Vector3(15, 4, 4), typeof(SetPlayerSpawn)).GetComponent<SetPlayerSpawn>().respawnPoint = area.respawnPoint;
 
         GameObject zone = Trigger(a, "SpawnZone", new Vector3(0, 2, 6), new Vector3(24, 4, 20), typeof(SpawnGroup));
         SpawnGroup group = zone.GetComponent<SpawnGroup>();

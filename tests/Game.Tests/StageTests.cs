@@ -132,12 +132,23 @@ public class StageTests
         for (int area = 0; area < 3; area++)
         {
             Assert.Equal(credits, Game.Manager.credits);
+            // The ball rolls in at its speed of 6 and meets the area's checkpoint, zone and doors
+            // by their near edges.
             GameObject checkpoint = Play.Areas[area].GetComponentInChildren<SetPlayerSpawn>().gameObject;
-            Host.SendTrigger("OnTriggerEnter", checkpoint, Play.Body);
+            G.BallComp.BallTransform.position = Play.Areas[area].respawnPoint.position;
+            float x = float.NaN;
+            foreach (Collider trigger in Play.Areas[area].GetComponentsInChildren<Collider>()
+                .Where(c => c.GetComponent<SetPlayerSpawn>() || c.GetComponent<SpawnGroup>() || c.GetComponent<DoorActivator>()).OrderBy(c => c.bounds.min.x))
+            {
+                if (x < trigger.bounds.min.x) Host.Run((trigger.bounds.min.x - x) / 6f);
+                x = trigger.bounds.min.x;
+                Host.SendTrigger("OnTriggerEnter", trigger.gameObject, Play.Body);
+            }
             Host.SendTrigger("OnTriggerEnter", checkpoint, detector);
             Assert.Same(Play.Areas[area].respawnPoint, G.GameComp.playerSpawnPoint);
             Host.Run(1f);
-            Assert.InRange(M.surviveTime, 3.8f, 4.2f);
+            Assert.InRange(M.surviveTime, 3.5f, 4.2f);
+            if (area == 1) Assert.NotEmpty(Play.Enemies()); // the arena's enemies are up while its clock runs
             if (area == 0)
             {
                 // An enemy of the start area walking onto the checkpoint leaves the clock running.
