@@ -135,7 +135,6 @@ public class StageTests
             // The ball rolls in at its speed of 6 and meets the area's checkpoint, zone and doors
             // by their near edges.
             GameObject checkpoint = Play.Areas[area].GetComponentInChildren<SetPlayerSpawn>().gameObject;
-            G.BallComp.BallTransform.position = Play.Areas[area].respawnPoint.position;
             float x = float.NaN;
             foreach (Collider trigger in Play.Areas[area].GetComponentsInChildren<Collider>()
                 .Where(c => c.GetComponent<SetPlayerSpawn>() || c.GetComponent<SpawnGroup>() || c.GetComponent<DoorActivator>()).OrderBy(c => c.bounds.min.x))
