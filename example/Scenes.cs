@@ -266,8 +266,7 @@ public static class Scenes
                     Sheet("Special", Effect(0.1f, "Fire2MachineGun", 1f, "OffFire2MachineGun"), Effect(0.2f, "FireBall", 0.3f, "SpecialEnd")));
                 break;
             case DestroyerController d:
-                // Its chase moves speed units a frame: 0.1 is six a second.
-                d.battleDuration = 3; d.ballDuration = 3; d.chargeDuration = 2; d.chaseSpeed = 0.1f;
+                d.battleDuration = 3; d.ballDuration = 3; d.chargeDuration = 2;
                 d.destroyerModel = Host.Child(e, "Model").transform;
                 d.weapons = new[] { Host.Child(e, "WeaponL"), Host.Child(e, "WeaponR") };
                 d.barrierImpact = Host.Child(e, "Barrier", typeof(BarrierImpact), typeof(SphereCollider));

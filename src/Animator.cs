@@ -175,9 +175,10 @@ public IEnumerator PlaySequences(int start, int end){
 				if(!isPlaying){
 					break;
 				}
-				// Looping base clips are stopped when an effect ends, otherwise they would keep
+				// A looping sheet clip is stopped when an effect ends, otherwise it would keep
 				// playing past the sheet.
-				if(animator.clip.wrapMode == WrapMode.Loop)	animator.Stop();
+				Animation played = sequence[i].useSubAnimator ? subAnimtor : animator;
+				if(played[sequence[i].animation].clip.wrapMode == WrapMode.Loop)	played.Stop();
 				if( sequence[i].effects[x].particles )	sequence[i].effects[x].particles.gameObject.SetActiveRecursively(false);
 				if( sequence[i].effects[x].otherEffects )	sequence[i].effects[x].otherEffects.SetActiveRecursively(false);
 				if( sequence[i].effects[x].callbackOut != string.Empty )	gameObject.SendMessage(sequence[i].effects[x].callbackOut,SendMessageOptions.DontRequireReceiver);

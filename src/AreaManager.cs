@@ -48,7 +48,8 @@ public IEnumerator Start(){
 public void UnBlockPaths(){
 	Audio.Manager.PlayMazeBGM();
 	for(int i=0; i < blockPoints.Length; i++){
-		// Negative speed plays the door clip backwards, opening what BlockPaths closed.
+		// Negative speed plays the door clip backwards from its end, opening what BlockPaths closed.
+		blockPoints[i]["DoorOpen"].time = blockPoints[i]["DoorOpen"].length;
 		blockPoints[i]["DoorOpen"].speed = -1;
 		blockPoints[i].Play();
 	}

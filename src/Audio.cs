@@ -542,7 +542,9 @@ public class Audio : MonoBehaviour {
         BallSource.minDistance = 10;
         BallSource.loop = true;
         BallSource.volume = soundVolume; 
-        BallSource.Play();
+        if (soundEnabled) {
+            BallSource.Play();
+        }
     }
 
     /// <summary>

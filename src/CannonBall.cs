@@ -32,8 +32,7 @@ public class CannonBall : ShellController
 	}
 	
 	/// <summary>
-	/// The lifetime check runs first, but the overlap test below still runs in that frame with fwd
-	/// already null.
+	/// The lifetime check runs first; a shell that has expired does nothing more that frame.
 	/// </summary>
 	public virtual void Update ()
 	{
@@ -47,6 +46,7 @@ public class CannonBall : ShellController
 			// Clearing fwd stops movement and damage until SetAimFwd is called again.
 			fwd = null;
 			gameObject.SetActiveRecursively(false);
+			return;
 		}
 		
 		if( fwd )

@@ -243,7 +243,7 @@ public class DestroyerController : EnemyCharController {
 	
 	// ResetData is called when called for obj to spawn. This overrides EnemyCharController.ResetData
 	public override void ResetData(){
-		isDead = isProcessing = lockon =  false;
+		isDead = isProcessing = lockon = isTransforming = false;
 		startChase = true;
 		
 		MyMode = Mode.Chase;
@@ -430,7 +430,7 @@ public class DestroyerController : EnemyCharController {
 		
 		if(MyMode == Mode.Chase && startChase){
 			// Move the controlled character
-			controller.Move(moveDirection);
+			controller.Move(moveDirection * Time.deltaTime);
 			
 			Vector3 movement = MyTrans.position - previousPosition;
 			

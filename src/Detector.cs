@@ -13,8 +13,10 @@ public class Detector : MonoBehaviour {
 		if(MyParent.CompareTag("Enemy"))
 			enemyChar = transform.parent.GetComponent<EnemyCharController>();
 		
-		// The radius scales with chaseRange, so a chaseRange of 100 gives 5.
-		this.GetComponent<SphereCollider>().radius = 0.05f * enemyChar.chaseRange;
+		// The radius scales with chaseRange, so a chaseRange of 100 gives 5; under the player the
+		// collider keeps its own radius.
+		if(enemyChar)
+			this.GetComponent<SphereCollider>().radius = 0.05f * enemyChar.chaseRange;
 	}
 	
 	public void OnTriggerEnter(Collider col){

@@ -84,7 +84,8 @@ public class DoorActivator : MonoBehaviour
 		for(int i=0; i<doors.Length; i++)
 		{
 			doors[i].Play();
-			// The doors reopen by reversing the clip at half speed.
+			// The doors reopen by reversing the clip at half speed from its end, the closed pose.
+			doors[i]["DoorOpen"].time=doors[i]["DoorOpen"].length;
 			doors[i]["DoorOpen"].speed=-0.5f;
 		}
 	}

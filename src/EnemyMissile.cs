@@ -31,12 +31,14 @@ public class EnemyMissile : MissileController
 
     public IEnumerator TakeOff()
     {
-        // Runs every frame from Update; on the first frames it waits takeoffDelay while still
-        // parented to the launcher.
+        // Runs every frame from Update; until takeoffDelay has passed since launch it does no more,
+        // still parented to the launcher.
         particle.gameObject.SetActiveRecursively(false);
 
         if( !takeOff )
-            yield return new WaitForSeconds(takeoffDelay);
+        {
+            if (Time.time < spawnTime + takeoffDelay) yield break;
+        }
         else
             transform.parent = null;
 

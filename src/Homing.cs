@@ -77,10 +77,12 @@ public class Homing : MissileController
     public IEnumerator TakeOff()
     {
         particle.gameObject.SetActiveRecursively(false);
-        // The first call waits takeoffDelay; once takeOff is true, later calls unparent the
-        // missile and steer at once.
+        // Calls before takeoffDelay has passed since launch do no more; once takeOff is true, later
+        // calls unparent the missile and steer at once.
         if( !takeOff )
-            yield return new WaitForSeconds(takeoffDelay);
+        {
+            if (Time.time < spawnTime + takeoffDelay) yield break;
+        }
         else
             transform.parent = null;
 

@@ -544,9 +544,12 @@ public class InGame : MonoBehaviour
             IntactComp.WeaponButtons[1].color = Color.gray;
             IntactComp.WeaponButtons[2].color = Color.gray;
             SelectedSlot = -1;
-            // These lines assume the gun animations exist, meaning a weapon was equipped earlier.
-            BallComp.PlayerScript.R_GunAnim.gameObject.SetActiveRecursively(false);
-            BallComp.PlayerScript.L_GunAnim.gameObject.SetActiveRecursively(false);
+            // Hands that hold no gun yet have no gun animations to hide.
+            if (BallComp.PlayerScript.R_GunAnim)
+            {
+                BallComp.PlayerScript.R_GunAnim.gameObject.SetActiveRecursively(false);
+                BallComp.PlayerScript.L_GunAnim.gameObject.SetActiveRecursively(false);
+            }
             BallComp.PlayerScript.Weapons(null, null);
         }
     }

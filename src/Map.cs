@@ -29,11 +29,10 @@ public class Map : MonoBehaviour {
 
     public void Start()
     {
-        // Builds the list for stages 0 to 4 of every mission and keeps only the last; a mission
-        // with fewer than five stages makes this throw.
+        // Builds the list for every stage of every mission and keeps only the last.
         for (int i = 0; i < missionMaps.Count; i++)
         {
-            for (int k = 0; k < 5; k++) mapL = this.GetMapList(i, k);
+            for (int k = 0; k < missionMaps[i].mapList.Count; k++) mapL = this.GetMapList(i, k);
         }
     }
     

@@ -145,9 +145,11 @@ public class MinimapController : MonoBehaviour {
 									 y,
 									 cam.transform.position.z);
 		int z = -35;
-		cam.transform.position = new Vector3(cam.transform.position.x,
-									 cam.transform.position.y,
-									 z);
+		// Up and Down keep the z offset worked out above.
+		if(o == MapOrientation.Left || o == MapOrientation.Right)
+			cam.transform.position = new Vector3(cam.transform.position.x,
+										 cam.transform.position.y,
+										 z);
 		cam.orthographicSize = 50;
 		cam.rect = new Rect(.5f, 0.04f, 1f, 1f);
 		// Tutorial.Manager may be absent; the tutorial advances only from MinimapOne.

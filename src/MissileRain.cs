@@ -22,6 +22,9 @@ public class MissileRain : MissileController {
 	{
 		base.OnEnable();
 		projectedUp = true;
+		// A split cut short by the lifetime leaves these set; each shot starts whole.
+		emitChild = false;
+		transform.FindChild("missile").GetComponent<Renderer>().enabled = true;
 	}
 	
 	public virtual IEnumerator Explode(Vector3 pos)
@@ -120,7 +123,7 @@ public class MissileRain : MissileController {
 	
 	/// <summary>
 	/// Run as a new coroutine every frame from Update, so one call covers at most one frame of
-	/// motion plus the first-launch wait.
+	/// motion.
 	/// </summary>
 	public virtual IEnumerator TakeOff() {
 		
@@ -140,9 +143,9 @@ public class MissileRain : MissileController {
 		
 		if (targetObject) {
 			particle.gameObject.SetActiveRecursively(false);
-			// The first call waits 0.1 s before moving; later calls detach from the launcher
-			// instead.
-			if (!takeOff)	yield return new WaitForSeconds(0.1f);
+			// Calls in the first 0.1 s after launch do not move it; later calls detach from the
+			// launcher instead.
+			if (!takeOff)	{ if (Time.time < spawnTime + 0.1f) yield break; }
 			else			transform.parent = null;
 			takeOff = true;
 			particle.gameObject.SetActiveRecursively(true);

@@ -230,7 +230,7 @@ public class Mission : MonoBehaviour
 		MissionDialog.SetActiveRecursively(true);
 		
 		ItemList.SetActiveRecursively(false);
-		if (missions[mID].stages[sID].type == StageType.GetItem) ItemSprite.gameObject.SetActiveRecursively(false);
+		if (missions[mID].stages[sID].type == StageType.GetItem) ItemSprite.gameObject.SetActiveRecursively(true);
 		else ItemSprite.gameObject.SetActiveRecursively(false);
 			
 		// Pads to two digits: sID 0 shows "01", sID 9 shows "10".

@@ -60,10 +60,9 @@ public class MultipleMissile : WeaponController
 		float minDamage=passedDmg;
 		float maxDamage=Item.Manager.item[Item.Manager.selectedWeapon].maxDamage;
 		
-		// The rolled total is split across the salvo using integer division. A roll of 10 over 3
-		// missiles gives 3 each, so part of the total is lost; the CeilToInt after it has no
-		// effect on an int.
-		int compDamage = Mathf.CeilToInt(Random.Range(minDamage,maxDamage));
+		// The rolled total is split across the salvo and each share rounded up: a roll of 10 over
+		// 3 missiles gives 4 each.
+		float compDamage = Mathf.CeilToInt(Random.Range(minDamage,maxDamage));
 		compDamage /= missileCount;
 		compDamage=Mathf.CeilToInt(compDamage);
 				
@@ -86,14 +85,14 @@ public class MultipleMissile : WeaponController
 						if(targetDist>4)
 						{
 							
-							// coneRandomRotation is computed but never applied.
+							// Each missile leaves within a small random cone.
 							Quaternion coneRandomRotation=Quaternion.Euler(Random.Range(-coneAngle,coneAngle), Random.Range(-coneAngle,coneAngle), 0);
 							
 							clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<MissileController>();
 							clone.damageAmount=compDamage;
 							
 							clone.tr.position=sources[x].position;
-							clone.tr.rotation=sources[x].rotation;
+							clone.tr.rotation=sources[x].rotation * coneRandomRotation;
 							clone.Target(hitInfo.transform.gameObject);	
 							clone.SetAimFwd(sources[x]);
 						

@@ -58,7 +58,7 @@ public class NGUIRadar : MonoBehaviour
 
 	    if (InGame.Manager.GameComp.isBallRadar)								//In Ball form
 		{
-			Quaternion TargetRotation = Quaternion.LookRotation(InGame.Manager.BallComp.BallTransform.rotation.eulerAngles);	// Watch ballTransform rotation
+			Quaternion TargetRotation = Quaternion.LookRotation(InGame.Manager.BallComp.BallTransform.forward);	// Watch ballTransform rotation
 			Vector3 targ=new Vector3(0,0,0);													//Creat new vector3
 			// In ball form the panel is held at zero rotation and only the player indicator turns.
 			Quaternion rot=panelParent.transform.localRotation;
@@ -167,6 +167,9 @@ public class NGUIRadar : MonoBehaviour
 			}
 			i++;
 		}
+		// Blips left over from a longer scan have no target now and are hidden.
+		for (int k = blipTarget.Length; k < poolBlipList.Count; k++)
+			poolBlipList[k].SetActiveRecursively(false);
 	}
 	public virtual void Main (){}
 }

@@ -57,9 +57,9 @@ public class NormalMissile : MissileController {
 	public virtual IEnumerator TakeOff() {
 		
 		particle.gameObject.SetActiveRecursively(false);
-		// Because Update starts this every frame, each call during the first takeoffDelay seconds
-		// waits its own delay before moving, so movement starts about takeoffDelay late.
-		if (!takeOff)	yield return new WaitForSeconds(takeoffDelay);
+		// Update starts this every frame; calls before takeoffDelay has passed since launch do no
+		// more, so the missile moves once a frame from then on.
+		if (!takeOff)	{ if (Time.time < spawnTime + takeoffDelay) yield break; }
 		else			transform.parent = null;
 		takeOff = true;
 		particle.gameObject.SetActiveRecursively(true);

@@ -44,8 +44,10 @@ public class Projectile : MonoBehaviour
 
         if (InGame.Manager)
         {
-            while (!InGame.Manager.isPaused && !isStopped)
+            while (!isStopped)
             {
+                // While paused the clock is held, so the pause does not count toward fRate.
+                if (InGame.Manager.isPaused) startTime += Time.deltaTime;
                 currTime = Time.time - startTime;
                 restSeconds = fRate - currTime;
 

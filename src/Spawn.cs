@@ -31,7 +31,7 @@ public class Spawn : MonoBehaviour
 	/// <summary>
 	/// Each group's zoneID equals its position in this list, assigned by AddSpawnGroup.
 	/// </summary>
-	public List<SpawnGroup> spawnGroup;
+	public System.Collections.Generic.List<SpawnGroup> spawnGroup;
 	private int idCount;
 	public int activeEnemies;
 	public int currCount;

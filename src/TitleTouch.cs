@@ -89,8 +89,8 @@ public class TitleTouch : MonoBehaviour
 				{
 					// The time since release grows every frame and is subtracted each time, so the
 					// spin fades out faster and faster. At 60 fps, momentum 1 reaches zero in
-					// about 0.18 s.
-					momentum -= currTime;
+					// about 0.18 s, and stops there.
+					momentum = Mathf.Max(0, momentum - currTime);
 				}
 				else
 				{

@@ -74,11 +74,10 @@ public class TutorialAI : GameCharacter
 		// from -3 to 2, because integer Random.Range excludes its maximum.
 		if(remainingDistance > 1)
 		{
-			moveDirection = destination - transform.position;
-			
-			
 			if (agent.isGrounded) 
 			{
+				moveDirection = destination - transform.position;
+				
 				//walk
 				if(moveDirection != Vector3.zero)
 				{

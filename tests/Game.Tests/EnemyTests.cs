@@ -23,11 +23,13 @@ public class EnemyTests
         // The others are taken out first, so whatever hurts the player is this kind.
         Play.Defeat(spawned.Where(x => x != e).ToArray());
         Player player = G.BallComp.PlayerScript;
-        float start = Vector3.Distance(e.transform.position, player.transform.position), least = player.health + player.shield;
+        float start = Vector3.Distance(e.transform.position, player.transform.position), least = player.health + player.shield, fastest = 0;
         for (int frame = 0; frame < 600; frame++)
         {
+            Vector3 was = e.transform.position;
             Host.Step(1);
             least = Mathf.Min(least, player.health + player.shield);
+            fastest = Mathf.Max(fastest, new Vector3(e.transform.position.x - was.x, 0, e.transform.position.z - was.z).magnitude / Time.deltaTime);
         }
         Assert.Empty(Host.Errors);
         // The spider mines only chase; every other kind attacks the player by itself.
@@ -35,6 +37,8 @@ public class EnemyTests
         else Assert.True(least < player.maxHealth + player.maxShield, kind + " never hurt the player");
         if (e is DestroyerController d)
         {
+            // Its chase goes at its speed a second, at most doubled by the charge's boost.
+            Assert.InRange(fastest, 0.1f, d.chaseSpeed * 2 + 0.01f);
             Host.SendTrigger("OnTriggerEnter", d.barrierImpact, Play.Body);
             Assert.True(d.hasFallBack);
         }
@@ -303,5 +307,14 @@ public class SimpleEnemyTests
         Assert.Same(player.transform, e.target);
         Host.SendTrigger("OnTriggerExit", detector, player);
         Assert.Equal(e.idleSpeed, e.speed);
+
+        // Under the player it wakes the enemy that comes in range and points it at the player.
+        GameObject own = Host.Child(player.gameObject, "PlayerDetector", typeof(SphereCollider), typeof(Detector));
+        own.GetComponent<SphereCollider>().isTrigger = true;
+        e.enabled = false;
+        Host.SendTrigger("OnTriggerEnter", own, e.collider);
+        Assert.True(e.enabled);
+        Assert.Same(player.transform, e.target);
+        Assert.Empty(Host.Errors);
     }
 }

@@ -58,6 +58,14 @@ public class AudioTests
         Assert.True(a.hasWon);
         Assert.Same(a.audioclip[10], Audio.defaultEmitter.clip);
         Assert.Same(InGame.Manager.BallComp.PlayerGO.GetComponent<RollABall>().BallSound, Audio.BallSource.clip);
+        Assert.True(Audio.BallSource.isPlaying);
+
+        // With sound off in the saved settings the ball rolls silently.
+        World.FirstStart();
+        ArrayPrefs.SetBool("SoundEnabled", false);
+        Scenes.Start();
+        Play.Load();
+        Assert.False(Audio.BallSource.isPlaying);
     }
 
     [Fact]

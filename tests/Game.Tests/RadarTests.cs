@@ -36,10 +36,7 @@ public class RadarTests
         Play.Stage();
         NGUIRadar radar = G.IntactComp.nguiRadar;
         EnemyCharController near = Play.EnterZone(0, 2.5f)[0];
-        GameObject drop = Resource.Manager.resourceList.RequestItem("ItemDrop");
-        drop.transform.position = new Vector3(0, 1, 5);
-        drop.GetComponent<ItemDrop>().GenerateRegen(2, 0);
-        Host.Step(2);
+        GameObject drop = Drop(new Vector3(0, 1, 5));
 
         int n = System.Array.IndexOf(radar.enemyBlipTarget, near.gameObject);
         Assert.True(radar.enemyBlipPool[n].activeSelf);
@@ -49,6 +46,16 @@ public class RadarTests
         Assert.True(radar.itemBlipPool[0].activeSelf && radar.itemBlipPool[1].activeSelf);
         Assert.Single(radar.endPointTarget);
         Assert.False(radar.endPointPool.Single().activeSelf);
+
+        // Two of four items are picked up; the next drop's scan finds three, and the fourth blip goes.
+        GameObject[] more = { Drop(new Vector3(0, 1, 6)), Drop(new Vector3(0, 1, 7)) };
+        Assert.True(radar.itemBlipPool[3].activeSelf);
+        Host.SendTrigger("OnTriggerEnter", drop, Play.Body);
+        Host.SendTrigger("OnTriggerEnter", more[0], Play.Body);
+        Host.Step(2);
+        Drop(new Vector3(0, 1, 4));
+        Assert.Equal(3, radar.itemBlipTarget.Length);
+        Assert.False(radar.itemBlipPool[3].activeSelf);
 
         // Rolled on to the end area, the start area's enemies are out of the radar's range and the
         // exit is in it.
@@ -60,10 +67,19 @@ public class RadarTests
         G.BallComp.BallTransform.rotation = Quaternion.Euler(0, 90, 0);
         Host.Step(1);
         Assert.Equal(0f, radar.panelParent.transform.localEulerAngles.z, 1);
-        Assert.NotEqual(0f, radar.playerIndicator.localEulerAngles.z);
+        Assert.Equal(270f, radar.playerIndicator.localEulerAngles.z, 1);
         G.GameComp.isBallRadar = false;
         Host.Step(1);
         Assert.Equal(90f, radar.panelParent.transform.localEulerAngles.z, 1);
+    }
+
+    static GameObject Drop(Vector3 at)
+    {
+        GameObject drop = Resource.Manager.resourceList.RequestItem("ItemDrop");
+        drop.transform.position = at;
+        drop.GetComponent<ItemDrop>().GenerateRegen(2, 0);
+        Host.Step(2);
+        return drop;
     }
 }
 
@@ -128,6 +144,14 @@ public class TutorialTests
         Vector3 start = ai.transform.position;
         Host.Run(1f);
         Assert.NotEqual(start, ai.transform.position);
+        // Off the ground it falls faster each frame.
+        ai.transform.position += new Vector3(0, 5, 0);
+        Host.Step(2);
+        float y0 = ai.transform.position.y;
+        Host.Step(1);
+        float y1 = ai.transform.position.y;
+        Host.Step(1);
+        Assert.True(y1 - ai.transform.position.y > y0 - y1);
         ai.DamageTarget(-20);
         Host.Step(3);
         Assert.Equal(TutorialState.endControl, T.State);

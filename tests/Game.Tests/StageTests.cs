@@ -190,8 +190,12 @@ public class StageTests
         Assert.Same(Audio.Manager.audioclip[4], Audio.defaultEmitter.clip);
 
         Play.Defeat(wave);
-        Host.Run(3f);
-        Assert.True(door["DoorOpen"].speed < 0);
+        Assert.True(Host.RunUntil(() => door["DoorOpen"].speed < 0, 300));
+        // They open through the clip played back from the closed pose.
+        Host.Run(1f);
+        Assert.True(door.isPlaying);
+        Host.Run(1.5f);
+        Assert.False(door.isPlaying);
         Assert.Same(Audio.Manager.audioclip[3], Audio.defaultEmitter.clip);
 
         // The end area's doors hold the boss: entering them on a boss stage shows its intro.

@@ -68,6 +68,23 @@ public class WeaponTests
     }
 
     [Fact]
+    public void AShotPausedInFlightIsRetiredAfterThePause()
+    {
+        Play.Stage(0);
+        Play.Arm();
+        G.Fire();
+        Projectile shot = null;
+        Assert.True(Host.RunUntil(() => (shot = Play.Find<Projectile>()) != null, 60));
+        G.StopFire();
+        G.PauseGame();
+        Host.Run(shot.fRate + 0.2f);
+        Assert.True(shot.gameObject.activeSelf);
+        G.UnPauseGame();
+        Host.Run(shot.fRate + 0.2f);
+        Assert.False(shot.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void DamageDependsOnTheWeaponAndTheShield()
     {
         Play.Stage();
@@ -164,6 +181,10 @@ public class MoreWeaponTests
         Assert.Equal(missiles, Game.Manager.missileCount);
         Host.Run(missile.takeoffDelay);
         Assert.True(Game.Manager.missileCount < missiles);
+        // Taken off, it moves once a frame.
+        Vector3 at = missile.transform.position;
+        Host.Step(1);
+        Assert.Equal(missile.speed * Time.deltaTime, Vector3.Distance(at, missile.transform.position), 3);
     }
 
     [Fact]
