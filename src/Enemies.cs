@@ -271,7 +271,8 @@ public class Enemies : MonoBehaviour
 				if(!Audio.Manager.hasWon)
 					Audio.Manager.PlayMazeBGM();
 				for(int i=0;i<doors.Length;i++){//play door anim
-					// Speed -1 plays DoorOpen backwards, which is how the doors close again.
+					// Speed -1 plays DoorOpen backwards from its end, undoing ActivateDoors.
+					doors[i]["DoorOpen"].time=doors[i]["DoorOpen"].length;
 					doors[i]["DoorOpen"].speed=-1;
 					doors[i].Play();
 				}
