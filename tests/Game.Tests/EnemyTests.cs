@@ -194,21 +194,13 @@ public class PickupTests
 {
     static InGame G => InGame.Manager;
 
-    static ItemDrop Drop(int type, float credits = 0)
-    {
-        GameObject go = Resource.Manager.resourceList.RequestItem("ItemDrop");
-        var d = go.GetComponent<ItemDrop>();
-        d.GenerateRegen(type, credits);
-        return d;
-    }
-
     [Fact]
     public void DropsRestoreAddAmmoAndTitanium()
     {
         Play.Stage();
         Player p = G.BallComp.PlayerScript;
         p.health = p.maxHealth / 2;
-        ItemDrop hull = Drop(0);
+        ItemDrop hull = Play.Drop(0);
         Host.SendTrigger("OnTriggerEnter", hull.gameObject, Play.Body);
         Host.Step(2);
         Assert.Equal(p.maxHealth * 0.75f, p.health, 2);
@@ -217,15 +209,15 @@ public class PickupTests
         Assert.Equal("Replenished Hull", Mission.Manager.notificationLabel.text);
 
         int mg = Game.Manager.machineGunAmmo;
-        Host.SendTrigger("OnTriggerEnter", Drop(3).gameObject, Play.Body);
+        Host.SendTrigger("OnTriggerEnter", Play.Drop(3).gameObject, Play.Body);
         Assert.InRange(Game.Manager.machineGunAmmo - mg, 10, 49);
 
         int credits = Game.Manager.credits;
-        Host.SendTrigger("OnTriggerEnter", Drop(7, 40).gameObject, Play.Body);
+        Host.SendTrigger("OnTriggerEnter", Play.Drop(7, 40).gameObject, Play.Body);
         Assert.InRange(Game.Manager.credits - credits, 20, 39);
         Assert.Contains(Muneris.Events, e => e.Contains("Picked up item drop [item, credits]"));
 
-        ItemDrop untouched = Drop(1);
+        ItemDrop untouched = Play.Drop(1);
         Host.Run(19f);
         Assert.True(untouched.gameObject.activeSelf);
         Host.Run(2f);

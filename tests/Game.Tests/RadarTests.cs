@@ -75,11 +75,10 @@ public class RadarTests
 
     static GameObject Drop(Vector3 at)
     {
-        GameObject drop = Resource.Manager.resourceList.RequestItem("ItemDrop");
+        ItemDrop drop = Play.Drop(2);
         drop.transform.position = at;
-        drop.GetComponent<ItemDrop>().GenerateRegen(2, 0);
         Host.Step(2);
-        return drop;
+        return drop.gameObject;
     }
 }
 

@@ -113,6 +113,14 @@ public static class Play
     /// Counts this many kills of the enemy type with this id on the stage's sheet.
     public static void Kill(int times, int id = 0) { for (int i = 0; i < times; i++) Mission.Manager.UpdateStatus(0, id); }
 
+    /// An item drop of this type from the pool, as a kill's loot roll makes one.
+    public static ItemDrop Drop(int type, float credits = 0)
+    {
+        var d = Resource.Manager.resourceList.RequestItem("ItemDrop").GetComponent<ItemDrop>();
+        d.GenerateRegen(type, credits);
+        return d;
+    }
+
     /// Takes these enemies out: the first hit empties the shield, the second the hull.
     public static void Defeat(params EnemyCharController[] enemies)
     {
