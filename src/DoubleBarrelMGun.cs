@@ -23,7 +23,7 @@ public class DoubleBarrelMGun : WeaponController {
         base.Awake();
         // One hit effect is made per weapon and reused by moving it, so only one spark shows at a
         // time even with two barrels.
-        var clone = (UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Explosions/", HitEffect)));
+        var clone = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Explosions/" + HitEffect));
         hitEffect = clone.GetComponent<ParticleDestroyer>();
         hitparticle = clone.GetComponent<UnityEngine.ParticleSystem>();
         floor = hitEffect.gameObject.transform.FindChild("floorCollition");
@@ -100,7 +100,7 @@ public class DoubleBarrelMGun : WeaponController {
                 for (int i = 0; i < sources.Length; i++) {
                     // Uses the pooled projectile list when it exists, otherwise loads and
                     // instantiates a fresh copy.
-                    if ((bool)Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.GameObject)(object)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Projectiles/", BulletName), typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
+                    if ((bool)Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
                     clone.MyTrans.position = sources[i].position;
                     clone.MyTrans.rotation = sources[i].rotation;
                     clone.SetAimFwd(sources[i]);

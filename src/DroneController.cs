@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class DroneController : EnemyCharController

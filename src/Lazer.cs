@@ -38,7 +38,7 @@ public class Lazer : WeaponController {
     public override void Awake() {
         base.Awake();
         if (!lRenderer) lRenderer = GetComponent<UnityEngine.LineRenderer>();
-        var flare = (UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Explosions/", HitEffect)));
+        var flare = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Explosions/" + HitEffect));
         hitEffect = flare.GetComponent<ParticleDestroyer>();
         hitparticle = flare.GetComponent<UnityEngine.ParticleSystem>();
         floor = hitEffect.gameObject.transform.FindChild("floorCollition");

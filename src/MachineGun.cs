@@ -27,7 +27,7 @@ public class MachineGun : WeaponController {
 
     public override void Awake() {
         base.Awake();
-        var clone = (UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Explosions/", HitEffect)));
+        var clone = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Explosions/" + HitEffect));
         hitEffect = clone.GetComponent<ParticleDestroyer>();
         hitparticle = clone.GetComponent<UnityEngine.ParticleSystem>();
         floor = hitEffect.gameObject.transform.FindChild("floorCollition");
@@ -92,7 +92,7 @@ public class MachineGun : WeaponController {
             // The projectile is only visual; it does no damage here and spends no ammo.
             if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
                 //create projectile/bullet
-                if ((bool)Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.GameObject)(object)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Projectiles/", BulletName), typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
+                if ((bool)Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
                 clone.MyTrans.position = source.position;
                 clone.MyTrans.rotation = source.rotation;
                 clone.SetAimFwd(source);

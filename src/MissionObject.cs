@@ -1,7 +1,5 @@
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class MissionObject : MonoBehaviour
@@ -21,9 +19,9 @@ public class MissionObject : MonoBehaviour
 	{
 		// The saved value is skipped while Mission.Manager.TestLevels is set, so the
 		// editor-assigned state is used instead.
-		if (SecurePrefs.HasKey(RuntimeServices.op_Addition("Mission", missionIndex)) && !Mission.Manager.TestLevels)
+		if (SecurePrefs.HasKey("Mission" + missionIndex) && !Mission.Manager.TestLevels)
 		{
-			state = ((MissionState)SecurePrefs.GetInt(RuntimeServices.op_Addition("Mission", missionIndex)));
+			state = ((MissionState)SecurePrefs.GetInt("Mission" + missionIndex));
 		}
 		else
 		{

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -1,7 +1,5 @@
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class MunerisInitializer : MonoBehaviour

@@ -1,8 +1,5 @@
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class Resource : MonoBehaviour

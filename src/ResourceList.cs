@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
@@ -126,7 +125,7 @@ public class ResourceList
 				var objs = Resources.LoadAll(folderNames[index]);
 				for (int j = 0; j < objs.Length; j++)
 				{
-					DuplicateObject((objs[j] is GameObject) ? (GameObject)objs[j] : (GameObject)RuntimeServices.Coerce(objs[j], typeof(GameObject)));
+					DuplicateObject((GameObject)objs[j]);
 				}
 			}
 		}
@@ -191,7 +190,7 @@ public class ResourceList
 			}
 			else
 			{
-				Debug.Log(RuntimeServices.op_Addition(objName, " does not exist in Resource folder"));
+				Debug.Log(objName + " does not exist in Resource folder");
 			}
 		}
 		if (setObj)

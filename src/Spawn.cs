@@ -1,10 +1,7 @@
 using System.Collections;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UnityScript.Lang;
 
 [Serializable]
 public class NormalSettings
@@ -143,7 +140,7 @@ public class Spawn : MonoBehaviour
 		int rnd = UnityEngine.Random.Range(0, length);
 		while (currentZone > -1 && noneCount > 0)
 		{
-			Debug.Log(RuntimeServices.op_Addition("SpawnTimer: ", time));
+			Debug.Log("SpawnTimer: " + time);
 			isDone = false;
 			if (time > delay && currCount < activeEnemies)
 			{
@@ -180,7 +177,7 @@ public class Spawn : MonoBehaviour
 		int length = spawnGroup[currentZone].spawnPoints.Length;
 		while (currentZone > -1 && remainingWaves > 0)
 		{
-			Debug.Log(RuntimeServices.op_Addition("SpawnTimer: ", time));
+			Debug.Log("SpawnTimer: " + time);
 			if (time > delay)
 			{
 				int i = 0;

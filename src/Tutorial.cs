@@ -1,10 +1,7 @@
 using System.Collections;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UnityScript.Lang;
 
 [Serializable]
 public class Tutorial : MonoBehaviour
@@ -106,12 +103,12 @@ public class Tutorial : MonoBehaviour
 			{
 				Mission.Manager.LogStageData(Mission.Manager.GetMissionID(), Mission.Manager.GetStageID(), true, Mission.Manager.GetTempKilled(), Game.Manager.playerLevel, InGame.Manager.BallComp.PlayerScript.health, InGame.Manager.BallComp.PlayerScript.shield);
 				Mission.Manager.missions[0].stages[0].Status = StageStatus.completed;
-				SecurePrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("m", 0), "s"), 0), (int)Mission.Manager.missions[0].stages[0].Status);
+				SecurePrefs.SetInt("m0s0", (int)Mission.Manager.missions[0].stages[0].Status);
 				if (Mission.Manager.missions[0].stages[1].Status != StageStatus.completed)
 				{
 					Mission.Manager.missions[0].stages[1].Status = StageStatus.unlocked;
 				}
-				SecurePrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("m", 0), "s"), 1), (int)Mission.Manager.missions[0].stages[1].Status);
+				SecurePrefs.SetInt("m0s1", (int)Mission.Manager.missions[0].stages[1].Status);
 				Mission.Manager.StartCoroutine_Auto(Mission.Manager.OpenMapInside());
 				break;
 			}

@@ -42,7 +42,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 	public virtual void Start()
 	{
 		LoadList(MenuList);
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)VerSlider); i++)
+		for (int i = 0; i < VerSlider.Length; i++)
 		{
 			// Records each vertical slider's resting position, so guidePos must be at least as
 			// long as VerSlider.
@@ -57,11 +57,11 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public virtual void LoadList(TweenPosition[] List)
 	{
-		VerSlider = new TweenPosition[UnityScript.Lang.Extensions.get_length((System.Array)List) / 2];
-		HorSlider = new TweenPosition[UnityScript.Lang.Extensions.get_length((System.Array)List) / 2];
+		VerSlider = new TweenPosition[List.Length / 2];
+		HorSlider = new TweenPosition[List.Length / 2];
 		int num = 0;
 		int num2 = 0;
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)List); i++)
+		for (int i = 0; i < List.Length; i++)
 		{
 			if (i % 2 == 0)
 			{
@@ -82,7 +82,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		int num = 0;
 		// num keeps its final value (the slider count) after the loop, so the selected vertical
 		// slider starts only after every horizontal one has begun.
-		for (; num < UnityScript.Lang.Extensions.get_length((System.Array)HorSlider); num++)
+		for (; num < HorSlider.Length; num++)
 		{
 			if (num != exceptionID)
 			{
@@ -114,7 +114,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[exceptionID].callWhenFinished = string.Empty;
 		HorSlider[exceptionID].gameObject.SetActiveRecursively(state: false);
 
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)HorSlider); i++)
+		for (int i = 0; i < HorSlider.Length; i++)
 		{
 			if (i != exceptionID)
 			{
@@ -136,7 +136,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[0].gameObject.SetActiveRecursively(state: true);
 		VerSlider[0].Play(forward: true);
 		verBool[0] = true;
-		for (int i = 1; i < UnityScript.Lang.Extensions.get_length((System.Array)VerSlider); i++)
+		for (int i = 1; i < VerSlider.Length; i++)
 		{
 			VerSlider[i].from = guidePos[i - 1];
 			VerSlider[i].to = guidePos[i];
@@ -173,12 +173,12 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 	{
 		// MenuClose counts this down once per finished tween, so it must start at the slider
 		// count.
-		revVerSlideCtr = UnityScript.Lang.Extensions.get_length((System.Array)VerSlider);
-		for (int num = UnityScript.Lang.Extensions.get_length((System.Array)VerSlider) - 1; num >= 0; num += -1)
+		revVerSlideCtr = VerSlider.Length;
+		for (int num = VerSlider.Length - 1; num >= 0; num += -1)
 		{
 			VerSlider[num].callWhenFinished = str;
 			// Runs in reverse order, so the last slider starts first with zero delay.
-			VerSlider[num].delay = (float)((UnityScript.Lang.Extensions.get_length((System.Array)VerSlider) - 1 - num) * delay);
+			VerSlider[num].delay = (float)((VerSlider.Length - 1 - num) * delay);
 			VerSlider[num].duration = duration;
 			// Plays each tween in the direction opposite to the one it last played.
 			VerSlider[num].Play(!verBool[num]);
@@ -207,12 +207,12 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[exceptionID].gameObject.SetActiveRecursively(state: true);
 		VerSlider[exceptionID].Play(forward: false);
 		verBool[exceptionID] = false;
-		for (int num = UnityScript.Lang.Extensions.get_length((System.Array)HorSlider) - 1; num > -1; num += -1)
+		for (int num = HorSlider.Length - 1; num > -1; num += -1)
 		{
 			if (num != exceptionID)
 			{
 				// Delay grows as the index falls, so lower entries return last.
-				HorSlider[num].delay = (float)((UnityScript.Lang.Extensions.get_length((System.Array)HorSlider) - num) * delay);
+				HorSlider[num].delay = (float)((HorSlider.Length - num) * delay);
 				HorSlider[num].callWhenFinished = string.Empty;
 				HorSlider[num].gameObject.SetActiveRecursively(state: true);
 				HorSlider[num].Play(forward: false);
@@ -301,7 +301,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 			BackButton2.Play(forward: false);
 			BackButton.Play(forward: true);
 			VerSlider[exceptionID].callWhenFinished = string.Empty;
-			for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)DisplayList); i++)
+			for (int i = 0; i < DisplayList.Length; i++)
 			{
 				DisplayList[i].SetActiveRecursively(state: false);
 			}

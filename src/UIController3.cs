@@ -101,8 +101,8 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		StartCoroutine_Auto(AnimateRobot());
 		// Caches the local positions of the move points; index 6 is used as the off-screen start
 		// in PrepareOptions, so at least 7 points are needed.
-		movePoints = new UnityEngine.Vector3[UnityScript.Lang.Extensions.get_length((System.Array)movePositions)];
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)movePositions); i++)
+		movePoints = new UnityEngine.Vector3[movePositions.Length];
+		for (int i = 0; i < movePositions.Length; i++)
 		{
 			ref UnityEngine.Vector3 val = ref movePoints[i];
 			val = movePositions[i].localPosition;
@@ -300,7 +300,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		{
 			selectID = param;
 			// Rebuilt on every selection; BackToPrevious reads it for the non-selected entries.
-			listScale = new TweenScale[UnityScript.Lang.Extensions.get_length((System.Array)list)];
+			listScale = new TweenScale[list.Length];
 
 			switch (param)
 			{
@@ -332,7 +332,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		if (selectID != param)
 		{
 			selectID = param;
-			listScale = new TweenScale[UnityScript.Lang.Extensions.get_length((System.Array)list)];
+			listScale = new TweenScale[list.Length];
 			switch (param)
 			{
 				case 1:
@@ -348,7 +348,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 				case 3:
 					uiState = UIState.controls;
 					// Control Scheme
-					for (int i = 0; i < ((System.Array)checkBox).Length; i++)
+					for (int i = 0; i < checkBox.Length; i++)
 					{
 						// Only the checkbox whose index matches the saved scheme is checked.
 						if (i == SecurePrefs.GetInt("currControl"))
@@ -404,7 +404,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 	public virtual void BackToPrevious()
 	{
 		uiState = UIState.options;
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((System.Array)DisplayList); i++)
+		for (int i = 0; i < DisplayList.Length; i++)
 		{
 			DisplayList[i].SetActiveRecursively(state: false);
 		}

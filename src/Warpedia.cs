@@ -141,7 +141,7 @@ public class Warpedia : MonoBehaviour
     /// </summary>
     public virtual void LoadBeamEntry()
     {
-        for(int i=0;i<((System.Array) beamGun).Length;++i)
+        for(int i=0;i<beamGun.Length;++i)
         {
             GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
@@ -177,7 +177,7 @@ public class Warpedia : MonoBehaviour
 
     public virtual void LoadMachineGunEntry()
     {
-        for(int i=0;i<((System.Array) machineGun).Length;++i)
+        for(int i=0;i<machineGun.Length;++i)
         {
             GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
@@ -205,7 +205,7 @@ public class Warpedia : MonoBehaviour
 
     public virtual void LoadCannonEntry()
     {
-        for(int i=0;i<((System.Array) cannon).Length;++i)
+        for(int i=0;i<cannon.Length;++i)
         {
             GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
@@ -233,7 +233,7 @@ public class Warpedia : MonoBehaviour
 
     public virtual void LoadMissileEntry()
     {
-        for(int i=0;i<((System.Array) missile).Length;++i)
+        for(int i=0;i<missile.Length;++i)
         {
             GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
