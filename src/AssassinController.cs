@@ -25,7 +25,7 @@ public class AssassinController : EnemyCharController {
         if (shield > 0) {
             switch (weaponType) {
                 case WeaponType.Laser: {
-                    tempDamage = ((float)(0));
+                    tempDamage = 0;
                     break;
                 }
                 case WeaponType.MachineGun:
@@ -50,7 +50,7 @@ public class AssassinController : EnemyCharController {
         else {
             switch (weaponType) {
                 case WeaponType.Laser: {
-                    tempDamage = ((float)(0));
+                    tempDamage = 0;
                     break;
                 }
                 case WeaponType.MachineGun:
@@ -157,14 +157,14 @@ public class AssassinController : EnemyCharController {
         if (!Animator["Attack"].enabled) {
             // The Attack clip is started almost frozen as a wind-up, then set to full speed after
             // attackDelay.
-            Animator["Attack"].speed = ((float)(0.01f));
+            Animator["Attack"].speed = 0.01f;
             Animator.Play("Attack");
         }
-        yield return new WaitForSeconds(((float)(attackDelay)));
+        yield return new WaitForSeconds(attackDelay);
         if (MyMode == Mode.Death) {
             yield break;
         }
-        Animator["Attack"].speed = ((float)(1));
+        Animator["Attack"].speed = 1;
         if (normalAttack) {
             animator.StartCoroutine(animator.Attack(0));
         }
@@ -181,11 +181,11 @@ public class AssassinController : EnemyCharController {
     public new virtual IEnumerator FireProjectile() {
         Vector3 targetPos = default(Vector3);
         // The delay lets the slash line up with the animation before the aim is taken.
-        yield return new WaitForSeconds(((float)(0.7f)));
-        if ((Object)target) {
+        yield return new WaitForSeconds(0.7f);
+        if (target) {
             targetPos = target.position;
         }
-        if ((Object)target) {
+        if (target) {
             Quaternion camRot = aim.rotation;
             // Aiming uses the enemy's own height, so the slash turns only horizontally.
             camRot.SetLookRotation(new Vector3(targetPos.x, MyTrans.position.y, targetPos.z) - aim.position);
@@ -197,22 +197,22 @@ public class AssassinController : EnemyCharController {
         Projectile clone = null;
         // Pooled projectiles are used when a resource manager exists, otherwise a fresh one is
         // loaded and instantiated.
-        if ((Object)Resource.Manager) {
+        if (Resource.Manager) {
             clone = Resource.Manager.projectileList.RequestItem("Slash").GetComponent<Projectile>();
         }
         else {
-            clone = ((GameObject)Instantiate(((GameObject)(Resources.Load("Projectiles/Slash", (typeof(GameObject))))))).GetComponent<Projectile>();
+            clone = ((GameObject)Instantiate(Resources.Load("Projectiles/Slash", typeof(GameObject)))).GetComponent<Projectile>();
         }
         clone.MyTrans.position = aim.position;
         clone.MyTrans.rotation = aim.rotation;
         clone.SetAimFwd(aim);
         clone.StartCoroutine(clone.Starter());
         RaycastHit hitInfo = default(RaycastHit);
-        if ((Object)InGame.Manager) {
+        if (InGame.Manager) {
             // The hit is decided by this instant raycast against non-ignored layers, not by the
             // projectile itself.
-            Physics.Raycast(aim.position, aim.forward, out hitInfo, ((float)(100)), ~InGame.Manager.GameComp.ignoreLayer.value);
-            if ((Object)hitInfo.transform) {
+            Physics.Raycast(aim.position, aim.forward, out hitInfo, 100, ~InGame.Manager.GameComp.ignoreLayer.value);
+            if (hitInfo.transform) {
                 if (hitInfo.transform.CompareTag("Player")) {
                     // damage is negated before passing, so the player's DamageTarget takes a
                     // negative amount.
@@ -227,7 +227,7 @@ public class AssassinController : EnemyCharController {
         isProcessing = true;
         isDead = true;
         Animator.Stop();
-        Animator["Death"].speed = ((float)(1));
+        Animator["Death"].speed = 1;
         Animator.CrossFade("Death");
         GameObject explosion = Resource.Manager.explosionList.RequestItem("AssassinExplosion");
         explosion.transform.position = MyTrans.position;
@@ -235,13 +235,13 @@ public class AssassinController : EnemyCharController {
         explosionPos.y = explosionPos.y + 0.7609832f;
         explosion.transform.position = explosionPos;
         Transform floor = explosion.transform.FindChild("floorCollition");
-        if ((Object)floor) {
+        if (floor) {
             Vector3 floorPos = floor.position;
             floorPos.y = 0.5528482f;
             floor.position = floorPos;
         }
         explosion.GetComponent<ParticleDestroyer>().StartCoroutine(explosion.GetComponent<ParticleDestroyer>().ActivateSpark());
-        if (((float)(Audio.Manager.soundVolume)) > 0) {
+        if (Audio.Manager.soundVolume > 0) {
             Audio.Manager.StartCoroutine(Audio.Manager.PlayBossExplosion());
         }
         // Rewards and deactivation wait until the death animation finishes.

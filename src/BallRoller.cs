@@ -30,13 +30,13 @@ public class BallRoller : MonoBehaviour {
     /// </summary>
     public void Start() {
         Input.multiTouchEnabled = true;
-        touchPos = ((Vector2[])(new Vector2[maxTouches]));
-        touchDeltaPos = ((Vector2[])(new Vector2[maxTouches]));
-        touchPhase = ((TouchPhase[])(new TouchPhase[maxTouches]));
-        tapCount = ((int[])(new int[maxTouches]));
-        fingerId = ((int[])(new int[maxTouches]));
-        beingMoved = ((Transform[])(new Transform[maxTouches]));
-        touchEventCatcher = ((bool[])(new bool[maxTouches]));
+        touchPos = new Vector2[maxTouches];
+        touchDeltaPos = new Vector2[maxTouches];
+        touchPhase = new TouchPhase[maxTouches];
+        tapCount = new int[maxTouches];
+        fingerId = new int[maxTouches];
+        beingMoved = new Transform[maxTouches];
+        touchEventCatcher = new bool[maxTouches];
     }
     public void Update() {
         if (!isKeyboard) {
@@ -61,64 +61,56 @@ public class BallRoller : MonoBehaviour {
         // dir only builds a text readout of the acceleration axes; nothing below reads it.
         string dir = string.Empty;
         if (acc.x > 0) {
-            dir = (("" + dir + " right: ") + acc.x + " ");
+            dir = dir + " right: " + acc.x + " ";
         }
         if (acc.x < 0) {
-            dir = (("" + dir + " left: ") + acc.x + " ");
+            dir = dir + " left: " + acc.x + " ";
         }
         if (acc.y > 0) {
-            dir = (("" + dir + " up: ") + acc.y + " ");
+            dir = dir + " up: " + acc.y + " ";
         }
         if (acc.y < 0) {
-            dir = (("" + dir + " down: ") + acc.y + " ");
+            dir = dir + " down: " + acc.y + " ";
         }
         if (acc.z > 0) {
-            dir = (("" + dir + " forward: ") + acc.z + " ");
+            dir = dir + " forward: " + acc.z + " ";
         }
         if (acc.z < 0) {
-            dir = (("" + dir + " backward: ") + acc.z + " ");
+            dir = dir + " backward: " + acc.z + " ";
         }
         // Tilt is remapped, not passed as is: acceleration (x=0.2, y=-0.5) becomes (0.5, 0.2), so
         // the negated y goes first and x second.
         target.PassPosition(new Vector2(-acc.y, acc.x));
-        {
-            int i_1 = 0;
-            int length_2 = touchCount;
-            for (; i_1 < length_2; ++i_1) {
-                // Slots are indexed by fingerId, not by touch order, and any finger whose id is
-                // maxTouches or higher is dropped; its stale slot keeps the last values written.
-                if (Input.GetTouch(i_1).fingerId < maxTouches) {
-                    fingerId[Input.GetTouch(i_1).fingerId] = Input.GetTouch(i_1).fingerId;
-                    (touchPos[(Input.GetTouch(i_1).fingerId)]) = Input.GetTouch(i_1).position;
-                    (touchDeltaPos[(Input.GetTouch(i_1).fingerId)]) = Input.GetTouch(i_1).deltaPosition;
-                    touchPhase[((Input.GetTouch(i_1).fingerId))] = Input.GetTouch(i_1).phase;
-                    tapCount[((Input.GetTouch(i_1).fingerId))] = Input.GetTouch(i_1).tapCount;
-                }
+        for (int t = 0; t < touchCount; ++t) {
+            // Slots are indexed by fingerId, not by touch order, and any finger whose id is
+            // maxTouches or higher is dropped; its stale slot keeps the last values written.
+            if (Input.GetTouch(t).fingerId < maxTouches) {
+                fingerId[Input.GetTouch(t).fingerId] = Input.GetTouch(t).fingerId;
+                touchPos[Input.GetTouch(t).fingerId] = Input.GetTouch(t).position;
+                touchDeltaPos[Input.GetTouch(t).fingerId] = Input.GetTouch(t).deltaPosition;
+                touchPhase[Input.GetTouch(t).fingerId] = Input.GetTouch(t).phase;
+                tapCount[Input.GetTouch(t).fingerId] = Input.GetTouch(t).tapCount;
             }
         }
-        {
-            int t = 0;
-            int length = touchCount;
-            // The slots are kept by finger id, so each touch reads its own finger's slot.
-            for (; t < length; ++t) {
-                int i = Input.GetTouch(t).fingerId;
-                if (i >= maxTouches) continue;
-                switch (touchPhase[(i)]) {
-                    case TouchPhase.Began: {
-                        break;
-                    }
-                    case TouchPhase.Moved:
-                    case TouchPhase.Stationary: {
-                        target.PassRotation(touchDeltaPos[(i)]);
-                        break;
-                    }
-                    // Sending zero on release stops the rotation instead of leaving the last swipe
-                    // delta applied.
-                    case TouchPhase.Ended:
-                    case TouchPhase.Canceled: {
-                        target.PassRotation(new Vector2(0, 0));
-                        break;
-                    }
+        // The slots are kept by finger id, so each touch reads its own finger's slot.
+        for (int t = 0; t < touchCount; ++t) {
+            int i = Input.GetTouch(t).fingerId;
+            if (i >= maxTouches) continue;
+            switch (touchPhase[i]) {
+                case TouchPhase.Began: {
+                    break;
+                }
+                case TouchPhase.Moved:
+                case TouchPhase.Stationary: {
+                    target.PassRotation(touchDeltaPos[i]);
+                    break;
+                }
+                // Sending zero on release stops the rotation instead of leaving the last swipe
+                // delta applied.
+                case TouchPhase.Ended:
+                case TouchPhase.Canceled: {
+                    target.PassRotation(new Vector2(0, 0));
+                    break;
                 }
             }
         }

@@ -27,7 +27,7 @@ public class CameraFollower : MonoBehaviour {
         MyTrans.localEulerAngles = new Vector3(0, 0, 0);
     }
     public void OnDisable() {
-        if ((Object)animator) {
+        if (animator) {
             animator.Stop();
         }
         MyTrans.localEulerAngles = new Vector3(0, 0, 0);

@@ -31,7 +31,7 @@ public class MissionSelect : IgnoreTimeScale
         {
             // Real time is used so the tap window still works while the game is paused through
             // timeScale.
-            tapTime+=((float) 1)*realTimeDelta;
+            tapTime+=realTimeDelta;
             // After 0.25 s with no second click, the tap is taken as a single tap and opens the
             // mission dialog.
             if(!(tapTime<=((float) 0.25f)))

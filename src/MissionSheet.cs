@@ -41,7 +41,7 @@ public class Stage{
     /// Keeps the rating within 0 to 5, e.g. 4 plus 3 gives 5.
     /// </summary>
     public virtual void AddStar(int i) {
-        stars = (int)Mathf.Clamp(stars + i, 0, 5);
+        stars = Mathf.Clamp(stars + i, 0, 5);
     }
 
     public virtual void InitializeStage() {

@@ -10,9 +10,9 @@ public class Move : MonoBehaviour
 
     public Move()
     {
-        speed=((float) 6);
-        jumpSpeed=((float) 8);
-        gravity=((float) 20);
+        speed=6;
+        jumpSpeed=8;
+        gravity=20;
         moveDirection=Vector3.zero;
     }
 
@@ -24,15 +24,15 @@ public class Move : MonoBehaviour
         // the player cannot steer mid-jump.
         if(controller.isGrounded)
         {
-            moveDirection=new Vector3(UnityEngine.Input.GetAxis("Horizontal"),((float) 0),UnityEngine.Input.GetAxis("Vertical"));
+            moveDirection=new Vector3(UnityEngine.Input.GetAxis("Horizontal"),0,UnityEngine.Input.GetAxis("Vertical"));
             // Turns the input axes into world space so forward follows the object's facing.
             moveDirection=transform.TransformDirection(moveDirection);
-            moveDirection*=((float) speed);
-            if(UnityEngine.Input.GetButton("Jump")) moveDirection.y=((float) jumpSpeed);
+            moveDirection*=speed;
+            if(UnityEngine.Input.GetButton("Jump")) moveDirection.y=jumpSpeed;
         }
         // Gravity accumulates every frame into y. For example, at 20 units and 60 fps, y drops by
         // about 0.33 per frame.
-        moveDirection.y-=((float) gravity)*Time.deltaTime;
+        moveDirection.y-=gravity*Time.deltaTime;
         controller.Move(moveDirection*Time.deltaTime);
     }
 

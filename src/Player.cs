@@ -93,7 +93,7 @@ public class Player : GameCharacter
 				maxShield += Item.Manager.item[Item.Manager.Upgrades[i].index].maxShield;
 				healthRegen += Item.Manager.item[Item.Manager.Upgrades[i].index].healthRegen;
 				shieldRegen += Item.Manager.item[Item.Manager.Upgrades[i].index].shieldRegen;
-				addDamage = (int)((float)addDamage + Item.Manager.item[Item.Manager.Upgrades[i].index].damage);
+				addDamage = (int)(addDamage + Item.Manager.item[Item.Manager.Upgrades[i].index].damage);
 			}
 		}
 	}

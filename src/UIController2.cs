@@ -89,7 +89,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 				HorSlider[num].from = HorSlider[num].transform.localPosition;
 				HorSlider[num].to = new UnityEngine.Vector3(HorSlider[num].from.x + 1000, HorSlider[num].from.y, HorSlider[num].from.z);
 				// Staggers each slider by its index, e.g. delay 0.1 gives 0, 0.1, 0.2 and so on.
-				HorSlider[num].delay = (float)(num * delay);
+				HorSlider[num].delay = num * delay;
 				HorSlider[num].duration = duration;
 				HorSlider[num].Play(forward: true);
 				horBool[num] = true;
@@ -98,7 +98,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[exceptionID].from = VerSlider[exceptionID].transform.localPosition;
 		// The chosen entry always moves to the first guide position, the top slot.
 		VerSlider[exceptionID].to = guidePos[0];
-		VerSlider[exceptionID].delay = (float)(num * delay);
+		VerSlider[exceptionID].delay = num * delay;
 		VerSlider[exceptionID].duration = duration;
 		// This method name is invoked when the tween ends, which continues the menu flow.
 		VerSlider[exceptionID].callWhenFinished = targetFxn;
@@ -118,7 +118,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		{
 			if (i != exceptionID)
 			{
-				HorSlider[i].delay = (float)(i * delay);
+				HorSlider[i].delay = i * delay;
 				HorSlider[i].gameObject.SetActiveRecursively(state: false);
 			}
 		}
@@ -140,7 +140,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		{
 			VerSlider[i].from = guidePos[i - 1];
 			VerSlider[i].to = guidePos[i];
-			VerSlider[i].delay = (float)(i * delay);
+			VerSlider[i].delay = i * delay;
 			VerSlider[i].duration = duration;
 			VerSlider[i].callWhenFinished = targetFxn;
 			VerSlider[i].gameObject.SetActiveRecursively(state: true);
@@ -178,7 +178,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		{
 			VerSlider[num].callWhenFinished = str;
 			// Runs in reverse order, so the last slider starts first with zero delay.
-			VerSlider[num].delay = (float)((VerSlider.Length - 1 - num) * delay);
+			VerSlider[num].delay = (VerSlider.Length - 1 - num) * delay;
 			VerSlider[num].duration = duration;
 			// Plays each tween in the direction opposite to the one it last played.
 			VerSlider[num].Play(!verBool[num]);
@@ -212,7 +212,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 			if (num != exceptionID)
 			{
 				// Delay grows as the index falls, so lower entries return last.
-				HorSlider[num].delay = (float)((HorSlider.Length - num) * delay);
+				HorSlider[num].delay = (HorSlider.Length - num) * delay;
 				HorSlider[num].callWhenFinished = string.Empty;
 				HorSlider[num].gameObject.SetActiveRecursively(state: true);
 				HorSlider[num].Play(forward: false);

@@ -384,7 +384,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 			{
 				listScale[i] = list[i].gameObject.GetComponent<TweenScale>();
 				listScale[i].from = new UnityEngine.Vector3(0.00333f, 0.00333f, 0.00333f);
-				listScale[i].to = new UnityEngine.Vector3((float)0, (float)0, (float)0);
+				listScale[i].to = new UnityEngine.Vector3(0, 0, 0);
 				listScale[i].delay = delay;
 				listScale[i].duration = duration / 2;
 				listScale[i].Play(forward: true);

@@ -59,7 +59,7 @@ public class Warpedia : MonoBehaviour
 
     public virtual void Start()
     {
-        uicontrol=(UIController3) (UnityEngine.Object) GameObject.FindObjectOfType(typeof(UIController3));
+        uicontrol=(UIController3) GameObject.FindObjectOfType(typeof(UIController3));
     }
 
     public virtual void Update()
@@ -71,7 +71,7 @@ public class Warpedia : MonoBehaviour
             if(pages[0].active) StartCoroutine(CloseWarpedia());
             // Any sub-page other than the menu returns to page 0. Page 0 itself is handled above
             // by closing the whole screen.
-            if((int) page!=0&&pages[(int) page].active) OnPage(0);
+            if(page!=0&&pages[(int) page].active) OnPage(0);
             // A open description panel returns to its own list page, not to the menu.
             if(mgDescription.active) OnPage(6);
             if(beamDescription.active) OnPage(5);
@@ -114,10 +114,10 @@ public class Warpedia : MonoBehaviour
     {
         // The entries are built in Awake, so Manager must already be set here: SetInfo reads
         // Warpedia.Manager.gameObject.
-        Manager=(Warpedia) (UnityEngine.Object) GameObject.FindObjectOfType(typeof(Warpedia));
+        Manager=(Warpedia) GameObject.FindObjectOfType(typeof(Warpedia));
         // The stat text below reads Item.Manager.item, so it is located here if it has not been
         // set yet.
-        if(!(bool) (UnityEngine.Object) Item.Manager) Item.Manager=(Item) (UnityEngine.Object) GameObject.FindObjectOfType(typeof(Item));
+        if(!Item.Manager) Item.Manager=(Item) GameObject.FindObjectOfType(typeof(Item));
         LoadBeamEntry();
         LoadMachineGunEntry();
         LoadCannonEntry();
@@ -129,7 +129,7 @@ public class Warpedia : MonoBehaviour
         // last is a local reset to null on every call, so the check below never returns early and
         // every call does a fresh lookup.
         string last=null;
-        if(!((object) last!=(object) Localization.instance.currentLanguage)) return null;
+        if(!(last!=Localization.instance.currentLanguage)) return null;
         string t=Localization.instance.Get(key);
         last=Localization.instance.currentLanguage;
         return t;
@@ -152,11 +152,11 @@ public class Warpedia : MonoBehaviour
             obj.SetActiveRecursively(false);
             obj.transform.localScale=Vector3.one;
             var vector=obj.transform.localPosition;
-            vector.z=((float) (0));
+            vector.z=0;
             obj.transform.localPosition=vector;
             UIPanel panel=obj.GetComponent<UIPanel>();
             // Removes any UIPanel the template carries so the entry draws in the grid's panel.
-            if((bool) (UnityEngine.Object) panel) Destroy(panel);
+            if(panel) Destroy(panel);
             // Beam guns map to Item slots 20 onward, so beamGun[2] reads item[22]. Machine guns
             // start at 0, cannons at 10 and missiles at 30, so each class holds at most 10 entries
             // before it overlaps the next.
@@ -187,10 +187,10 @@ public class Warpedia : MonoBehaviour
             obj.SetActiveRecursively(false);
             obj.transform.localScale=Vector3.one;
             var vector=obj.transform.localPosition;
-            vector.z=((float) (0));
+            vector.z=0;
             obj.transform.localPosition=vector;
             UIPanel panel=obj.GetComponent<UIPanel>();
-            if((bool) (UnityEngine.Object) panel) Destroy(panel);
+            if(panel) Destroy(panel);
             int _id=i;
             machineGun[i].description=machineGun[i].description+"[f00000]"+OnLocalize("Min Damage")+"[-]"+OnLocalize("space")+Item.Manager.item[_id].damage;
             machineGun[i].description=machineGun[i].description+"\n[f00000]"+OnLocalize("Max Damage")+"[-]"+OnLocalize("space")+Item.Manager.item[_id].maxDamage;
@@ -215,10 +215,10 @@ public class Warpedia : MonoBehaviour
             obj.SetActiveRecursively(false);
             obj.transform.localScale=Vector3.one;
             var vector=obj.transform.localPosition;
-            vector.z=((float) (0));
+            vector.z=0;
             obj.transform.localPosition=vector;
             UIPanel panel=obj.GetComponent<UIPanel>();
-            if((bool) (UnityEngine.Object) panel) Destroy(panel);
+            if(panel) Destroy(panel);
             int _id=i+10;
             cannon[i].description=cannon[i].description+"[f00000]"+OnLocalize("Min Damage")+"[-]"+OnLocalize("space")+Item.Manager.item[_id].damage;
             cannon[i].description=cannon[i].description+"\n[f00000]"+OnLocalize("Max Damage")+"[-]"+OnLocalize("space")+Item.Manager.item[_id].maxDamage;
@@ -243,10 +243,10 @@ public class Warpedia : MonoBehaviour
             obj.SetActiveRecursively(false);
             obj.transform.localScale=Vector3.one;
             var vector=obj.transform.localPosition;
-            vector.z=((float) (0));
+            vector.z=0;
             obj.transform.localPosition=vector;
             UIPanel panel=obj.GetComponent<UIPanel>();
-            if((bool) (UnityEngine.Object) panel) Destroy(panel);
+            if(panel) Destroy(panel);
             int _id=i+30;
             missile[i].description=missile[i].description+"[f00000]"+OnLocalize("Min Damage")+"[-]"+OnLocalize("space")+Item.Manager.item[_id].damage;
             missile[i].description=missile[i].description+"\n[f00000]"+OnLocalize("Max Damage")+"[-]"+OnLocalize("space")+Item.Manager.item[_id].maxDamage;
