@@ -75,18 +75,14 @@ public class Cannon : WeaponController {
 	public override void Aim(UnityEngine.Transform trans)
 	{
 		aim = trans;
-		float num = 15.44f;
 		UnityEngine.Vector3 localEulerAngles = transform.localEulerAngles;
-		float num2;
 		// Always sets the pitch to 15.44 degrees whatever the given target.
-		localEulerAngles.x = (num2 = num);
-		UnityEngine.Vector3 val;
-		transform.localEulerAngles = val = localEulerAngles;
+		localEulerAngles.x = 15.44f;
+		transform.localEulerAngles = localEulerAngles;
 	}
 
 	public virtual void Update()
 	{
-		Cannon cannon = this;
 		if (onfire)
 		{ 
 			// Firing stops by itself when ammo runs out.
@@ -94,7 +90,7 @@ public class Cannon : WeaponController {
 			else { 
 				// Fires only once more than 1/rate seconds have passed since the last shot.
 				if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
-					cannon.Fire();
+					Fire();
 					lastFireTime = UnityEngine.Time.time;
 				}
 			}

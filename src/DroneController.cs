@@ -27,61 +27,61 @@ public class DroneController : EnemyCharController
 		{
 			return;
 		}
-		float num = damage;
-		bool flag = default(bool);
+		float tempDamage = damage;
+		bool isCritical = default(bool);
 		if (shield > 0)
 		{
 			switch (weaponType)
 			{
 				case WeaponType.Laser:
-					num *= 2f;
+					tempDamage *= 2f;
 					break;
 				case WeaponType.Cannon:
-					num = 0f;
+					tempDamage = 0f;
 					break;
 				case WeaponType.MachineGun:
 					// A critical roll uses the player's selected weapon, not the weapon that
 					// fired, so the multiplier follows the current selection.
-					flag = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
-					if (flag)
+					isCritical = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
+					if (isCritical)
 					{
-						num *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
+						tempDamage *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
 					}
 					break;
 				case WeaponType.Missile:
-					num /= 2f;
+					tempDamage /= 2f;
 					break;
 			}
 			// Rounds toward positive infinity, so a hit of -2.5 becomes -2 and shrinks a negative
 			// hit by up to one point.
-			num = Mathf.CeilToInt(num);
-			UpdateShield(num);
+			tempDamage = Mathf.CeilToInt(tempDamage);
+			UpdateShield(tempDamage);
 		}
 		else
 		{
 			switch (weaponType)
 			{
 				case WeaponType.Laser:
-					num -= num * 0.2f;
+					tempDamage -= tempDamage * 0.2f;
 					break;
 				case WeaponType.Cannon:
-					num = 0f;
+					tempDamage = 0f;
 					break;
 				case WeaponType.MachineGun:
-					flag = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
-					if (flag)
+					isCritical = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
+					if (isCritical)
 					{
-						num *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
+						tempDamage *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
 					}
 					break;
 			}
-			num = Mathf.CeilToInt(num);
-			UpdateHealth(num);
+			tempDamage = Mathf.CeilToInt(tempDamage);
+			UpdateHealth(tempDamage);
 		}
 		// Rounding again leaves an already whole value unchanged; the popup shows the same amount
 		// that was applied.
-		num = Mathf.CeilToInt(num);
-		InGame.Manager.HitPoints(num, transform.position, flag);
+		tempDamage = Mathf.CeilToInt(tempDamage);
+		InGame.Manager.HitPoints(tempDamage, transform.position, isCritical);
 	}
 
 	public override IEnumerator ExecuteAttack()

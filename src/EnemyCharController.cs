@@ -103,12 +103,12 @@ public class EnemyCharController : GameCharacter
 		position.y = 1f;
 		MyTrans.position = position;
 		// Entries 0-4 hold health, shield, damage, exp and credits, in that order.
-		float[] array = Enemies.Manager.ComputeEnemyStats(enemyID);
-		health = (maxHealth = array[0]);
-		shield = (maxShield = array[1]);
-		damage = array[2];
-		exp = array[3];
-		credits = array[4];
+		float[] stats = Enemies.Manager.ComputeEnemyStats(enemyID);
+		health = maxHealth = stats[0];
+		shield = maxShield = stats[1];
+		damage = stats[2];
+		exp = stats[3];
+		credits = stats[4];
 		if (MyShield)
 		{
 			MyShield.SetActiveRecursively(true);
@@ -127,51 +127,51 @@ public class EnemyCharController : GameCharacter
 		{
 			return;
 		}
-		float num = damage;
-		bool flag = default(bool);
+		float tempDamage = damage;
+		bool isCritical = default(bool);
 		if (shield > 0)
 		{
 			switch (weaponType)
 			{
 				case WeaponType.Laser:
-					num *= 2f;
+					tempDamage *= 2f;
 					break;
 				case WeaponType.Cannon:
 				case WeaponType.MachineGun:
-					flag = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
-					if (flag)
+					isCritical = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
+					if (isCritical)
 					{
-						num *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
+						tempDamage *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
 					}
 					break;
 				case WeaponType.Missile:
-					num /= 2f;
+					tempDamage /= 2f;
 					break;
 			}
-			num = Mathf.CeilToInt(num);
-			UpdateShield(num);
+			tempDamage = Mathf.CeilToInt(tempDamage);
+			UpdateShield(tempDamage);
 		}
 		else
 		{
 			switch (weaponType)
 			{
 				case WeaponType.Laser:
-					num -= num * 0.2f;
+					tempDamage -= tempDamage * 0.2f;
 					break;
 				case WeaponType.Cannon:
 				case WeaponType.MachineGun:
-					flag = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
-					if (flag)
+					isCritical = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
+					if (isCritical)
 					{
-						num *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
+						tempDamage *= Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
 					}
 					break;
 			}
-			num = Mathf.CeilToInt(num);
-			UpdateHealth(num);
+			tempDamage = Mathf.CeilToInt(tempDamage);
+			UpdateHealth(tempDamage);
 		}
-		num = Mathf.CeilToInt(num);
-		InGame.Manager.HitPoints(num, transform.position, flag);
+		tempDamage = Mathf.CeilToInt(tempDamage);
+		InGame.Manager.HitPoints(tempDamage, transform.position, isCritical);
 	}
 
 	public override void DamageTarget(float damage)
@@ -196,14 +196,14 @@ public class EnemyCharController : GameCharacter
 	/// </summary>
 	public override void UpdateShield(float val)
 	{
-		float num = shield + val;
-		if (num > maxShield)
+		float newShield = shield + val;
+		if (newShield > maxShield)
 		{
-			num = maxShield;
+			newShield = maxShield;
 		}
-		if (num <= maxShield)
+		if (newShield <= maxShield)
 		{
-			shield = num;
+			shield = newShield;
 		}
 		if (!(shield > 0))
 		{

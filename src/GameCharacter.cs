@@ -60,15 +60,15 @@ public class GameCharacter : MonoBehaviour
 
 	public virtual void UpdateHealth(float val)
 	{
-		float num = health + val;
-		if (num > maxHealth)
+		float newHealth = health + val;
+		if (newHealth > maxHealth)
 		{
-			num = maxHealth;
+			newHealth = maxHealth;
 		}
 		// A character at zero health cannot be healed back by this method.
-		if (num <= maxHealth && !(health <= 0f))
+		if (newHealth <= maxHealth && !(health <= 0f))
 		{
-			health = num;
+			health = newHealth;
 		}
 		if (!(health > 0f))
 		{
@@ -83,21 +83,21 @@ public class GameCharacter : MonoBehaviour
 
 	public virtual void UpdateShield(float val)
 	{
-		float num = shield + val;
-		if (num > maxShield)
+		float newShield = shield + val;
+		if (newShield > maxShield)
 		{
-			num = maxShield;
+			newShield = maxShield;
 		}
-		if (num <= maxShield)
+		if (newShield <= maxShield)
 		{
-			shield = num;
+			shield = newShield;
 		}
 		if (!(shield > 0f))
 		{
 			shield = 0f;
-			// Passes the overflow to health: shield 5 hit by -8 gives num -3, which is taken from
-			// health.
-			UpdateHealth(num);
+			// Passes the overflow to health: shield 5 hit by -8 gives newShield -3, which is taken
+			// from health.
+			UpdateHealth(newShield);
 		}
 	}
 

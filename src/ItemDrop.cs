@@ -81,16 +81,14 @@ public class ItemDrop : MonoBehaviour
         	int tempammo=Random.Range(10,50);
         	switch(dropType) {
         		case DropType.Health:	
-							float val=playerComp.maxHealth;
 							// With regenPercent at 0.25 and maxHealth at 200, this restores 50.
-							float restoreVal=val*regenPercent; 
+							float restoreVal=playerComp.maxHealth*regenPercent;
                             playerComp.UpdateHealth(restoreVal);
 							Muneris.LogEventParams("Picked up item drop",new object[2]{"item","hull"});
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("Replenished Hull"), Color.white));
         			break;
         		case DropType.Shield:	
-							float val2=playerComp.maxShield;
-							float restoreVal2=val2*regenPercent;
+							float restoreVal2=playerComp.maxShield*regenPercent;
 							playerComp.UpdateShield(restoreVal2);
 							Muneris.LogEventParams("Picked up item drop",new object[2]{"item","shield"});
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("Replenished Shield"), Color.white));

@@ -8,11 +8,8 @@ public class PerFrameRaycast : UnityEngine.MonoBehaviour {
 
 	public virtual void Update()
 	{
-		PerFrameRaycast perFrameRaycast = this;
-		UnityEngine.RaycastHit raycastHit;
 		// Clears the hit first so that a miss leaves empty data instead of the previous hit.
-		raycastHit = default(UnityEngine.RaycastHit);
-		perFrameRaycast.hitInfo = raycastHit;
+		hitInfo = default(UnityEngine.RaycastHit);
 		UnityEngine.Physics.Raycast(tr.position, tr.forward, out hitInfo);
 	}
 

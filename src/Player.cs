@@ -151,15 +151,15 @@ public class Player : GameCharacter
 
 	public override void UpdateHealth(float val)
 	{
-		float num = health + val;
-		if (num > maxHealth)
+		float newHealth = health + val;
+		if (newHealth > maxHealth)
 		{
-			num = maxHealth;
+			newHealth = maxHealth;
 		}
 		// Once health reaches zero, no heal is applied, so a dead ship cannot be revived.
-		if (num <= maxHealth && health > 0f)
+		if (newHealth <= maxHealth && health > 0f)
 		{
-			health = num;
+			health = newHealth;
 		}
 		if (health < 0f)
 		{
@@ -179,22 +179,22 @@ public class Player : GameCharacter
 
 	public override void UpdateShield(float val)
 	{
-		float num = shield + val;
-		if (num > maxShield)
+		float newShield = shield + val;
+		if (newShield > maxShield)
 		{
-			num = maxShield;
+			newShield = maxShield;
 		}
 		// The amount is added, so a negative value means damage.
-		if (num <= maxShield)
+		if (newShield <= maxShield)
 		{
-			shield = num;
+			shield = newShield;
 		}
 		// Damage beyond the shield carries into health: shield 10 hit by -25 leaves shield 0 and
 		// passes -15 to health.
 		if (shield <= 0f)
 		{
 			shield = 0f;
-			UpdateHealth(num);
+			UpdateHealth(newShield);
 		}
 		if (InGame.Manager.IntactComp.ShieldBar.sliderValue <= 1f && InGame.Manager.IntactComp.ShieldBar.sliderValue >= 0f)
 		{

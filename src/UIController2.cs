@@ -46,8 +46,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		{
 			// Records each vertical slider's resting position, so guidePos must be at least as
 			// long as VerSlider.
-			ref UnityEngine.Vector3 val = ref guidePos[i];
-			val = VerSlider[i].transform.localPosition;
+			guidePos[i] = VerSlider[i].transform.localPosition;
 		}
 	}
 
@@ -59,46 +58,46 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 	{
 		VerSlider = new TweenPosition[List.Length / 2];
 		HorSlider = new TweenPosition[List.Length / 2];
-		int num = 0;
-		int num2 = 0;
+		int verCount = 0;
+		int horCount = 0;
 		for (int i = 0; i < List.Length; i++)
 		{
 			if (i % 2 == 0)
 			{
-				VerSlider[num] = List[i];
-				num++;
+				VerSlider[verCount] = List[i];
+				verCount++;
 			}
 			else
 			{
 
-				HorSlider[num2] = List[i];
-				num2++;
+				HorSlider[horCount] = List[i];
+				horCount++;
 			}
 
 		}
 	}
 	public virtual void HorizontalSlide(string targetFxn)
 	{
-		int num = 0;
-		// num keeps its final value (the slider count) after the loop, so the selected vertical
+		int i = 0;
+		// i keeps its final value (the slider count) after the loop, so the selected vertical
 		// slider starts only after every horizontal one has begun.
-		for (; num < HorSlider.Length; num++)
+		for (; i < HorSlider.Length; i++)
 		{
-			if (num != exceptionID)
+			if (i != exceptionID)
 			{
-				HorSlider[num].from = HorSlider[num].transform.localPosition;
-				HorSlider[num].to = new UnityEngine.Vector3(HorSlider[num].from.x + 1000, HorSlider[num].from.y, HorSlider[num].from.z);
+				HorSlider[i].from = HorSlider[i].transform.localPosition;
+				HorSlider[i].to = new UnityEngine.Vector3(HorSlider[i].from.x + 1000, HorSlider[i].from.y, HorSlider[i].from.z);
 				// Staggers each slider by its index, e.g. delay 0.1 gives 0, 0.1, 0.2 and so on.
-				HorSlider[num].delay = num * delay;
-				HorSlider[num].duration = duration;
-				HorSlider[num].Play(forward: true);
-				horBool[num] = true;
+				HorSlider[i].delay = i * delay;
+				HorSlider[i].duration = duration;
+				HorSlider[i].Play(forward: true);
+				horBool[i] = true;
 			}
 		}
 		VerSlider[exceptionID].from = VerSlider[exceptionID].transform.localPosition;
 		// The chosen entry always moves to the first guide position, the top slot.
 		VerSlider[exceptionID].to = guidePos[0];
-		VerSlider[exceptionID].delay = num * delay;
+		VerSlider[exceptionID].delay = i * delay;
 		VerSlider[exceptionID].duration = duration;
 		// This method name is invoked when the tween ends, which continues the menu flow.
 		VerSlider[exceptionID].callWhenFinished = targetFxn;
@@ -174,15 +173,15 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		// MenuClose counts this down once per finished tween, so it must start at the slider
 		// count.
 		revVerSlideCtr = VerSlider.Length;
-		for (int num = VerSlider.Length - 1; num >= 0; num += -1)
+		for (int i = VerSlider.Length - 1; i >= 0; i--)
 		{
-			VerSlider[num].callWhenFinished = str;
+			VerSlider[i].callWhenFinished = str;
 			// Runs in reverse order, so the last slider starts first with zero delay.
-			VerSlider[num].delay = (VerSlider.Length - 1 - num) * delay;
-			VerSlider[num].duration = duration;
+			VerSlider[i].delay = (VerSlider.Length - 1 - i) * delay;
+			VerSlider[i].duration = duration;
 			// Plays each tween in the direction opposite to the one it last played.
-			VerSlider[num].Play(!verBool[num]);
-			verBool[num] = false;
+			VerSlider[i].Play(!verBool[i]);
+			verBool[i] = false;
 		}
 	}
 
@@ -207,16 +206,16 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[exceptionID].gameObject.SetActiveRecursively(state: true);
 		VerSlider[exceptionID].Play(forward: false);
 		verBool[exceptionID] = false;
-		for (int num = HorSlider.Length - 1; num > -1; num += -1)
+		for (int i = HorSlider.Length - 1; i > -1; i--)
 		{
-			if (num != exceptionID)
+			if (i != exceptionID)
 			{
 				// Delay grows as the index falls, so lower entries return last.
-				HorSlider[num].delay = (HorSlider.Length - num) * delay;
-				HorSlider[num].callWhenFinished = string.Empty;
-				HorSlider[num].gameObject.SetActiveRecursively(state: true);
-				HorSlider[num].Play(forward: false);
-				horBool[num] = false;
+				HorSlider[i].delay = (HorSlider.Length - i) * delay;
+				HorSlider[i].callWhenFinished = string.Empty;
+				HorSlider[i].gameObject.SetActiveRecursively(state: true);
+				HorSlider[i].Play(forward: false);
+				horBool[i] = false;
 			}
 		}
 		// Resetting to 0 is what ends the wait loop in BackToPrevious.

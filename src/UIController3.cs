@@ -104,8 +104,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		movePoints = new UnityEngine.Vector3[movePositions.Length];
 		for (int i = 0; i < movePositions.Length; i++)
 		{
-			ref UnityEngine.Vector3 val = ref movePoints[i];
-			val = movePositions[i].localPosition;
+			movePoints[i] = movePositions[i].localPosition;
 		}
 		ManagerContentLinker();
 	}
@@ -152,7 +151,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		Animating = true;
 		if (menuID == 3) uiState = UIState.options;
 		list = MenuList;
-		movCtr = (listCtr = 0);
+		movCtr = listCtr = 0;
 		HideList();
 	}
 	public virtual void HideList()
@@ -283,7 +282,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 	public virtual void BackToMain()
 	{
 		// BackToMain resets all counters so HideList starts a full cycle that ends with menuID 0.
-		menuID = (movCtr = (listCtr = 0));
+		menuID = movCtr = listCtr = 0;
 		if (!Animating)
 		{
 			uiState = UIState.title;
