@@ -20,7 +20,7 @@ public class AssassinController : EnemyCharController {
             return;
         }
         float tempDamage = damage;
-        bool isCritical = default(bool);
+        bool isCritical = false;
         // While any shield remains, the whole hit goes to the shield and none spills into health.
         if (shield > 0) {
             switch (weaponType) {

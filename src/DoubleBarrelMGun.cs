@@ -32,7 +32,7 @@ public class DoubleBarrelMGun : WeaponController {
     }
 
     public override void StartFire() {
-        if ((bool)muzzle) muzzle.SetActiveRecursively(true);
+        if (muzzle) muzzle.SetActiveRecursively(true);
         onfire = true;
     }
 
@@ -40,13 +40,13 @@ public class DoubleBarrelMGun : WeaponController {
         // Refuses to start with an empty magazine unless the machine gun is unlimited, and leaves
         // passedDmg as it was.
         if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft(1) <= 0) return;
-        if ((bool)muzzle) muzzle.SetActiveRecursively(true);
+        if (muzzle) muzzle.SetActiveRecursively(true);
         onfire = true;
         passedDmg = damage;
     }
 
     public override void StopFire() {
-        if ((bool)muzzle) muzzle.SetActiveRecursively(false);
+        if (muzzle) muzzle.SetActiveRecursively(false);
         onfire = false;
         // Only clears looping, so the current clip finishes instead of cutting off.
         weaponSound.loop = false;
@@ -55,7 +55,7 @@ public class DoubleBarrelMGun : WeaponController {
     public override void CreateSparks(UnityEngine.Vector3 pos) {
         hitEffect.gameObject.SetActiveRecursively(true);
         hitEffect.gameObject.transform.position = pos;
-        if ((bool)floor) {
+        if (floor) {
             // The floor child is pinned to a fixed world height wherever the spark lands, so it
             // stays level with the ground.
             const float floorheight = 0.5528482f;
@@ -81,10 +81,10 @@ public class DoubleBarrelMGun : WeaponController {
                 return;
             }
 
-            if ((bool)muzzle) muzzle.SetActiveRecursively(true);
-            if ((bool)anim && !anim.isPlaying) anim.Play();
-            if (!(Audio.Manager.soundVolume <= 0) && (bool)weaponSound) {
-                if ((bool)Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
+            if (muzzle) muzzle.SetActiveRecursively(true);
+            if (anim && !anim.isPlaying) anim.Play();
+            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+                if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 if (!weaponSound.isPlaying) {
                     weaponSound.loop = true;
                     weaponSound.Play();
@@ -95,12 +95,12 @@ public class DoubleBarrelMGun : WeaponController {
             // the interval infinite, so it never fires.
             if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
                 // Ammo drops by one per volley, not per barrel.
-                if ((bool)Game.Manager) Game.Manager.UpdateAmmo(1, -1);
+                if (Game.Manager) Game.Manager.UpdateAmmo(1, -1);
                 Projectile clone = null;
                 for (int i = 0; i < sources.Length; i++) {
                     // Uses the pooled projectile list when it exists, otherwise loads and
                     // instantiates a fresh copy.
-                    if ((bool)Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
+                    if (Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
                     clone.MyTrans.position = sources[i].position;
                     clone.MyTrans.rotation = sources[i].rotation;
                     clone.SetAimFwd(sources[i]);
@@ -112,13 +112,13 @@ public class DoubleBarrelMGun : WeaponController {
 
                     // collision detection
                     UnityEngine.Physics.Raycast(sources[i].position, sources[i].forward, out hitInfo, 100, ~ignoreLayer.value);
-                    if ((bool)hitInfo.transform) {
+                    if (hitInfo.transform) {
 
                         //apply damage(enemy only)
                         if (hitInfo.transform.CompareTag("Enemy")) {
                             // The cached target is only replaced when the ray hits a different
                             // object.
-                            if ((bool)target) {
+                            if (target) {
                                 //check current gameObject with target
                                 if (target.gameObject == hitInfo.transform.gameObject) {} else {
                                     target = hitInfo.transform.gameObject.GetComponent<GameCharacter>();
@@ -127,7 +127,7 @@ public class DoubleBarrelMGun : WeaponController {
                                 target = hitInfo.transform.GetComponent<GameCharacter>();
                             }
 
-                            if ((bool)target) {
+                            if (target) {
                                 float minDamage = passedDmg;
                                 float maxDamage = Item.Manager.item[Item.Manager.selectedWeapon].maxDamage;
                                 // Damage is rounded up from a random value between passedDmg and

@@ -28,7 +28,7 @@ public class DroneController : EnemyCharController
 			return;
 		}
 		float tempDamage = damage;
-		bool isCritical = default(bool);
+		bool isCritical = false;
 		if (shield > 0)
 		{
 			switch (weaponType)

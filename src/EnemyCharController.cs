@@ -128,7 +128,7 @@ public class EnemyCharController : GameCharacter
 			return;
 		}
 		float tempDamage = damage;
-		bool isCritical = default(bool);
+		bool isCritical = false;
 		if (shield > 0)
 		{
 			switch (weaponType)
@@ -225,7 +225,7 @@ public class EnemyCharController : GameCharacter
 
 	public virtual void Update()
 	{
-		if ((bool)InGame.Manager && (MyMode == Mode.Death || InGame.Manager.isPaused || InGame.Manager.GameComp.DeathFlag != 0))
+		if (InGame.Manager && (MyMode == Mode.Death || InGame.Manager.isPaused || InGame.Manager.GameComp.DeathFlag != 0))
 		{
 			return;
 		}
@@ -250,7 +250,7 @@ public class EnemyCharController : GameCharacter
 			{
 				Physics.Raycast(MyTrans.position, MyTrans.forward, out raycastHit, 100f, ~InGame.Manager.GameComp.ignoreLayer.value);
 			}
-			if ((bool)raycastHit.transform)
+			if (raycastHit.transform)
 			{
 				if (raycastHit.transform.CompareTag("Player"))
 				{
@@ -269,7 +269,7 @@ public class EnemyCharController : GameCharacter
 		{
 			timer += Time.deltaTime;
 		}
-		if ((bool)target)
+		if (target)
 		{
 			// Resetting to infinity each frame means DecisionPoint runs every frame while there is
 			// a target.

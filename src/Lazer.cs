@@ -74,7 +74,7 @@ public class Lazer : WeaponController {
 
     public override void StopFire() {
         onfire = false;
-        if ((bool)anim) anim.Stop();
+        if (anim) anim.Stop();
         StopCoroutine("ChoseNewAnimationTargetCoroutine");
         isanimating = false;
 
@@ -120,7 +120,7 @@ public class Lazer : WeaponController {
         // The effect is turned to face the weapon.
         hitEffect.transform.LookAt(transform);
 
-        if ((bool)floor) {
+        if (floor) {
             const float floorheight = 0.5528482f;
             var currpos = floor.position;
             floor.position = new UnityEngine.Vector3(currpos.x, floorheight, currpos.z);
@@ -166,9 +166,9 @@ public class Lazer : WeaponController {
         if (onfire) {
             lRenderer.gameObject.SetActiveRecursively(true);
 
-            if ((bool)anim && !anim.isPlaying) anim.Play();
-            if (!(Audio.Manager.soundVolume <= 0) && (bool)weaponSound) {
-                if ((bool)Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
+            if (anim && !anim.isPlaying) anim.Play();
+            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+                if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 if (!weaponSound.isPlaying) {
                     weaponSound.loop = true;
                     weaponSound.Play();
@@ -182,10 +182,10 @@ public class Lazer : WeaponController {
                 lastFireTime = UnityEngine.Time.time;
                 var hitInfo = default(UnityEngine.RaycastHit);
                 UnityEngine.Physics.Raycast(source.position, source.forward, out hitInfo, 100, ~InGame.Manager.GameComp.ignoreLayer.value);
-                if ((bool)hitInfo.transform) {
+                if (hitInfo.transform) {
                     //apply damage(enemy only)
                     if (hitInfo.transform.CompareTag("Enemy")) {
-                        if ((bool)target) {
+                        if (target) {
                             //check current gameObject with target
                             if (target.gameObject == hitInfo.transform.gameObject) {} else {
                                 target = hitInfo.transform.gameObject.GetComponent<GameCharacter>();
@@ -194,7 +194,7 @@ public class Lazer : WeaponController {
                             target = hitInfo.transform.GetComponent<GameCharacter>();
                         }
 
-                        if ((bool)target) {
+                        if (target) {
                             float minDamage = passedDmg;
                             float maxDamage = Item.Manager.item[Item.Manager.selectedWeapon].maxDamage;
                             int compDamage = UnityEngine.Mathf.CeilToInt(UnityEngine.Random.Range(minDamage, maxDamage));
@@ -215,7 +215,7 @@ public class Lazer : WeaponController {
             // ends on what it currently hits.
             var hit = default(UnityEngine.RaycastHit);
             UnityEngine.Physics.Raycast(source.position, source.forward, out hit, 100, ~InGame.Manager.GameComp.ignoreLayer.value);
-            if ((bool)hit.transform) {
+            if (hit.transform) {
                 // Texture tiling grows with beam length. At a distance of 50 with a scale of 0.1
                 // to 1, it tiles 5 to 50 times.
                 float currMat = UnityEngine.Random.Range(textureScale.x, textureScale.y) * hit.distance;

@@ -35,20 +35,20 @@ public class MachineGun : WeaponController {
     }
 
     public override void StartFire() {
-        if ((bool)muzzle) muzzle.SetActiveRecursively(true);
+        if (muzzle) muzzle.SetActiveRecursively(true);
         onfire = true;
     }
 
     public override void StartFire(float damage) {
         if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft(1) <= 0) return;
 
-        if ((bool)muzzle) muzzle.SetActiveRecursively(true);
+        if (muzzle) muzzle.SetActiveRecursively(true);
         onfire = true;
         passedDmg = damage;
     }
 
     public override void StopFire() {
-        if ((bool)muzzle) muzzle.SetActiveRecursively(false);
+        if (muzzle) muzzle.SetActiveRecursively(false);
         onfire = false;
         weaponSound.loop = false;
     }
@@ -56,7 +56,7 @@ public class MachineGun : WeaponController {
     public override void CreateSparks(UnityEngine.Vector3 pos) {
         hitEffect.gameObject.SetActiveRecursively(true);
         hitEffect.gameObject.transform.position = pos;
-        if ((bool)floor) {
+        if (floor) {
             const float floorheight = 0.5528482f;
             var currpos = floor.position;
             floor.position = new UnityEngine.Vector3(currpos.x, floorheight, currpos.z);
@@ -79,10 +79,10 @@ public class MachineGun : WeaponController {
                 return;
             }
 
-            if ((bool)muzzle) muzzle.SetActiveRecursively(true);
-            if ((bool)anim && !anim.isPlaying) anim.Play();
-            if (!(Audio.Manager.soundVolume <= 0) && (bool)weaponSound) {
-                if ((bool)Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
+            if (muzzle) muzzle.SetActiveRecursively(true);
+            if (anim && !anim.isPlaying) anim.Play();
+            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+                if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 if (!weaponSound.isPlaying) {
                     weaponSound.loop = true;
                     weaponSound.Play();
@@ -92,7 +92,7 @@ public class MachineGun : WeaponController {
             // The projectile is only visual; it does no damage here and spends no ammo.
             if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
                 //create projectile/bullet
-                if ((bool)Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
+                if (Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
                 clone.MyTrans.position = source.position;
                 clone.MyTrans.rotation = source.rotation;
                 clone.SetAimFwd(source);
@@ -103,16 +103,16 @@ public class MachineGun : WeaponController {
 
             //apply damage to the target
             if (!(UnityEngine.Time.time <= lastTargetFireTime + 1 / targetRate)) {
-                if ((bool)Game.Manager) Game.Manager.UpdateAmmo(1, -1);
+                if (Game.Manager) Game.Manager.UpdateAmmo(1, -1);
                 lastTargetFireTime = UnityEngine.Time.time;
                 hitInfo = default(UnityEngine.RaycastHit);
 
                 // collision detection
                 UnityEngine.Physics.Raycast(source.position, source.forward, out hitInfo, 100, ~ignoreLayer.value);
-                if ((bool)hitInfo.transform) {
+                if (hitInfo.transform) {
                     //apply damage(enemy only)
                     if (hitInfo.transform.CompareTag("Enemy")) {
-                        if ((bool)target) {
+                        if (target) {
                             //check current gameObject with target
                             if (target.gameObject == hitInfo.transform.gameObject) {} else {
                                 target = hitInfo.transform.gameObject.GetComponent<GameCharacter>();
@@ -121,7 +121,7 @@ public class MachineGun : WeaponController {
                             target = hitInfo.transform.GetComponent<GameCharacter>();
                         }
 
-                        if ((bool)target) {
+                        if (target) {
                             float minDamage = passedDmg;
                             float maxDamage = Item.Manager.item[Item.Manager.selectedWeapon].maxDamage;
                             // Damage is rounded up from a random value between passedDmg and

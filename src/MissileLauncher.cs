@@ -9,7 +9,7 @@ public class MissileLauncher : WeaponController {
     /// one may start before it ends.
     /// </summary>
     private System.Collections.IEnumerator Fire() {
-        if ((bool)muzzle) muzzle.SetActiveRecursively(true);
+        if (muzzle) muzzle.SetActiveRecursively(true);
         float minDamage = passedDmg;
         float maxDamage = Item.Manager.item[Item.Manager.selectedWeapon].maxDamage;
         int compDamage = UnityEngine.Mathf.CeilToInt(UnityEngine.Random.Range(minDamage, maxDamage));
@@ -26,7 +26,7 @@ public class MissileLauncher : WeaponController {
             // collision detection
             UnityEngine.Physics.Raycast(source.position, source.forward, out hitInfo, 100, ~InGame.Manager.GameComp.ignoreLayer.value);
             MissileController clone;
-            if ((bool)hitInfo.transform) {
+            if (hitInfo.transform) {
                 if (hitInfo.collider.tag == "Enemy") {
                     //apply deviation
                     UnityEngine.Vector3 targetdir = hitInfo.collider.transform.position - transform.position;
@@ -69,8 +69,8 @@ public class MissileLauncher : WeaponController {
             }
 
             //play sfx
-            if (!(Audio.Manager.soundVolume <= 0) && (bool)weaponSound) {
-                if ((bool)Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
+            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+                if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 weaponSound.Play();
             }
 

@@ -120,12 +120,12 @@ public class Player : GameCharacter
 		isFiring = false;
 		isShoot = false;
 		Animator.Stop();
-		if ((bool)weapon2)
+		if (weapon2)
 		{
 			weapon2.StopFire();
 		}
 		yield return new WaitForSeconds(defInterval);
-		if ((bool)weapon1)
+		if (weapon1)
 		{
 			weapon1.StopFire();
 		}
@@ -296,12 +296,12 @@ public class Player : GameCharacter
 		isShoot = true;
 		// Stored so StopFire reuses the same offset between the two guns.
 		defInterval = interval;
-		if ((bool)weapon2)
+		if (weapon2)
 		{
 			weapon2.StartFire(damage + addDamage);
 		}
 		yield return new WaitForSeconds(interval);
-		if ((bool)weapon1)
+		if (weapon1)
 		{
 			weapon1.StartFire(damage + addDamage);
 		}

@@ -40,7 +40,7 @@ public class ResourceList
 	{
 		int i = 0;
 		bool next = false;
-		GameObject dupObj = default(GameObject);
+		GameObject dupObj = null;
 		for (i = 0; i < entryList.Count; i++)
 		{
 			if (entryList[i].itemName == obj.name)
@@ -163,7 +163,7 @@ public class ResourceList
 		int index = 0;
 		int i = 0;
 		GameObject setObj = null;
-		GameObject cObj = default(GameObject);
+		GameObject cObj = null;
 		for (index = 0; index < entryList.Count; index++)
 		{
 			if (entryList[index].itemName == objName)
