@@ -50,7 +50,6 @@ public class BallRoller : MonoBehaviour {
         ignoreTouch = true;
     }
     public void DetectTouch() {
-        RaycastHit hit = default(RaycastHit);
         int touchCount = Input.touchCount;
         Vector3 acc = Input.acceleration;
         // Frames with more than maxTouches touches are skipped whole, tilt included, so a third

@@ -49,7 +49,6 @@ public class Enemies : MonoBehaviour
 							Mission.Manager.missions[mID].stages[sID].boss3,
 							Mission.Manager.missions[mID].stages[sID].boss4
 							};
-	    	int i=0;
 	    	// mobListRequest needs at least 12 slots. Indices 0-4 are maze enemies, 5-7 arena
 	    	// enemies and 8-11 bosses; the Maze, Arena and Boss pickers draw from these same
 	    	// ranges.

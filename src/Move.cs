@@ -19,7 +19,7 @@ public class Move : MonoBehaviour
     public virtual void Update()
     {
         // Requires a CharacterController on the same object.
-        CharacterController controller=(CharacterController) (UnityEngine.Object) GetComponent(typeof(CharacterController));
+        CharacterController controller=(CharacterController) GetComponent(typeof(CharacterController));
         // Direction and jump are read only on the ground. In the air the last velocity is kept, so
         // the player cannot steer mid-jump.
         if(controller.isGrounded)

@@ -143,7 +143,7 @@ public class Warpedia : MonoBehaviour
     {
         for(int i=0;i<beamGun.Length;++i)
         {
-            GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
+            GameObject obj=(GameObject) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
             wp.SetInfo(beamGun[i].Name,beamGun[i].spriteName,OnLocalize(beamGun[i].otherDescription),"BeamGunDescription",i);
             obj.transform.parent=beamGrid.transform;
@@ -179,7 +179,7 @@ public class Warpedia : MonoBehaviour
     {
         for(int i=0;i<machineGun.Length;++i)
         {
-            GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
+            GameObject obj=(GameObject) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
             wp.SetInfo(machineGun[i].Name,machineGun[i].spriteName,OnLocalize(machineGun[i].otherDescription),"MachineGunDescription",i);
             obj.transform.parent=machineGrid.transform;
@@ -207,7 +207,7 @@ public class Warpedia : MonoBehaviour
     {
         for(int i=0;i<cannon.Length;++i)
         {
-            GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
+            GameObject obj=(GameObject) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
             wp.SetInfo(cannon[i].Name,cannon[i].spriteName,OnLocalize(cannon[i].otherDescription),"CannonDescription",i);
             obj.transform.parent=cannonGrid.transform;
@@ -235,7 +235,7 @@ public class Warpedia : MonoBehaviour
     {
         for(int i=0;i<missile.Length;++i)
         {
-            GameObject obj=(GameObject) (UnityEngine.Object) Instantiate(EntryTemplate);
+            GameObject obj=(GameObject) Instantiate(EntryTemplate);
             WarpediaItem wp=obj.GetComponent<WarpediaItem>();
             wp.SetInfo(missile[i].Name,missile[i].spriteName,OnLocalize(missile[i].otherDescription),"MissileDescription",i);
             obj.transform.parent=missileGrid.transform;
