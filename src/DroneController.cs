@@ -139,8 +139,6 @@ public class DroneController : EnemyCharController
 		projectile.SetAimFwd(aim);
 		projectile.StartCoroutine(projectile.Starter());
 		RaycastHit raycastHit = default(RaycastHit);
-		RaycastHit hitInfo = default(RaycastHit);
-		raycastHit = hitInfo;
 		if (InGame.Manager)
 		{
 			// The visible bullet has no bearing on damage; an instant ray along the aim decides

@@ -244,8 +244,6 @@ public class EnemyCharController : GameCharacter
 		if (!(timer < interval))
 		{
 			RaycastHit raycastHit = default(RaycastHit);
-			RaycastHit hitInfo = default(RaycastHit);
-			raycastHit = hitInfo;
 			if (InGame.Manager)
 			{
 				Physics.Raycast(MyTrans.position, MyTrans.forward, out raycastHit, 100f, ~InGame.Manager.GameComp.ignoreLayer.value);

@@ -21,7 +21,6 @@ public class MissileLauncher : WeaponController {
         int i = 0;
         while (i < missileCount) {
             var hitInfo = default(UnityEngine.RaycastHit);
-            hitInfo = default(UnityEngine.RaycastHit);
 
             // collision detection
             UnityEngine.Physics.Raycast(source.position, source.forward, out hitInfo, 100, ~InGame.Manager.GameComp.ignoreLayer.value);
