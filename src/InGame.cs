@@ -374,10 +374,10 @@ public class InGame : MonoBehaviour
     }
     public void WeaponChanged(int id)
     {
-        // An id of -1 means an empty slot. UpdateAmmo(1000) falls into the else branch there,
+        // An id of -1 means an empty slot. WeaponType.None falls into UpdateAmmo's else branch,
         // which hides the ammo display.
         if (id == -1)
-            UpdateAmmo(1000);
+            UpdateAmmo((int)WeaponType.None);
         // Reselecting the current weapon only refreshes the slot highlight, damage and ammo. It
         // falls through to the equip code below, which requests new gun models again.
         if (id == Game.Manager.selectedweapon)
@@ -504,7 +504,7 @@ public class InGame : MonoBehaviour
         // 0-based. Only the three buttons 0..2 are handled.
         id = Game.Manager.slots[slotNo - 1];
         if (id == -1)
-            UpdateAmmo(1000);
+            UpdateAmmo((int)WeaponType.None);
 
         if (W1 && W2)
             if (W1.animating || W2.animating)

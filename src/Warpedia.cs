@@ -71,7 +71,7 @@ public class Warpedia : MonoBehaviour
             if(pages[0].active) StartCoroutine(CloseWarpedia());
             // Any sub-page other than the menu returns to page 0. Page 0 itself is handled above
             // by closing the whole screen.
-            if(page!=0&&pages[(int) page].active) OnPage(0);
+            if(page!=WarpediaPage.Main&&pages[(int) page].active) OnPage(0);
             // A open description panel returns to its own list page, not to the menu.
             if(mgDescription.active) OnPage(6);
             if(beamDescription.active) OnPage(5);
