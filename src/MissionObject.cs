@@ -21,7 +21,7 @@ public class MissionObject : MonoBehaviour
 		// editor-assigned state is used instead.
 		if (SecurePrefs.HasKey("Mission" + missionIndex) && !Mission.Manager.TestLevels)
 		{
-			state = ((MissionState)SecurePrefs.GetInt("Mission" + missionIndex));
+			state = (MissionState)SecurePrefs.GetInt("Mission" + missionIndex);
 		}
 		else
 		{
@@ -33,8 +33,7 @@ public class MissionObject : MonoBehaviour
 		// A marker whose parent is inactive hides itself completely rather than showing any state.
 		if (parent.active)
 		{
-			MissionState currentState = state;
-			switch (currentState)
+			switch (state)
 			{
 				case MissionState.Lock:
 				{
@@ -115,8 +114,7 @@ public class MissionObject : MonoBehaviour
 	/// </summary>
 	public virtual void OnMission()
 	{
-		MissionState currentState = state;
-		switch (currentState)
+		switch (state)
 		{
 			case MissionState.Lock:
 			{
@@ -153,5 +151,4 @@ public class MissionObject : MonoBehaviour
 	public virtual void Main()
 	{
 	}
-	 public MissionObject() {}
 }

@@ -12,12 +12,11 @@ public class MunerisInitializer : MonoBehaviour
 	{
 		if (GameObject.Find("MunerisController(Clone)") == null)
 		{
-			Instantiate(((GameObject)Resources.Load("Muneris/MunerisController", typeof(GameObject))));
+			Instantiate((GameObject)Resources.Load("Muneris/MunerisController", typeof(GameObject)));
 		}
 	}
 
 	public virtual void Main()
 	{
 	}
-	 public MunerisInitializer() {}
 }

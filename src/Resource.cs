@@ -16,7 +16,6 @@ public class Resource : MonoBehaviour
 	public static Resource Manager;
 	public virtual void Main()
 	{
-		Manager = ((Resource)FindObjectOfType(typeof(Resource)));
+		Manager = (Resource)FindObjectOfType(typeof(Resource));
 	}
-	 public Resource() {}
 }

@@ -48,7 +48,7 @@ public class ResourceList
 				// Add grows the list by one slot, then that slot is overwritten with a fresh copy;
 				// itemCount is the index of the new slot.
 				entryList[i].itemList.Add(obj);
-				entryList[i].itemList[entryList[i].itemCount] = ((GameObject)UnityEngine.Object.Instantiate(obj));
+				entryList[i].itemList[entryList[i].itemCount] = (GameObject)UnityEngine.Object.Instantiate(obj);
 				entryList[i].itemList[entryList[i].itemCount].SetActiveRecursively(false);
 				// The copy is renamed to the pool name so it lacks the "(Clone)" suffix and later
 				// name lookups still match it.
@@ -65,7 +65,7 @@ public class ResourceList
 			entryList.Add(new ResourceEntry());
 			entryList[entryCount].itemList.Add(obj);
 			entryList[entryCount].itemName = obj.name;
-			entryList[entryCount].itemList[entryList[entryCount].itemCount] = ((GameObject)UnityEngine.Object.Instantiate(obj));
+			entryList[entryCount].itemList[entryList[entryCount].itemCount] = (GameObject)UnityEngine.Object.Instantiate(obj);
 			entryList[entryCount].itemList[entryList[entryCount].itemCount].SetActiveRecursively(false);
 			entryList[entryCount].itemList[entryList[entryCount].itemCount].name = entryList[entryCount].itemName;
 			entryList[entryCount].itemCount = entryList[entryCount].itemCount + 1;
@@ -91,7 +91,7 @@ public class ResourceList
 
 	public virtual float ResourceLoader(string path)
 	{
-		var obj = ((GameObject)Resources.Load(path));
+		var obj = (GameObject)Resources.Load(path);
 		if (obj)
 		{
 			DuplicateObject(obj);
@@ -104,7 +104,7 @@ public class ResourceList
 	/// </summary>
 	public virtual float GetSingleObj(string path)
 	{
-		var obj = ((GameObject)Resources.Load(path));
+		var obj = (GameObject)Resources.Load(path);
 		objCount++;
 		objList.Add(obj);
 		return objCount;

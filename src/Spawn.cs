@@ -238,6 +238,6 @@ public class Spawn : MonoBehaviour
 
 	public virtual void Main()
 	{
-		Manager = ((Spawn)FindObjectOfType(typeof(Spawn)));
+		Manager = (Spawn)FindObjectOfType(typeof(Spawn));
 	}
 }

@@ -18,7 +18,7 @@ public class Tutorial : MonoBehaviour
 	public GameObject SecondHUD;
 	public virtual void Awake()
 	{
-		Manager = ((Tutorial)FindObjectOfType(typeof(Tutorial)));
+		Manager = (Tutorial)FindObjectOfType(typeof(Tutorial));
 	}
 
 	/// <summary>
@@ -71,8 +71,7 @@ public class Tutorial : MonoBehaviour
 				InGame.Manager.SetAnimSpeed(1);
 			}
 		}
-		TutorialState currentState = State;
-		switch (currentState)
+		switch (State)
 		{
 			case TutorialState.Start:
 			{
