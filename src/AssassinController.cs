@@ -32,19 +32,19 @@ public class AssassinController : EnemyCharController {
                 case WeaponType.Cannon: {
                     // Criticals use the player's currently selected weapon stats, not the weapon
                     // that fired.
-                    isCritical = WeaponController.Critical(Item.Manager.item[(Item.Manager.selectedWeapon)].criticalPercent);
+                    isCritical = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
                     if (isCritical) {
-                        tempDamage = (tempDamage * Item.Manager.item[(Item.Manager.selectedWeapon)].damageMultiplyer);
+                        tempDamage = tempDamage * Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
                     }
                     break;
                 }
                 case WeaponType.Missile: {
                     // Missiles do half to the shield only; 7 becomes 3.5, then rounds up to 4.
-                    tempDamage = (tempDamage / 2);
+                    tempDamage = tempDamage / 2;
                     break;
                 }
             }
-            tempDamage = (Mathf.CeilToInt(tempDamage));
+            tempDamage = Mathf.CeilToInt(tempDamage);
             UpdateShield((int)tempDamage);
         }
         else {
@@ -55,18 +55,18 @@ public class AssassinController : EnemyCharController {
                 }
                 case WeaponType.MachineGun:
                 case WeaponType.Cannon: {
-                    isCritical = WeaponController.Critical(Item.Manager.item[(Item.Manager.selectedWeapon)].criticalPercent);
+                    isCritical = WeaponController.Critical(Item.Manager.item[Item.Manager.selectedWeapon].criticalPercent);
                     if (isCritical) {
-                        tempDamage = (tempDamage * Item.Manager.item[(Item.Manager.selectedWeapon)].damageMultiplyer);
+                        tempDamage = tempDamage * Item.Manager.item[Item.Manager.selectedWeapon].damageMultiplyer;
                     }
                     break;
                 }
             }
-            tempDamage = (Mathf.CeilToInt(tempDamage));
+            tempDamage = Mathf.CeilToInt(tempDamage);
             UpdateHealth((int)tempDamage);
         }
         // The number shown is the damage actually applied, after rounding up, so 0 for a laser.
-        tempDamage = (Mathf.CeilToInt(tempDamage));
+        tempDamage = Mathf.CeilToInt(tempDamage);
         InGame.Manager.HitPoints((int)tempDamage, transform.position, isCritical);
     }
     public override void DecisionPoint() {

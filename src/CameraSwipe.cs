@@ -32,7 +32,7 @@ public class CameraSwipe : MonoBehaviour {
                     }
                     case TouchPhase.Moved:
                     case TouchPhase.Stationary: {
-                        InGame.Manager.BallComp.CameraControl.xDeg = (InGame.Manager.BallComp.CameraControl.xDeg + Input.GetTouch(i).deltaPosition.x);
+                        InGame.Manager.BallComp.CameraControl.xDeg = InGame.Manager.BallComp.CameraControl.xDeg + Input.GetTouch(i).deltaPosition.x;
                         break;
                     }
                     case TouchPhase.Ended:

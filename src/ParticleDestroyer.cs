@@ -24,7 +24,7 @@ public class ParticleDestroyer : MonoBehaviour {
         // counts.
         if (particleSystem)
         {
-            duration = (delay + particleSystem.duration);
+            duration = delay + particleSystem.duration;
         }
         else
         {

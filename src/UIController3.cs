@@ -116,7 +116,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		if (UnityEngine.Application.loadedLevel == 0)
 		{
 			this.Animator["Ball"].time = this.Animator["Ball"].length;
-			this.Animator["Ball"].speed = (-2);
+			this.Animator["Ball"].speed = -2;
 			this.Animator.Play("Ball");
 			while (this.Animator.isPlaying)
 			{

@@ -84,7 +84,7 @@ public class Warpedia : MonoBehaviour
 
     public virtual void OnPage(int pagenum)
     {
-        page=((WarpediaPage) pagenum);
+        page=(WarpediaPage) pagenum;
         bg.SetActiveRecursively(true);
         // Assumes pages holds at least 9 entries. Only the page matching pagenum stays active and
         // becomes Game.Manager.activeUI.
