@@ -48,7 +48,7 @@ public class ArrayRandomizer : MonoBehaviour{
 	public static int[] IntDistributor(float input, float groups){
 		float tmpInput = input;
 		float cap = Mathf.Round(input/groups);
-		if(!(cap > 0) && !(tmpInput <= cap))	cap = tmpInput/tmpInput;
+		if(cap <= 0 && tmpInput > cap)	cap = tmpInput/tmpInput;
 		int[] tmp = new int[(int)groups];
 		for(int i=0; i< groups;i++){
 			if(tmpInput < cap || i == groups-1){

@@ -89,7 +89,7 @@ public class Cannon : WeaponController {
 			if (!Game.Manager.unlimitedCannon && Game.Manager.AmmoLeft(0) <= 0) onfire = false;
 			else { 
 				// Fires only once more than 1/rate seconds have passed since the last shot.
-				if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
+				if (UnityEngine.Time.time > lastFireTime + 1 / rate) {
 					Fire();
 					lastFireTime = UnityEngine.Time.time;
 				}

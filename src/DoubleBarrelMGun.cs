@@ -83,7 +83,7 @@ public class DoubleBarrelMGun : WeaponController {
 
             if (muzzle) muzzle.SetActiveRecursively(true);
             if (anim && !anim.isPlaying) anim.Play();
-            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+            if (Audio.Manager.soundVolume > 0 && weaponSound) {
                 if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 if (!weaponSound.isPlaying) {
                     weaponSound.loop = true;
@@ -93,7 +93,7 @@ public class DoubleBarrelMGun : WeaponController {
 
             // Fires once per 1/rate seconds; at rate 10 that is every 0.1 s. A rate of zero makes
             // the interval infinite, so it never fires.
-            if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
+            if (UnityEngine.Time.time > lastFireTime + 1 / rate) {
                 // Ammo drops by one per volley, not per barrel.
                 if (Game.Manager) Game.Manager.UpdateAmmo(1, -1);
                 Projectile clone = null;

@@ -205,7 +205,7 @@ public class EnemyCharController : GameCharacter
 		{
 			shield = newShield;
 		}
-		if (!(shield > 0))
+		if (shield <= 0)
 		{
 			shield = 0f;
 		}
@@ -241,7 +241,7 @@ public class EnemyCharController : GameCharacter
 		}
 		// After the timer reaches interval it is reset only when the ray hits the player, so the
 		// forward ray is cast every frame until the player is seen.
-		if (!(timer < interval))
+		if (timer >= interval)
 		{
 			RaycastHit raycastHit = default(RaycastHit);
 			if (InGame.Manager)
@@ -276,7 +276,7 @@ public class EnemyCharController : GameCharacter
 			// Squared distance; the range checks in DecisionPoint compare against this squared
 			// value.
 			curDistance = vector.sqrMagnitude;
-			if (!(curDistance >= distance))
+			if (curDistance < distance)
 			{
 				distance = curDistance;
 				DecisionPoint();
@@ -291,16 +291,16 @@ public class EnemyCharController : GameCharacter
 		{
 			return;
 		}
-		if (!(attackRange <= distance))
+		if (attackRange > distance)
 		{
 			if (target.CompareTag("Player"))
 			{
 				// The default backs off inside 30% of attackRange; with range 2 that is 0.6.
-				if (reposition == 0f || !(reposition <= attackRange))
+				if (reposition == 0f || reposition > attackRange)
 				{
 					reposition = attackRange - attackRange * 0.7f;
 				}
-				if (!(reposition <= distance))
+				if (reposition > distance)
 				{
 					// Too close, so the enemy chases with dir reversed, which moves it away.
 					dir = -1;
@@ -312,13 +312,13 @@ public class EnemyCharController : GameCharacter
 					MyMode = Mode.Attack;
 				}
 			}
-			else if (!(1 <= distance))
+			else if (distance < 1)
 			{
 				dir = 1;
 				MyMode = Mode.Idle;
 			}
 		}
-		else if (!(attackRange >= distance))
+		else if (attackRange < distance)
 		{
 			dir = 1;
 			MyMode = Mode.Chase;

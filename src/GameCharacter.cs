@@ -66,11 +66,11 @@ public class GameCharacter : MonoBehaviour
 			newHealth = maxHealth;
 		}
 		// A character at zero health cannot be healed back by this method.
-		if (newHealth <= maxHealth && !(health <= 0f))
+		if (newHealth <= maxHealth && health > 0f)
 		{
 			health = newHealth;
 		}
-		if (!(health > 0f))
+		if (health <= 0f)
 		{
 			health = 0f;
 		}
@@ -92,7 +92,7 @@ public class GameCharacter : MonoBehaviour
 		{
 			shield = newShield;
 		}
-		if (!(shield > 0f))
+		if (shield <= 0f)
 		{
 			shield = 0f;
 			// Passes the overflow to health: shield 5 hit by -8 gives newShield -3, which is taken

@@ -167,7 +167,7 @@ public class Lazer : WeaponController {
             lRenderer.gameObject.SetActiveRecursively(true);
 
             if (anim && !anim.isPlaying) anim.Play();
-            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+            if (Audio.Manager.soundVolume > 0 && weaponSound) {
                 if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 if (!weaponSound.isPlaying) {
                     weaponSound.loop = true;
@@ -177,7 +177,7 @@ public class Lazer : WeaponController {
 
             // Ammo and damage run at rate, while the beam length and sparks below update every
             // frame.
-            if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
+            if (UnityEngine.Time.time > lastFireTime + 1 / rate) {
                 Game.Manager.UpdateAmmo(2, -1);
                 lastFireTime = UnityEngine.Time.time;
                 var hitInfo = default(UnityEngine.RaycastHit);

@@ -81,7 +81,7 @@ public class MachineGun : WeaponController {
 
             if (muzzle) muzzle.SetActiveRecursively(true);
             if (anim && !anim.isPlaying) anim.Play();
-            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+            if (Audio.Manager.soundVolume > 0 && weaponSound) {
                 if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 if (!weaponSound.isPlaying) {
                     weaponSound.loop = true;
@@ -90,7 +90,7 @@ public class MachineGun : WeaponController {
             }
 
             // The projectile is only visual; it does no damage here and spends no ammo.
-            if (!(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
+            if (UnityEngine.Time.time > lastFireTime + 1 / rate) {
                 //create projectile/bullet
                 if (Resource.Manager) clone = Resource.Manager.projectileList.RequestItem(BulletName).GetComponent<Projectile>();else clone = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Projectiles/" + BulletName, typeof(UnityEngine.GameObject)))).GetComponent<Projectile>();
                 clone.MyTrans.position = source.position;
@@ -102,7 +102,7 @@ public class MachineGun : WeaponController {
             }
 
             //apply damage to the target
-            if (!(UnityEngine.Time.time <= lastTargetFireTime + 1 / targetRate)) {
+            if (UnityEngine.Time.time > lastTargetFireTime + 1 / targetRate) {
                 if (Game.Manager) Game.Manager.UpdateAmmo(1, -1);
                 lastTargetFireTime = UnityEngine.Time.time;
                 hitInfo = default(UnityEngine.RaycastHit);

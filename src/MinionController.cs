@@ -144,7 +144,7 @@ public class MinionController : EnemyCharController
 			floor.position = floorPos;
 		}
 		obj.GetComponent<ParticleDestroyer>().StartCoroutine(obj.GetComponent<ParticleDestroyer>().ActivateSpark());
-		if(!(Audio.Manager.soundVolume<=0))
+		if(Audio.Manager.soundVolume>0)
 			Audio.Manager.StartCoroutine(Audio.Manager.PlayBossExplosion());
 
 		while(Animator.isPlaying) yield return null;

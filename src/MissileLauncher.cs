@@ -68,7 +68,7 @@ public class MissileLauncher : WeaponController {
             }
 
             //play sfx
-            if (!(Audio.Manager.soundVolume <= 0) && weaponSound) {
+            if (Audio.Manager.soundVolume > 0 && weaponSound) {
                 if (Audio.Manager) weaponSound.volume = Audio.Manager.soundVolume;
                 weaponSound.Play();
             }
@@ -103,7 +103,7 @@ public class MissileLauncher : WeaponController {
         if (Game.Manager.AmmoLeft(3) <= 0) onfire = false;
         // Starts a new volley every 1/rate seconds while firing; the timer does not wait for the
         // previous volley to finish.
-        if (onfire && !(UnityEngine.Time.time <= lastFireTime + 1 / rate)) {
+        if (onfire && UnityEngine.Time.time > lastFireTime + 1 / rate) {
             StartCoroutine_Auto(Fire());
             lastFireTime = UnityEngine.Time.time;
         }

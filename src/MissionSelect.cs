@@ -34,7 +34,7 @@ public class MissionSelect : IgnoreTimeScale
             tapTime+=realTimeDelta;
             // After 0.25 s with no second click, the tap is taken as a single tap and opens the
             // mission dialog.
-            if(!(tapTime<=0.25f))
+            if(tapTime>0.25f)
             {
                 TapCount=0;
                 tapTime=0;
