@@ -24,11 +24,11 @@ public class Move : MonoBehaviour
         // the player cannot steer mid-jump.
         if(controller.isGrounded)
         {
-            moveDirection=new Vector3(UnityEngine.Input.GetAxis("Horizontal"),0,UnityEngine.Input.GetAxis("Vertical"));
+            moveDirection=new Vector3(Input.GetAxis("Horizontal"),0,Input.GetAxis("Vertical"));
             // Turns the input axes into world space so forward follows the object's facing.
             moveDirection=transform.TransformDirection(moveDirection);
             moveDirection*=speed;
-            if(UnityEngine.Input.GetButton("Jump")) moveDirection.y=jumpSpeed;
+            if(Input.GetButton("Jump")) moveDirection.y=jumpSpeed;
         }
         // Gravity accumulates every frame into y. For example, at 20 units and 60 fps, y drops by
         // about 0.33 per frame.

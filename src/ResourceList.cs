@@ -10,7 +10,7 @@ public class ResourceEntry
 	public List<GameObject> itemList;
 	public ResourceEntry()
 	{
-		itemList = new System.Collections.Generic.List<GameObject>();
+		itemList = new List<GameObject>();
 	}
 }
 
@@ -26,8 +26,8 @@ public class ResourceList
 	public float process;
 	public ResourceList()
 	{
-		objList = new System.Collections.Generic.List<object>();
-		entryList = new System.Collections.Generic.List<ResourceEntry>();
+		objList = new List<object>();
+		entryList = new List<ResourceEntry>();
 		inc = 0.01f;
 		process = 0.01f;
 	}
@@ -77,8 +77,8 @@ public class ResourceList
 
 	public virtual void EmptyList()
 	{
-		objList = new System.Collections.Generic.List<object>();
-		entryList = new System.Collections.Generic.List<ResourceEntry>();
+		objList = new List<object>();
+		entryList = new List<ResourceEntry>();
 		objCount = 0;
 		itemCount = 0;
 		entryCount = 0;

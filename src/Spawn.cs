@@ -28,7 +28,7 @@ public class Spawn : MonoBehaviour
 	/// <summary>
 	/// Each group's zoneID equals its position in this list, assigned by AddSpawnGroup.
 	/// </summary>
-	public System.Collections.Generic.List<SpawnGroup> spawnGroup;
+	public List<SpawnGroup> spawnGroup;
 	private int idCount;
 	public int activeEnemies;
 	public int currCount;
@@ -40,7 +40,7 @@ public class Spawn : MonoBehaviour
 	public static Spawn Manager;
 	public Spawn()
 	{
-		spawnGroup = new System.Collections.Generic.List<SpawnGroup>();
+		spawnGroup = new List<SpawnGroup>();
 		// activeEnemies caps how many spawns may be counted in currCount at once.
 		activeEnemies = 7;
 	}

@@ -129,7 +129,7 @@ public class Warpedia : MonoBehaviour
         // last is a local reset to null on every call, so the check below never returns early and
         // every call does a fresh lookup.
         string last=null;
-        if(!(last!=Localization.instance.currentLanguage)) return null;
+        if(last==Localization.instance.currentLanguage) return null;
         string t=Localization.instance.Get(key);
         last=Localization.instance.currentLanguage;
         return t;
