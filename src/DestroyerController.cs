@@ -260,12 +260,12 @@ public class DestroyerController : EnemyCharController {
 		MyTrans.position = spawnPos;
 
 		// The stats array order is health, shield, damage, exp, credits.
-		float[] value = Enemies.Manager.ComputeEnemyStats(enemyID);
-		health = maxHealth = value[0];
-		shield = maxShield = value[1];
-		damage = value[2];
-		exp = value[3];
-		credits = value[4];
+		float[] stats = Enemies.Manager.ComputeEnemyStats(enemyID);
+		health = maxHealth = stats[0];
+		shield = maxShield = stats[1];
+		damage = stats[2];
+		exp = stats[3];
+		credits = stats[4];
 		
 		destroyerMode = DestroyerMode.Battle;
 		

@@ -77,11 +77,11 @@ public class MechBossController : EnemyCharController
 		Vector3 spawnPos = MyTrans.position;
 		spawnPos.y = 1;
 		MyTrans.position = spawnPos;
-		float[] cVal = Enemies.Manager.ComputeEnemyStats(enemyID);
-		health = maxHealth = cVal[0];
-		shield = maxShield = cVal[1];
-		damage = cVal[2];
-		exp = cVal[3];
+		float[] stats = Enemies.Manager.ComputeEnemyStats(enemyID);
+		health = maxHealth = stats[0];
+		shield = maxShield = stats[1];
+		damage = stats[2];
+		exp = stats[3];
 		
 		// Starts at the last index so the highest threshold (0.9) is checked first. Each special
 		// attack lowers it by one, and at -1 only normal attacks remain.
