@@ -90,7 +90,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 				// Staggers each slider by its index, e.g. delay 0.1 gives 0, 0.1, 0.2 and so on.
 				HorSlider[i].delay = i * delay;
 				HorSlider[i].duration = duration;
-				HorSlider[i].Play(forward: true);
+				HorSlider[i].Play(true);
 				horBool[i] = true;
 			}
 		}
@@ -101,7 +101,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[exceptionID].duration = duration;
 		// This method name is invoked when the tween ends, which continues the menu flow.
 		VerSlider[exceptionID].callWhenFinished = targetFxn;
-		VerSlider[exceptionID].Play(forward: true);
+		VerSlider[exceptionID].Play(true);
 		verBool[exceptionID] = true;
 
 	}
@@ -111,14 +111,14 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[exceptionID].delay = delay;
 		// Clears the callback so that replaying this tween does not fire the step again.
 		VerSlider[exceptionID].callWhenFinished = string.Empty;
-		HorSlider[exceptionID].gameObject.SetActiveRecursively(state: false);
+		HorSlider[exceptionID].gameObject.SetActiveRecursively(false);
 
 		for (int i = 0; i < HorSlider.Length; i++)
 		{
 			if (i != exceptionID)
 			{
 				HorSlider[i].delay = i * delay;
-				HorSlider[i].gameObject.SetActiveRecursively(state: false);
+				HorSlider[i].gameObject.SetActiveRecursively(false);
 			}
 		}
 	}
@@ -132,8 +132,8 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		VerSlider[0].delay = delay;
 		VerSlider[0].duration = duration;
 		VerSlider[0].callWhenFinished = targetFxn;
-		VerSlider[0].gameObject.SetActiveRecursively(state: true);
-		VerSlider[0].Play(forward: true);
+		VerSlider[0].gameObject.SetActiveRecursively(true);
+		VerSlider[0].Play(true);
 		verBool[0] = true;
 		for (int i = 1; i < VerSlider.Length; i++)
 		{
@@ -142,8 +142,8 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 			VerSlider[i].delay = i * delay;
 			VerSlider[i].duration = duration;
 			VerSlider[i].callWhenFinished = targetFxn;
-			VerSlider[i].gameObject.SetActiveRecursively(state: true);
-			VerSlider[i].Play(forward: true);
+			VerSlider[i].gameObject.SetActiveRecursively(true);
+			VerSlider[i].Play(true);
 			verBool[i] = true;
 		}
 	}
@@ -191,7 +191,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		// reloaded and slid back in.
 		revVerSlideCtr--;
 		VerSlider[revVerSlideCtr].callWhenFinished = string.Empty;
-		VerSlider[revVerSlideCtr].gameObject.SetActiveRecursively(state: false);
+		VerSlider[revVerSlideCtr].gameObject.SetActiveRecursively(false);
 		VerSlider[revVerSlideCtr].transform.localPosition = guidePos[0];
 		if (revVerSlideCtr <= 0)
 		{
@@ -203,8 +203,8 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 	public virtual void ReverseHorizontalSlide()
 	{
 		VerSlider[exceptionID].delay = delay;
-		VerSlider[exceptionID].gameObject.SetActiveRecursively(state: true);
-		VerSlider[exceptionID].Play(forward: false);
+		VerSlider[exceptionID].gameObject.SetActiveRecursively(true);
+		VerSlider[exceptionID].Play(false);
 		verBool[exceptionID] = false;
 		for (int i = HorSlider.Length - 1; i > -1; i--)
 		{
@@ -213,8 +213,8 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 				// Delay grows as the index falls, so lower entries return last.
 				HorSlider[i].delay = (HorSlider.Length - i) * delay;
 				HorSlider[i].callWhenFinished = string.Empty;
-				HorSlider[i].gameObject.SetActiveRecursively(state: true);
-				HorSlider[i].Play(forward: false);
+				HorSlider[i].gameObject.SetActiveRecursively(true);
+				HorSlider[i].Play(false);
 				horBool[i] = false;
 			}
 		}
@@ -297,12 +297,12 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		if (verticalSlideDone && isClosing == false)
 		{
 			isClosing = true;
-			BackButton2.Play(forward: false);
-			BackButton.Play(forward: true);
+			BackButton2.Play(false);
+			BackButton.Play(true);
 			VerSlider[exceptionID].callWhenFinished = string.Empty;
 			for (int i = 0; i < DisplayList.Length; i++)
 			{
-				DisplayList[i].SetActiveRecursively(state: false);
+				DisplayList[i].SetActiveRecursively(false);
 			}
 			ReverseHorizontalSlide();
 
@@ -322,8 +322,8 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 	}
 	public virtual IEnumerator DisplayOptions()
 	{
-		BackButton2.Play(forward: true);
-		BackButton.Play(forward: false);
+		BackButton2.Play(true);
+		BackButton.Play(false);
 		VerSlider[exceptionID].callWhenFinished = string.Empty;
 		DisplayList[disListID].SetActiveRecursively(true);
 		// Input stays locked for one second after the panel appears.
@@ -336,7 +336,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		if (verticalSlideDone && isClosing == false)
 		{
 			isClosing = true;
-			BackButton.Play(forward: false);
+			BackButton.Play(false);
 			exceptionID = exceptionList[0];
 			exceptionList[0] = 0;
 			ReverseVerticalSlide("MenuClose");
@@ -374,7 +374,7 @@ public class UIController2 : UnityEngine.MonoBehaviour {
 		ContentHide();
 		LoadList(TempList);
 		VerticalSlide("SliderUnlock");
-		BackButton.Play(forward: true);
+		BackButton.Play(true);
 	}
 
 	//END OF CUSTOM FUNCTIONS =======================================

@@ -57,7 +57,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		{
 			// ButtonGuard is enabled and loadLock set first, so repeated clicks cannot start the
 			// scene load more than once.
-			ButtonGuard.SetActiveRecursively(state: true);
+			ButtonGuard.SetActiveRecursively(true);
 			loadLock = true;
 			Game.Manager.LoadScene(isScene);
 		}
@@ -171,7 +171,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 			{
 				list[i].callWhenFinished = "RepeatHideCycle";
 			}
-			list[i].Play(forward: true);
+			list[i].Play(true);
 			movCtr++;
 		}
 		if (listCtr >= 5)
@@ -193,7 +193,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		for (int i = 0; i < 5; i++)
 		{
 			list[i].callWhenFinished = string.Empty;
-			list[i].gameObject.SetActiveRecursively(state: false);
+			list[i].gameObject.SetActiveRecursively(false);
 		}
 		switch (menuID)
 		{
@@ -223,7 +223,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 			list[i].callWhenFinished = string.Empty;
 			// All five entries start stacked at point 6 before they are shown.
 			list[i].transform.localPosition = movePoints[6];
-			list[i].gameObject.SetActiveRecursively(state: true);
+			list[i].gameObject.SetActiveRecursively(true);
 		}
 		movCtr = 5;
 		listCtr = 1;
@@ -252,7 +252,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 				// pass.
 				list[i].callWhenFinished = "RepeatShowCycle";
 			}
-			list[i].Play(forward: true);
+			list[i].Play(true);
 			movCtr++;
 		}
 	}
@@ -265,7 +265,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		{
 			Animating = false;
 			ButtonGuard.SetActiveRecursively(false);
-			if (menuID != 0) BackButton.Play(forward: true);
+			if (menuID != 0) BackButton.Play(true);
 			for (int i = 0; i < 5; i++)
 				list[i].callWhenFinished = string.Empty;
 		}
@@ -289,7 +289,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 			formerUIState = uiState;
 		}
 		Animating = true;
-		BackButton.Play(forward: false);
+		BackButton.Play(false);
 		HideList();
 	}
 
@@ -386,7 +386,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 				listScale[i].to = new UnityEngine.Vector3(0, 0, 0);
 				listScale[i].delay = delay;
 				listScale[i].duration = duration / 2;
-				listScale[i].Play(forward: true);
+				listScale[i].Play(true);
 			}
 		}
 
@@ -394,10 +394,10 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		list[selectID].to = movePoints[1];
 		list[selectID].delay = delay;
 		list[selectID].duration = duration;
-		list[selectID].Play(forward: true);
-		BackButton.Play(forward: false);
-		BackButton2.Play(forward: true);
-		DisplayList[disListID].SetActiveRecursively(state: true);
+		list[selectID].Play(true);
+		BackButton.Play(false);
+		BackButton2.Play(true);
+		DisplayList[disListID].SetActiveRecursively(true);
 	}
 
 	public virtual void BackToPrevious()
@@ -405,16 +405,16 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 		uiState = UIState.options;
 		for (int i = 0; i < DisplayList.Length; i++)
 		{
-			DisplayList[i].SetActiveRecursively(state: false);
+			DisplayList[i].SetActiveRecursively(false);
 		}
-		list[selectID].Play(forward: false);
+		list[selectID].Play(false);
 		for (int i = 0; i < 5; i++)
 		{
 			if (i != selectID)
-				listScale[i].Play(forward: false);
+				listScale[i].Play(false);
 		}
-		BackButton.Play(forward: true);
-		BackButton2.Play(forward: false);
+		BackButton.Play(true);
+		BackButton2.Play(false);
 		// Resetting to 0 lets the same option be selected again.
 		selectID = 0;
 	}
@@ -441,7 +441,7 @@ public class UIController3 : UnityEngine.MonoBehaviour {
 
 	public virtual void CloseStore()
 	{
-		Store.SetActiveRecursively(state: false);
+		Store.SetActiveRecursively(false);
 	}
 
 	public virtual void OnStore()

@@ -31,7 +31,7 @@ public class WeaponController : UnityEngine.MonoBehaviour {
 
 	public virtual void Awake()
 	{
-		if (muzzle) muzzle.SetActiveRecursively(state: false);
+		if (muzzle) muzzle.SetActiveRecursively(false);
 		if (source == null) source = transform;
 		if (anim == null) anim = GetComponent<UnityEngine.Animation>();
 		// Creates an audio source when none is assigned, so the sound calls later do not need null
