@@ -307,7 +307,7 @@ public static class Scenes
     /// clears the spawns at the exit, fog tiles over the floor, and by kind the arena's doors,
     /// the end's boss doors, the start's weapon drop. A tutorial area (no points) holds its
     /// respawn point and fog tiles alone, its manager switched off: in scene 2 its Start spawns
-    /// nothing and marks the tutorial's roll step done (UpdateState(3)) as soon as the stage loads.
+    /// nothing and marks the tutorial's roll step done (TiltSuccess) as soon as the stage loads.
     static GameObject Area(string name, SpawnType spawnType, CheckPointTrigger enemies, int points)
     {
         GameObject a = Host.Prefab(name, typeof(AreaManager));

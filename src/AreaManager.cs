@@ -126,7 +126,7 @@ public void PrepareEnemies(){
 			enemies[i].gameObject.SetActiveRecursively(false);
 		}
 	}else
-		Tutorial.Manager.UpdateState( 3 );
+		Tutorial.Manager.UpdateState((int)TutorialState.TiltSuccess);
 }
 
 public void UpdateAreaCount(){	enemyLimit--;}

@@ -330,9 +330,9 @@ public class InGame : MonoBehaviour
             if (Tutorial.Manager.State == TutorialState.InventoryFive)
                 Tutorial.Manager.UpdateState((int)TutorialState.PauseIntro);
 
-            // Tutorial state 19 is set by its raw number here, not by a named TutorialState value.
+            // From InventoryTwo the tutorial steps back to InventoryOne.
             if (Tutorial.Manager.State == TutorialState.InventoryTwo)
-                Tutorial.Manager.UpdateState(19);
+                Tutorial.Manager.UpdateState((int)TutorialState.InventoryOne);
         }
     }
 

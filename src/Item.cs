@@ -466,7 +466,7 @@ public class Item : MonoBehaviour {
         Inventory.SetActiveRecursively(false);
         ItemDetail.SetActiveRecursively(false);
 
-        if (Application.loadedLevel == 2 && Tutorial.Manager.State ==TutorialState.InventoryFour) Tutorial.Manager.UpdateState(23);
+        if (Application.loadedLevel == 2 && Tutorial.Manager.State ==TutorialState.InventoryFour) Tutorial.Manager.UpdateState((int)TutorialState.InventoryFive);
 
         // The title state is set after a short delay rather than in the same frame.
         if (Application.loadedLevel == 0) Invoke("CloseInventory", 0.1f);

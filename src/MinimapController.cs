@@ -153,7 +153,7 @@ public class MinimapController : MonoBehaviour {
 		cam.orthographicSize = 50;
 		cam.rect = new Rect(.5f, 0.04f, 1f, 1f);
 		// Tutorial.Manager may be absent; the tutorial advances only from MinimapOne.
-		if(Tutorial.Manager && Tutorial.Manager.State == TutorialState.MinimapOne) Tutorial.Manager.UpdateState(7);
+		if(Tutorial.Manager && Tutorial.Manager.State == TutorialState.MinimapOne) Tutorial.Manager.UpdateState((int)TutorialState.MinimapTwo);
 	}
 	
 	public virtual void ZoomOut() {
@@ -162,7 +162,7 @@ public class MinimapController : MonoBehaviour {
 		
 		cam.orthographicSize = camDefSize;
 		cam.rect = camDefPort;
-		if(Tutorial.Manager && Tutorial.Manager.State == TutorialState.MinimapTwo) Tutorial.Manager.UpdateState(8);
+		if(Tutorial.Manager && Tutorial.Manager.State == TutorialState.MinimapTwo) Tutorial.Manager.UpdateState((int)TutorialState.MinimapThree);
 	}
 	
 }

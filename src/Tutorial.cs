@@ -31,7 +31,7 @@ public class Tutorial : MonoBehaviour
 			yield return null;
 		}
 		Game.Manager.totalAreas = 2;
-		UpdateState(0);
+		UpdateState((int)TutorialState.Intro);
 	}
 
 	/// <summary>

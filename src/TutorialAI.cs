@@ -38,7 +38,7 @@ public class TutorialAI : GameCharacter
 			yield return null;
 		}
 		
-		Tutorial.Manager.UpdateState(31);
+		Tutorial.Manager.UpdateState((int)TutorialState.endControl);
 	}
 
 	public override void OnBecameVisible()
