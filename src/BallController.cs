@@ -96,13 +96,13 @@ public class BallController : Player {
             if (Audio.Manager.soundVolume > 0) Audio.Manager.BallSoundVol(0, 0);
             fpsView.enabled = true;
             fpsView.rotationSpeed = 3;
-            // Control 1 uses the on-screen joystick; other schemes use touch look with their own
-            // rotation speed.
-            if (currControl != 1) {
+            // The joystick scheme uses the on-screen stick; other schemes use touch look with their
+            // own rotation speed.
+            if (currControl != (int)ControlType.JOYSTICK) {
                 touchControl.enabled = true;
                 InGame.Manager.IntactComp.Joystick.SetActiveRecursively(false);
-                if (currControl == 0) fpsView.rotationSpeed = 0.5f;
-                if (currControl == 2) fpsView.rotationSpeed = 5;
+                if (currControl == (int)ControlType.TOUCH) fpsView.rotationSpeed = 0.5f;
+                if (currControl == (int)ControlType.TILT) fpsView.rotationSpeed = 5;
             }
             else InGame.Manager.IntactComp.Joystick.SetActiveRecursively(true);
             InGame.Manager.BallComp.Ball.drag = 5;

@@ -36,10 +36,10 @@ public class TouchController : MonoBehaviour
 			return;
 			
 		// Device axes are swapped and negated to match the look delta.
-		if (currControl == 2)	// accelerometer
+		if (currControl == (int)ControlType.TILT)	// accelerometer
 			InGame.Manager.IntactComp.TransLook.SendMessage("PassDeltaPosition", new Vector2(-accel.y, -accel.x), SendMessageOptions.DontRequireReceiver);
 		
-		else if (currControl == 0) { // touch
+		else if (currControl == (int)ControlType.TOUCH) { // touch
 			for(int i = 0; i<count; ++i) {
 				var phase = Input.GetTouch(i).phase;
 
