@@ -26,7 +26,7 @@ public class Cannon : WeaponController {
 	public override void StartFire(float damage)
 	{
 		// Without the unlimited flag, firing is refused when no ammo is left.
-		if (!Game.Manager.unlimitedCannon && Game.Manager.AmmoLeft(0) <= 0) return;
+		if (!Game.Manager.unlimitedCannon && Game.Manager.AmmoLeft((int)WeaponType.Cannon) <= 0) return;
 		if (muzzle) muzzle.SetActiveRecursively(true);
 		passedDmg = damage;
 		onfire = true;
@@ -53,7 +53,7 @@ public class Cannon : WeaponController {
 			// Does not restart a sound that is already playing, so rapid fire does not stack.
 			if (!weaponSound.isPlaying) weaponSound.Play();
 		}
-		Game.Manager.UpdateAmmo(0, -1);
+		Game.Manager.UpdateAmmo((int)WeaponType.Cannon, -1);
 		if (anim)
 			anim.Play();
 		if (ChargedParticle)
@@ -86,7 +86,7 @@ public class Cannon : WeaponController {
 		if (onfire)
 		{ 
 			// Firing stops by itself when ammo runs out.
-			if (!Game.Manager.unlimitedCannon && Game.Manager.AmmoLeft(0) <= 0) onfire = false;
+			if (!Game.Manager.unlimitedCannon && Game.Manager.AmmoLeft((int)WeaponType.Cannon) <= 0) onfire = false;
 			else { 
 				// Fires only once more than 1/rate seconds have passed since the last shot.
 				if (UnityEngine.Time.time > lastFireTime + 1 / rate) {

@@ -39,7 +39,7 @@ public class DoubleBarrelMGun : WeaponController {
     public override void StartFire(float damage) {
         // Refuses to start with an empty magazine unless the machine gun is unlimited, and leaves
         // passedDmg as it was.
-        if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft(1) <= 0) return;
+        if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft((int)WeaponType.MachineGun) <= 0) return;
         if (muzzle) muzzle.SetActiveRecursively(true);
         onfire = true;
         passedDmg = damage;
@@ -76,7 +76,7 @@ public class DoubleBarrelMGun : WeaponController {
 
     public override void Update() {
         if (onfire) {
-            if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft(1) <= 0) {
+            if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft((int)WeaponType.MachineGun) <= 0) {
                 onfire = false;
                 return;
             }
@@ -95,7 +95,7 @@ public class DoubleBarrelMGun : WeaponController {
             // the interval infinite, so it never fires.
             if (UnityEngine.Time.time > lastFireTime + 1 / rate) {
                 // Ammo drops by one per volley, not per barrel.
-                if (Game.Manager) Game.Manager.UpdateAmmo(1, -1);
+                if (Game.Manager) Game.Manager.UpdateAmmo((int)WeaponType.MachineGun, -1);
                 Projectile clone = null;
                 for (int i = 0; i < sources.Length; i++) {
                     // Uses the pooled projectile list when it exists, otherwise loads and

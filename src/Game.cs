@@ -127,15 +127,15 @@ public class Game : MonoBehaviour
         AddCredits((int)val);
     }
 
-    //ammo by weapon type: 0 cannon, 1 machine gun, 2 beam, 3 missile
+    //ammo by weapon type
     public virtual int AmmoLeft(int weaponType)
     {
         switch (weaponType)
         {
-            case 0: return cannonCharge;
-            case 1: return machineGunAmmo;
-            case 2: return lazerCharge;
-            case 3: return missileCount;
+            case (int)WeaponType.Cannon: return cannonCharge;
+            case (int)WeaponType.MachineGun: return machineGunAmmo;
+            case (int)WeaponType.Laser: return lazerCharge;
+            case (int)WeaponType.Missile: return missileCount;
         }
         return 0;
     }
@@ -151,18 +151,18 @@ public class Game : MonoBehaviour
             WeaponCount used = InGame.Manager.weaponUsedCount;
             switch (weaponType)
             {
-                case 0: used.cannonCharge -= delta; break;
-                case 1: used.machineGunAmmo -= delta; break;
-                case 2: used.lazerCharge -= delta; break;
-                case 3: used.missileCount -= delta; break;
+                case (int)WeaponType.Cannon: used.cannonCharge -= delta; break;
+                case (int)WeaponType.MachineGun: used.machineGunAmmo -= delta; break;
+                case (int)WeaponType.Laser: used.lazerCharge -= delta; break;
+                case (int)WeaponType.Missile: used.missileCount -= delta; break;
             }
         }
         switch (weaponType)
         {
-            case 0: if (!(delta < 0 && unlimitedCannon)) cannonCharge = Mathf.Max(0, cannonCharge + delta); break;
-            case 1: if (!(delta < 0 && unlimitedMachineGun)) machineGunAmmo = Mathf.Max(0, machineGunAmmo + delta); break;
-            case 2: if (!(delta < 0 && unlimitedBeam)) lazerCharge = Mathf.Max(0, lazerCharge + delta); break;
-            case 3: missileCount = Mathf.Max(0, missileCount + delta); break;
+            case (int)WeaponType.Cannon: if (!(delta < 0 && unlimitedCannon)) cannonCharge = Mathf.Max(0, cannonCharge + delta); break;
+            case (int)WeaponType.MachineGun: if (!(delta < 0 && unlimitedMachineGun)) machineGunAmmo = Mathf.Max(0, machineGunAmmo + delta); break;
+            case (int)WeaponType.Laser: if (!(delta < 0 && unlimitedBeam)) lazerCharge = Mathf.Max(0, lazerCharge + delta); break;
+            case (int)WeaponType.Missile: missileCount = Mathf.Max(0, missileCount + delta); break;
             default: return;
         }
         //the HUD shows the selected weapon's ammo
@@ -175,7 +175,7 @@ public class Game : MonoBehaviour
     /// </summary>
     public virtual string Ammos(int weaponType)
     {
-        if (weaponType < 0 || weaponType > 3) return string.Empty;
+        if (weaponType < 0 || weaponType > (int)WeaponType.Missile) return string.Empty;
         return AmmoLeft(weaponType).ToString();
     }
 

@@ -762,15 +762,15 @@ public class InGame : MonoBehaviour
     public void UpdateAmmo(int i)
     {
         AmmoGO.SetActiveRecursively(true);
-        // The ammo type codes are 0 cannons, 1 machine guns, 2 beam guns and 3 missiles. Any other
-        // code hides the ammo widget, but the label text is still set.
-        if (i == 0)
+        // Any other type than the four guns hides the ammo widget, but the label text is still
+        // set.
+        if (i == (int)WeaponType.Cannon)
             WeaponSprite.spriteName = "icon_cannons";
-        else if (i == 1)
+        else if (i == (int)WeaponType.MachineGun)
             WeaponSprite.spriteName = "icon_machineguns";
-        else if (i == 2)
+        else if (i == (int)WeaponType.Laser)
             WeaponSprite.spriteName = "icon_beamguns";
-        else if (i == 3)
+        else if (i == (int)WeaponType.Missile)
             WeaponSprite.spriteName = "icon_missiles";
         else
             AmmoGO.SetActiveRecursively(false);

@@ -94,22 +94,22 @@ public class ItemDrop : MonoBehaviour
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("Replenished Shield"), Color.white));
         			break;
                 case DropType.Cannon:	
-							Game.Manager.UpdateAmmo(0,tempammo);
+							Game.Manager.UpdateAmmo((int)WeaponType.Cannon,tempammo);
 							Muneris.LogEventParams("Picked up item drop",new object[2]{"item","cannon ammo"});
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("You got")+" "+tempammo+" "+Mission.Manager.OnLocalize("Cannon")+" "+Mission.Manager.OnLocalize("Ammo"), Color.white));
         			break;
         		case DropType.MachineGun:	
-							Game.Manager.UpdateAmmo(1,tempammo);
+							Game.Manager.UpdateAmmo((int)WeaponType.MachineGun,tempammo);
 							Muneris.LogEventParams("Picked up item drop",new object[2]{"item","machine gun ammo"});
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("You got")+" "+tempammo+" "+Mission.Manager.OnLocalize("Machine Gun")+" "+Mission.Manager.OnLocalize("Ammo"), Color.white));
         			break;
         		case DropType.Laser:	
-							Game.Manager.UpdateAmmo(2,tempammo);
+							Game.Manager.UpdateAmmo((int)WeaponType.Laser,tempammo);
 							Muneris.LogEventParams("Picked up item drop",new object[2]{"item","beam gun ammo"});
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("You got")+" "+tempammo+" "+Mission.Manager.OnLocalize("Beam Gun")+" "+Mission.Manager.OnLocalize("Ammo"), Color.white));
         			break;
         		case DropType.Missile:	
-							Game.Manager.UpdateAmmo(3,tempammo);
+							Game.Manager.UpdateAmmo((int)WeaponType.Missile,tempammo);
 							Muneris.LogEventParams("Picked up item drop",new object[2]{"item","missiles"});
 							Mission.Manager.StartCoroutine_Auto(Mission.Manager.Notify(NotificationType.Normal, Mission.Manager.OnLocalize("You got")+" "+tempammo+" "+Mission.Manager.OnLocalize("Missiles"), Color.white));
         			break;

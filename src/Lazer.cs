@@ -62,7 +62,7 @@ public class Lazer : WeaponController {
     public override void StartFire() => onfire = true;
 
     public override void StartFire(float damage) {
-        if (!Game.Manager.unlimitedBeam && Game.Manager.AmmoLeft(2) <= 0) return;
+        if (!Game.Manager.unlimitedBeam && Game.Manager.AmmoLeft((int)WeaponType.Laser) <= 0) return;
         // Writes to the shared material, so every renderer using it gets this tint.
         lRenderer.sharedMaterial.SetColor("_TintColor", laserColor);
 
@@ -134,7 +134,7 @@ public class Lazer : WeaponController {
         if (lRenderer.gameObject.active) {
             //set inactive when ammo=0
             if (!Game.Manager.unlimitedBeam) {
-                if (Game.Manager.AmmoLeft(2) <= 0) {
+                if (Game.Manager.AmmoLeft((int)WeaponType.Laser) <= 0) {
                     lRenderer.gameObject.SetActiveRecursively(false);
                     onfire = false;
                 } else {
@@ -178,7 +178,7 @@ public class Lazer : WeaponController {
             // Ammo and damage run at rate, while the beam length and sparks below update every
             // frame.
             if (UnityEngine.Time.time > lastFireTime + 1 / rate) {
-                Game.Manager.UpdateAmmo(2, -1);
+                Game.Manager.UpdateAmmo((int)WeaponType.Laser, -1);
                 lastFireTime = UnityEngine.Time.time;
                 var hitInfo = default(UnityEngine.RaycastHit);
                 UnityEngine.Physics.Raycast(source.position, source.forward, out hitInfo, 100, ~InGame.Manager.GameComp.ignoreLayer.value);

@@ -40,7 +40,7 @@ public class MachineGun : WeaponController {
     }
 
     public override void StartFire(float damage) {
-        if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft(1) <= 0) return;
+        if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft((int)WeaponType.MachineGun) <= 0) return;
 
         if (muzzle) muzzle.SetActiveRecursively(true);
         onfire = true;
@@ -74,7 +74,7 @@ public class MachineGun : WeaponController {
 
     public override void Update() {
         if (onfire) {
-            if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft(1) <= 0) {
+            if (!Game.Manager.unlimitedMachineGun && Game.Manager.AmmoLeft((int)WeaponType.MachineGun) <= 0) {
                 onfire = false;
                 return;
             }
@@ -103,7 +103,7 @@ public class MachineGun : WeaponController {
 
             //apply damage to the target
             if (UnityEngine.Time.time > lastTargetFireTime + 1 / targetRate) {
-                if (Game.Manager) Game.Manager.UpdateAmmo(1, -1);
+                if (Game.Manager) Game.Manager.UpdateAmmo((int)WeaponType.MachineGun, -1);
                 lastTargetFireTime = UnityEngine.Time.time;
                 hitInfo = default(UnityEngine.RaycastHit);
 

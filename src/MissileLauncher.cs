@@ -79,13 +79,13 @@ public class MissileLauncher : WeaponController {
         }
 
         // Ammo is taken only after the whole volley has launched.
-        Game.Manager.UpdateAmmo(3, -1);
+        Game.Manager.UpdateAmmo((int)WeaponType.Missile, -1);
     }
 
     public override void StartFire() => onfire = true;
     public override void StartFire(float damage) {
         // Unlike the other weapons, no unlimited flag is checked here.
-        if (Game.Manager.AmmoLeft(3) <= 0) return;
+        if (Game.Manager.AmmoLeft((int)WeaponType.Missile) <= 0) return;
 
         passedDmg = damage;
         onfire = true;
@@ -100,7 +100,7 @@ public class MissileLauncher : WeaponController {
 
     public override void Update() {
         // Firing stops once the missiles run out, as StartFire refuses at 0.
-        if (Game.Manager.AmmoLeft(3) <= 0) onfire = false;
+        if (Game.Manager.AmmoLeft((int)WeaponType.Missile) <= 0) onfire = false;
         // Starts a new volley every 1/rate seconds while firing; the timer does not wait for the
         // previous volley to finish.
         if (onfire && UnityEngine.Time.time > lastFireTime + 1 / rate) {

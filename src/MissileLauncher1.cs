@@ -19,7 +19,7 @@ public class MissileLauncher1 : WeaponController
 	public override void StartFire(float damage)
 	{
 		// With no ammo left, neither the damage nor onfire changes, so Update never fires.
-		if(Game.Manager.AmmoLeft(3)<=0)
+		if(Game.Manager.AmmoLeft((int)WeaponType.Missile)<=0)
 			return;
 		
 		passedDmg=damage;
@@ -103,14 +103,14 @@ public class MissileLauncher1 : WeaponController
 			weaponSound.Play();	
 		}
 		// Ammo is spent after the missile is requested, whichever branch ran.
-		Game.Manager.UpdateAmmo(3,-1);
+		Game.Manager.UpdateAmmo((int)WeaponType.Missile,-1);
 	}
 	
 	
 	public override void Update()
 	{
 		// Firing stops once the missiles run out, as StartFire refuses at 0.
-		if(Game.Manager.AmmoLeft(3)<=0)
+		if(Game.Manager.AmmoLeft((int)WeaponType.Missile)<=0)
 			onfire = false;
 		// The shot interval is 1/rate seconds, so rate 2 gives at most one shot every 0.5 s. A
 		// rate of zero makes the interval infinite, so nothing fires.

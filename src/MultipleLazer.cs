@@ -76,7 +76,7 @@ public class MultipleLazer : WeaponController
 	
 	public override void StartFire(float damage)
 	{
-		if(!Game.Manager.unlimitedBeam && Game.Manager.AmmoLeft(2)<=0)
+		if(!Game.Manager.unlimitedBeam && Game.Manager.AmmoLeft((int)WeaponType.Laser)<=0)
 			return;
 					
 		// laserColor must have at least as many entries as lRenderer, or this loop indexes past
@@ -173,7 +173,7 @@ public class MultipleLazer : WeaponController
 		{
 			// This first pass turns off every active beam once limited ammo runs out, before any
 			// scrolling or width work below.
-			if(lRenderer[i].gameObject.active  &&  Game.Manager && !Game.Manager.unlimitedBeam && Game.Manager.AmmoLeft(2)<=0)
+			if(lRenderer[i].gameObject.active  &&  Game.Manager && !Game.Manager.unlimitedBeam && Game.Manager.AmmoLeft((int)WeaponType.Laser)<=0)
 			{
 				lRenderer[i].gameObject.SetActiveRecursively(false);
 				onfire = false;
@@ -190,7 +190,7 @@ public class MultipleLazer : WeaponController
 				{
 					if(!Game.Manager.unlimitedBeam)
 					{
-						if(Game.Manager.AmmoLeft(2)<=0)
+						if(Game.Manager.AmmoLeft((int)WeaponType.Laser)<=0)
 						{
 							lRenderer[j].gameObject.SetActiveRecursively(false);
 							onfire = false;
@@ -269,7 +269,7 @@ public class MultipleLazer : WeaponController
 			{	
 				//---------------------------------Update Ammo-------------------- 
 				if(Game.Manager)
-					Game.Manager.UpdateAmmo(2,-1);
+					Game.Manager.UpdateAmmo((int)WeaponType.Laser,-1);
 				//---------------------------------------------------------------
 				
 				lastFireTime=Time.time;

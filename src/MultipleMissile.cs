@@ -28,7 +28,7 @@ public class MultipleMissile : WeaponController
 	
 	public override void StartFire(float damage)
 	{
-		if(Game.Manager.AmmoLeft(3)<=0)
+		if(Game.Manager.AmmoLeft((int)WeaponType.Missile)<=0)
 			return;
 		
 		passedDmg=damage;
@@ -154,13 +154,13 @@ public class MultipleMissile : WeaponController
 		animating=false;
 		// The ammo is charged only after the full salvo. Because Update starts a new coroutine at
 		// every rate interval, salvos can overlap.
-		Game.Manager.UpdateAmmo(3,-1);
+		Game.Manager.UpdateAmmo((int)WeaponType.Missile,-1);
 	}
 	
 	public override void Update()
 	{
 		// Firing stops once the missiles run out, as StartFire refuses at 0.
-		if(Game.Manager.AmmoLeft(3)<=0)
+		if(Game.Manager.AmmoLeft((int)WeaponType.Missile)<=0)
 			onfire = false;
 		if( onfire  &&  Time.time > lastFireTime + 1/rate)
 		{
