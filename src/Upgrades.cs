@@ -400,9 +400,9 @@ public class Upgrades : MonoBehaviour {
 	//Mission Bundles
 	public bool IsMissionLocked(int missionIndex){
 		// A mission counts as locked when no key is stored for it, when TestLevels is set, or when
-		// the stored value is 0. With TestLevels, every mission reads as locked.
+		// the stored state is Lock. With TestLevels, every mission reads as locked.
 		return (!SecurePrefs.HasKey("Mission" + missionIndex) || Mission.Manager.TestLevels) || 
-			(SecurePrefs.GetInt("Mission" + missionIndex) == 0);
+			(SecurePrefs.GetInt("Mission" + missionIndex) == (int)MissionState.Lock);
 	}
 	
 	/// <summary>
